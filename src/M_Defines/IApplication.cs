@@ -16,7 +16,8 @@ namespace M_Defines
 		/// <summary>
 		/// STORY is pinned to 100, apart from the sequential values 0 to 9 above.
 		/// </summary>
-		STORY = 100
+		STORY = 100,
+		HOME,
 	}
 
 	public enum M_APPVALUE

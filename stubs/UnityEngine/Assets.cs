@@ -1,0 +1,267 @@
+// Stand-in for the Unity engine's asset types: TextAsset (text/bytes of a Resources file), Sprite,
+// Texture, RenderTexture, Material, Shader, AudioClip and the TextureFormat/FilterMode/WrapMode
+// enums. Art is not drawn: these are blank placeholders that keep what the code sets on them.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly byte[] m_Bytes;
+
+        public TextAsset() : this(string.Empty) { }
+
+        public TextAsset(string text)
+        {
+            m_Bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
+        }
+
+        internal TextAsset(byte[] bytes, string name)
+        {
+            m_Bytes = bytes ?? new byte[0];
+            this.name = name;
+        }
+
+        public byte[] bytes { get { return (byte[])m_Bytes.Clone(); } }
+
+        public string text
+        {
+            get
+            {
+                int skip = m_Bytes.Length >= 3 && m_Bytes[0] == 0xEF && m_Bytes[1] == 0xBB && m_Bytes[2] == 0xBF ? 3 : 0;
+                return Encoding.UTF8.GetString(m_Bytes, skip, m_Bytes.Length - skip);
+            }
+        }
+
+        public long dataSize { get { return m_Bytes.Length; } }
+
+        public override string ToString() { return text; }
+    }
+
+    public class Sprite : Object
+    {
+        internal Texture2D m_Texture;
+        Rect m_Rect;
+        Vector2 m_Pivot;
+
+        public Texture2D texture { get { return m_Texture; } }
+        public Rect rect { get { return m_Rect; } }
+        public Rect textureRect { get { return m_Rect; } }
+        public Vector2 pivot { get { return m_Pivot; } }
+        public float pixelsPerUnit { get; private set; } = 100f;
+        public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(m_Rect.width / pixelsPerUnit, m_Rect.height / pixelsPerUnit, 0f)); } }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return Create(texture, rect, pivot, 100f);
+        }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+        {
+            Sprite s = new Sprite();
+            s.m_Texture = texture;
+            s.m_Rect = rect;
+            s.m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height);
+            s.pixelsPerUnit = pixelsPerUnit;
+            s.name = (object)texture != null ? texture.name : string.Empty;
+            return s;
+        }
+
+        internal static Sprite Placeholder(string name)
+        {
+            Texture2D tex = new Texture2D(4, 4);
+            tex.name = name;
+            Sprite s = Create(tex, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
+            s.name = name;
+            return s;
+        }
+    }
+
+    public class Texture : Object
+    {
+        internal int m_Width;
+        internal int m_Height;
+
+        public virtual int width { get { return m_Width; } set { m_Width = value; } }
+        public virtual int height { get { return m_Height; } set { m_Height = value; } }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode { get; set; }
+        public int anisoLevel { get; set; } = 1;
+        public float mipMapBias { get; set; }
+    }
+
+    public class RenderTexture : Texture
+    {
+        internal Color32[] m_Pixels;
+
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
+
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        {
+            m_Width = width;
+            m_Height = height;
+            this.depth = depth;
+            this.format = format;
+            m_Pixels = new Color32[Math.Max(0, width * height)];
+        }
+
+        public int depth { get; set; }
+        public RenderTextureFormat format { get; set; }
+        public int antiAliasing { get; set; } = 1;
+
+        public static RenderTexture active { get; set; }
+
+        public bool Create() { return true; }
+        public void Release() { }
+        public bool IsCreated() { return true; }
+
+        public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
+        public static void ReleaseTemporary(RenderTexture temp) { }
+
+        internal void Fill(Color32 c)
+        {
+            for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = c;
+        }
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, object> m_Properties = new Dictionary<string, object>();
+
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+            name = (object)shader != null ? shader.name : string.Empty;
+        }
+
+        public Material(Material source)
+        {
+            shader = source.shader;
+            name = source.name;
+            color = source.color;
+            mainTexture = source.mainTexture;
+            foreach (KeyValuePair<string, object> kv in source.m_Properties) m_Properties[kv.Key] = kv.Value;
+        }
+
+        public Shader shader { get; set; }
+        public Color color { get; set; } = Color.white;
+        public Texture mainTexture { get; set; }
+        public int renderQueue { get; set; } = 2000;
+
+        static string Key(int id) { return "#" + id; }
+
+        public void SetFloat(string name, float value) { m_Properties[name] = value; }
+        public void SetFloat(int nameID, float value) { m_Properties[Key(nameID)] = value; }
+        public float GetFloat(string name) { return m_Properties.TryGetValue(name, out object v) && v is float f ? f : 0f; }
+        public float GetFloat(int nameID) { return GetFloat(Key(nameID)); }
+        public void SetInt(string name, int value) { m_Properties[name] = (float)value; }
+        public int GetInt(string name) { return (int)GetFloat(name); }
+        public void SetColor(string name, Color value) { m_Properties[name] = value; }
+        public void SetColor(int nameID, Color value) { m_Properties[Key(nameID)] = value; }
+        public Color GetColor(string name) { return m_Properties.TryGetValue(name, out object v) && v is Color c ? c : Color.clear; }
+        public void SetVector(string name, Vector4 value) { m_Properties[name] = value; }
+        public void SetVector(int nameID, Vector4 value) { m_Properties[Key(nameID)] = value; }
+        public Vector4 GetVector(string name) { return m_Properties.TryGetValue(name, out object v) && v is Vector4 c ? c : Vector4.zero; }
+        public void SetTexture(string name, Texture value) { m_Properties[name] = value; }
+        public void SetTexture(int nameID, Texture value) { m_Properties[Key(nameID)] = value; }
+        public Texture GetTexture(string name) { return m_Properties.TryGetValue(name, out object v) ? v as Texture : null; }
+        public bool HasProperty(string name) { return m_Properties.ContainsKey(name); }
+        public void EnableKeyword(string keyword) { m_Properties["keyword:" + keyword] = true; }
+        public void DisableKeyword(string keyword) { m_Properties.Remove("keyword:" + keyword); }
+        public bool IsKeywordEnabled(string keyword) { return m_Properties.ContainsKey("keyword:" + keyword); }
+    }
+
+    public sealed class Shader : Object
+    {
+        static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
+
+        Shader(string name) { this.name = name; }
+
+        /// <summary>Every shader name resolves to a blank shader of that name.</summary>
+        public static Shader Find(string name)
+        {
+            return string.IsNullOrEmpty(name) ? null : new Shader(name);
+        }
+
+        public static int PropertyToID(string name)
+        {
+            lock (s_Ids)
+            {
+                int id;
+                if (!s_Ids.TryGetValue(name, out id))
+                {
+                    id = s_Ids.Count + 1;
+                    s_Ids[name] = id;
+                }
+                return id;
+            }
+        }
+
+        public bool isSupported { get { return true; } }
+    }
+
+    public sealed class AudioClip : Object
+    {
+        internal float m_Length;
+
+        public float length { get { return m_Length; } }
+        public int samples { get { return (int)(m_Length * frequency); } }
+        public int channels { get { return 2; } }
+        public int frequency { get { return 44100; } }
+        public bool LoadAudioData() { return true; }
+        public bool UnloadAudioData() { return true; }
+
+        /// <summary>A blank clip; its length is 1 s so scheduled stops and waits on it pass.</summary>
+        internal static AudioClip Placeholder(string name)
+        {
+            AudioClip c = new AudioClip();
+            c.name = name;
+            c.m_Length = 1f;
+            return c;
+        }
+
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+        {
+            AudioClip c = new AudioClip();
+            c.name = name;
+            c.m_Length = frequency > 0 ? (float)lengthSamples / frequency : 0f;
+            return c;
+        }
+    }
+
+    public enum TextureFormat
+    {
+        Alpha8 = 1,
+        ARGB4444 = 2,
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5,
+        RGB565 = 7,
+        BGRA32 = 14,
+        ETC_RGB4 = 34,
+        ETC2_RGBA8 = 47,
+    }
+
+    public enum RenderTextureFormat
+    {
+        ARGB32 = 0,
+        Depth = 1,
+        Default = 7,
+    }
+
+    public enum FilterMode
+    {
+        Point = 0,
+        Bilinear = 1,
+        Trilinear = 2,
+    }
+
+    public enum TextureWrapMode
+    {
+        Repeat = 0,
+        Clamp = 1,
+    }
+}

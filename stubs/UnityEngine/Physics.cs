@@ -1,0 +1,106 @@
+// Stand-in for the Unity engine's Collider, BoxCollider and Rigidbody: they keep their settings;
+// there is no physics simulation (AddRelativeTorque adds to angularVelocity directly).
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+
+        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+        public bool isTrigger { get; set; }
+        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+    }
+
+    public class BoxCollider : Collider
+    {
+        [SerializeField] Vector3 m_Center;
+        [SerializeField] Vector3 m_Size = Vector3.one;
+
+        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+        public Vector3 size { get { return m_Size; } set { m_Size = value; } }
+    }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public float maxAngularVelocity { get; set; } = 7f;
+        public float mass { get; set; } = 1f;
+        public float drag { get; set; }
+        public float angularDrag { get; set; } = 0.05f;
+        public bool useGravity { get; set; } = true;
+        public bool isKinematic { get; set; }
+
+        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
+
+        public void AddForce(Vector3 force, ForceMode mode) { velocity += Delta(force, mode); }
+
+        public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
+
+        public void AddTorque(Vector3 torque, ForceMode mode) { SetAngular(angularVelocity + Delta(torque, mode)); }
+
+        public void AddRelativeTorque(Vector3 torque) { AddRelativeTorque(torque, ForceMode.Force); }
+
+        public void AddRelativeTorque(Vector3 torque, ForceMode mode)
+        {
+            SetAngular(angularVelocity + Delta(transform.TransformDirection(torque), mode));
+        }
+
+        void SetAngular(Vector3 v)
+        {
+            if (v.magnitude > maxAngularVelocity) v = v.normalized * maxAngularVelocity;
+            angularVelocity = v;
+        }
+
+        Vector3 Delta(Vector3 v, ForceMode mode)
+        {
+            float dt = Time.fixedDeltaTime;
+            switch (mode)
+            {
+                case ForceMode.Force: return v * (dt / mass);
+                case ForceMode.Acceleration: return v * dt;
+                case ForceMode.Impulse: return v / mass;
+                default: return v;
+            }
+        }
+    }
+
+    public enum ForceMode
+    {
+        Force = 0,
+        Impulse = 1,
+        VelocityChange = 2,
+        Acceleration = 5,
+    }
+
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            this.center = center;
+            extents = size * 0.5f;
+        }
+
+        public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
+        public Vector3 min { get { return center - extents; } }
+        public Vector3 max { get { return center + extents; } }
+
+        public void Encapsulate(Vector3 point)
+        {
+            Vector3 mn = Vector3.Min(min, point);
+            Vector3 mx = Vector3.Max(max, point);
+            center = (mn + mx) * 0.5f;
+            extents = (mx - mn) * 0.5f;
+        }
+
+        public bool Contains(Vector3 point)
+        {
+            Vector3 mn = min, mx = max;
+            return point.x >= mn.x && point.x <= mx.x && point.y >= mn.y && point.y <= mx.y && point.z >= mn.z && point.z <= mx.z;
+        }
+    }
+}

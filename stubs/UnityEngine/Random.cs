@@ -1,0 +1,48 @@
+// Stand-in for the Unity engine's Random: Range (int max exclusive, float max inclusive), value,
+// insideUnitCircle and InitState, over one seeded System.Random.
+using System;
+
+namespace UnityEngine
+{
+    public static class Random
+    {
+        static System.Random s_Random = new System.Random();
+
+        public static void InitState(int seed) { s_Random = new System.Random(seed); }
+
+        public static int Range(int min, int max)
+        {
+            if (max <= min) return min;
+            return s_Random.Next(min, max);
+        }
+
+        public static float Range(float min, float max)
+        {
+            return min + (float)s_Random.NextDouble() * (max - min);
+        }
+
+        public static float value { get { return (float)s_Random.NextDouble(); } }
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                double angle = s_Random.NextDouble() * Math.PI * 2.0;
+                double radius = Math.Sqrt(s_Random.NextDouble());
+                return new Vector2((float)(Math.Cos(angle) * radius), (float)(Math.Sin(angle) * radius));
+            }
+        }
+
+        public static Vector3 insideUnitSphere
+        {
+            get
+            {
+                while (true)
+                {
+                    Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
+                    if (v.sqrMagnitude <= 1f) return v;
+                }
+            }
+        }
+    }
+}

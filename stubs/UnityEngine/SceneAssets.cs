@@ -1,0 +1,32 @@
+// Stand-in only: the map that replaces the scenes and prefabs that are not written (see
+// Placeholders.cs). One line per scene or prefab that carries a script, and nothing else.
+// Scripts are named by type name and resolved by reflection when the scene or prefab is loaded.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class SceneAssets
+    {
+        /// <summary>Scene name -> script on the scene's root object.</summary>
+        public static readonly Dictionary<string, string> Scenes = new Dictionary<string, string>
+        {
+            { "LogoScene", "Logo" },
+            { "PermissionScene", "Permission" },
+            { "IntroScene", "Intro" },
+            { "MainScene", "Main" },
+            { "DownloadScene", "Download" },
+            { "WaitRoomScene", "WaitRoom" },
+            { "StoryScene", "Story" },
+        };
+
+        /// <summary>Resources path of a prefab -> script on the prefab's root object.</summary>
+        public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
+        {
+        };
+
+        /// <summary>"Script.field" -> number of blank items for an array/list field the code does not size.</summary>
+        public static readonly Dictionary<string, int> ArrayCounts = new Dictionary<string, int>
+        {
+        };
+    }
+}

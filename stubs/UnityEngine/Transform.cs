@@ -1,0 +1,283 @@
+// Stand-in for the Unity engine's Transform: parent and ordered children, local/world position,
+// rotation and scale, Find by name or path "a/b", GetChild, sibling order, and enumeration of the
+// children. On a placeholder object Find makes a missing child as a blank placeholder (see
+// Placeholders.cs).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Transform m_Parent;
+        internal readonly List<Transform> m_Children = new List<Transform>();
+        Vector3 m_LocalPosition = Vector3.zero;
+        Quaternion m_LocalRotation = Quaternion.identity;
+        Vector3 m_LocalScale = Vector3.one;
+
+        internal Transform() { }
+
+        public bool hasChanged { get; set; }
+
+        // ---- Hierarchy ----
+
+        public Transform parent
+        {
+            get { return m_Parent; }
+            set { SetParent(value, true); }
+        }
+
+        public Transform root
+        {
+            get
+            {
+                Transform t = this;
+                while ((object)t.m_Parent != null) t = t.m_Parent;
+                return t;
+            }
+        }
+
+        public int childCount { get { return m_Children.Count; } }
+
+        public void SetParent(Transform p) { SetParent(p, true); }
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if ((object)p == (object)m_Parent) return;
+            for (Transform t = p; (object)t != null; t = t.m_Parent)
+            {
+                if ((object)t == this)
+                {
+                    Debug.LogError("SetParent: cannot make " + name + " a child of itself or its children");
+                    return;
+                }
+            }
+            Vector3 pos = position;
+            Quaternion rot = rotation;
+            Vector3 scale = lossyScale;
+            string scene = root.m_GameObject.m_Scene;
+            if ((object)m_Parent != null) m_Parent.m_Children.Remove(this);
+            m_Parent = p;
+            if ((object)p != null)
+            {
+                p.m_Children.Add(this);
+            }
+            else
+            {
+                m_GameObject.m_Scene = scene;
+            }
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                Vector3 ps = (object)p == null ? Vector3.one : p.lossyScale;
+                m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            m_GameObject.UpdateActiveState();
+        }
+
+        static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
+
+        public Transform GetChild(int index)
+        {
+            if (index < 0 || index >= m_Children.Count) throw new UnityException("Transform child out of bounds");
+            return m_Children[index];
+        }
+
+        [Obsolete("use Transform.childCount")]
+        public int GetChildCount() { return m_Children.Count; }
+
+        /// <summary>Finds a child by name, or a descendant by path "a/b/c"; a placeholder makes missing ones blank.</summary>
+        public Transform Find(string n)
+        {
+            if (n == null) return null;
+            Transform t = this;
+            foreach (string part in n.Split('/'))
+            {
+                if (part.Length == 0) continue;
+                Transform next = null;
+                foreach (Transform c in t.m_Children)
+                {
+                    if (c.m_GameObject.name == part) { next = c; break; }
+                }
+                if ((object)next == null)
+                {
+                    if (!t.m_GameObject.m_Placeholder || t.m_Destroyed) return null;
+                    next = Placeholders.MakeChild(t.m_GameObject, part).m_Transform;
+                }
+                t = next;
+            }
+            return t;
+        }
+
+        [Obsolete("use Transform.Find")]
+        public Transform FindChild(string n) { return Find(n); }
+
+        public bool IsChildOf(Transform p)
+        {
+            for (Transform t = this; (object)t != null; t = t.m_Parent)
+                if ((object)t == (object)p) return true;
+            return false;
+        }
+
+        public void DetachChildren()
+        {
+            foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true);
+        }
+
+        public int GetSiblingIndex()
+        {
+            return (object)m_Parent == null ? Engine.RootIndex(m_GameObject) : m_Parent.m_Children.IndexOf(this);
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            if ((object)m_Parent == null) return;
+            List<Transform> list = m_Parent.m_Children;
+            list.Remove(this);
+            if (index < 0) index = 0;
+            if (index > list.Count) index = list.Count;
+            list.Insert(index, this);
+        }
+
+        public void SetAsFirstSibling() { SetSiblingIndex(0); }
+
+        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+
+        public IEnumerator GetEnumerator()
+        {
+            // A snapshot, so the loop may reparent or destroy children.
+            return m_Children.ToArray().GetEnumerator();
+        }
+
+        // ---- Position, rotation, scale ----
+
+        public Vector3 localPosition
+        {
+            get { return m_LocalPosition; }
+            set { m_LocalPosition = value; hasChanged = true; }
+        }
+
+        public Quaternion localRotation
+        {
+            get { return m_LocalRotation; }
+            set { m_LocalRotation = value; hasChanged = true; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return m_LocalScale; }
+            set { m_LocalScale = value; hasChanged = true; }
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get { return m_LocalRotation.eulerAngles; }
+            set { localRotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 position
+        {
+            get { return (object)m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+            set { localPosition = (object)m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+        }
+
+        public Quaternion rotation
+        {
+            get { return (object)m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
+            set { localRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return rotation.eulerAngles; }
+            set { rotation = Quaternion.Euler(value); }
+        }
+
+        public Vector3 lossyScale
+        {
+            get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
+        }
+
+        public Vector3 right { get { return rotation * Vector3.right; } }
+        public Vector3 up { get { return rotation * Vector3.up; } }
+        public Vector3 forward { get { return rotation * Vector3.forward; } }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 local = rotation * Vector3.Scale(lossyScale, p);
+            return position + local;
+        }
+
+        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 d = Quaternion.Inverse(rotation) * (p - position);
+            Vector3 s = lossyScale;
+            return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
+        }
+
+        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
+
+        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+
+        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+
+        public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
+
+        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
+
+        public void Translate(Vector3 translation, Space relativeTo)
+        {
+            if (relativeTo == Space.World) position += translation;
+            else position += TransformDirection(translation);
+        }
+
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
+
+        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
+
+        public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
+
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
+            else rotation = q * rotation;
+        }
+
+        public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
+
+        public void LookAt(Transform target) { LookAt(target.position); }
+
+        public void LookAt(Vector3 worldPosition)
+        {
+            Vector3 d = (worldPosition - position).normalized;
+            if (d == Vector3.zero) return;
+            float yaw = Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg;
+            float pitch = -Mathf.Asin(d.y) * Mathf.Rad2Deg;
+            rotation = Quaternion.Euler(pitch, yaw, 0f);
+        }
+
+        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
+        {
+            this.position = position;
+            this.rotation = rotation;
+        }
+    }
+
+    public enum Space
+    {
+        World = 0,
+        Self = 1,
+    }
+
+    public class UnityException : Exception
+    {
+        public UnityException() { }
+        public UnityException(string message) : base(message) { }
+        public UnityException(string message, Exception innerException) : base(message, innerException) { }
+    }
+}
