@@ -400,7 +400,7 @@ public class AppManager : MonoSingleton<AppManager>
     #endregion
 
     #region 앱 관련
-    public GameObject ShowApp(string AppName, bool flag, bool isStory, Vector3 StartPos = new Vector3())
+    public GameObject ShowApp(string AppName, bool flag = false, bool isStory = false, Vector3 StartPos = new Vector3())
     {//툴바 누르시 Show 객체가 열림
         if (!listApp.ContainsKey(AppName))
             return null;
@@ -1720,7 +1720,7 @@ public class AppManager : MonoSingleton<AppManager>
         dicCoroutine.Remove("Walk_" + go.name);
     }
 
-    public void ShakeObject(GameObject go, float time, float delay = 0.0f)
+    public void ShakeObject(GameObject go, float time = 0.33f, float delay = 0.0f)
     {
         if (dicCoroutine.ContainsKey("Shake_" + go.name))
         {
@@ -1766,7 +1766,7 @@ public class AppManager : MonoSingleton<AppManager>
     #endregion
 
     #region 이펙트 관련
-    public void ShowFX(string name, Vector3 pos, float delay)
+    public void ShowFX(string name, Vector3 pos = new Vector3(), float delay = 0f)
     {
         GameObject fx = GetGameItem(name);
 
@@ -1865,7 +1865,7 @@ public class AppManager : MonoSingleton<AppManager>
     #endregion
 
     #region 배경 및 벽지,
-    public void SetBg(string spritename, bool isFullscreen)
+    public void SetBg(string spritename, bool isFullscreen = false)
     {
         MonoSingleton<DataManager>.Instance.player.MainBackground = spritename;
         MonoSingleton<DataManager>.Instance.player.isFullScreenBg = isFullscreen;

@@ -123,7 +123,7 @@ public class BasicTalkScript : MonoBehaviour {
 				yield return null;
 			}
 
-			var index = MonoSingleton<DataManager>.Instance.GetStoryIndex(data.StoryTable, checkTime:true );
+			var index = MonoSingleton<DataManager>.Instance.GetStoryIndex(data.StoryTable, isChange: true );
 			var sData = FindLastTalk(data.StoryTable, index );
 			MonoSingleton<DataManager>.Instance.GetStory(data.StoryTable, ref index );
 
@@ -230,7 +230,7 @@ public class BasicTalkScript : MonoBehaviour {
 					yield return null;
 				}
 				
-				var index = MonoSingleton<DataManager>.Instance.GetStoryIndex(data.StoryTable, checkTime:true );
+				var index = MonoSingleton<DataManager>.Instance.GetStoryIndex(data.StoryTable, isChange: true );
 				var sData = MonoSingleton<DataManager>.Instance.GetStory(data.StoryTable, ref index);
 
 
@@ -292,7 +292,7 @@ public class BasicTalkScript : MonoBehaviour {
 				yield return null;
 			}
 			
-			var index = MonoSingleton<DataManager>.Instance.GetStoryIndex(data.StoryTable, checkTime:true );
+			var index = MonoSingleton<DataManager>.Instance.GetStoryIndex(data.StoryTable, isChange: true );
 			var sData = MonoSingleton<DataManager>.Instance.GetStory(data.StoryTable, ref index);
 			
 			if(sData == null){

@@ -24,7 +24,7 @@ public class Intro : BCScene
 		// never stacked if one is already open.
 		while (Application.internetReachability == NetworkReachability.NotReachable) {
 			if (!IsActiveLayer (popup)) {
-				popup = AppManager.Instance.ShowDefalutPopup (BCLayer.POPUP_BUTTON_TYPE.BUTTON_ONE, Common.POPUP_ICON_WARNING, "네트워크", "인터넷 연결이 불안정 합니다.", null, null, null);
+				popup = AppManager.Instance.ShowDefalutPopup (1, Common.POPUP_ICON_WARNING, "네트워크", "인터넷 연결이 불안정 합니다.", null, null, null);
 			}
 			yield return new WaitForSeconds(5f);
 		}
@@ -107,7 +107,7 @@ public class Intro : BCScene
 		else
 		{
 			// A failed ad start offers a popup whose button calls Reset to retry.
-			popup = AppManager.Instance.ShowDefalutPopup (BCLayer.POPUP_BUTTON_TYPE.BUTTON_ONE, Common.POPUP_ICON_WARNING, "네트워크", "인터넷 연결이 불안정 합니다.", string.Empty, Reset, null);
+			popup = AppManager.Instance.ShowDefalutPopup (1, Common.POPUP_ICON_WARNING, "네트워크", "인터넷 연결이 불안정 합니다.", string.Empty, Reset, null);
 		}
 	}
 
@@ -123,7 +123,7 @@ public class Intro : BCScene
 		// Same offline wait as Start before trying the ad start again.
 		while (Application.internetReachability == NetworkReachability.NotReachable) {
 			if (!IsActiveLayer (popup)) {
-				popup = AppManager.Instance.ShowDefalutPopup (BCLayer.POPUP_BUTTON_TYPE.BUTTON_ONE, Common.POPUP_ICON_WARNING, "네트워크", "인터넷 연결이 불안정 합니다.", null, null, null);
+				popup = AppManager.Instance.ShowDefalutPopup (1, Common.POPUP_ICON_WARNING, "네트워크", "인터넷 연결이 불안정 합니다.", null, null, null);
 			}
 			yield return new WaitForSeconds(5f);
 		}
@@ -139,7 +139,7 @@ public class Intro : BCScene
 
 		// A player with no stored login type gets the login popup; the others log in
 		// automatically.
-		if (DataManager.Instance.LoginType == DataManager._LS_LOGINTYPE.None)
+		if (DataManager.Instance.LoginType == M_LOGINTYPE.NONE)
 		{
 			yield return new WaitForSeconds(2f);
 

@@ -41,7 +41,7 @@ public class OtherShopItemBuyPopupScript : BCLayer, IPopupUI, IBase
             }
         }
         MonoSingleton<AppManager>.Instance.DefaultPopupAni(base.gameObject);
-        MonoSingleton<AppManager>.Instance.SetPopupBG(active: true, base.transform);
+        MonoSingleton<AppManager>.Instance.SetPopupBG(flag: true, base.transform);
     }
 
     public override void EndLayer()
@@ -50,7 +50,7 @@ public class OtherShopItemBuyPopupScript : BCLayer, IPopupUI, IBase
         // earlier opener.
         OnAccept = null;
         gameObject.SetActive(value: false);
-        MonoSingleton<AppManager>.Instance.SetPopupBG(active: false, base.transform);
+        MonoSingleton<AppManager>.Instance.SetPopupBG(flag: false, base.transform);
         MonoSingleton<AppManager>.Instance.UpdateData -= SetGold;
         base.EndLayer();
     }

@@ -244,7 +244,7 @@ public class StoryTalkScript : BaseStory
 	{
 		yield return new WaitForSeconds(EndDelay);
 		
-		DefaultTweenAlpha(gameObject, 1.0f, 0.0f);
+		M_Function.DefaultTweenAlpha(gameObject, 1.0f, 0.0f);
 		DefaultTweenPosition(gameObject, transform.localPosition, transform.localPosition + new Vector3(720,0,0));
 		
 		yield return new WaitForSeconds(0.5f);
@@ -338,7 +338,7 @@ public class StoryTalkScript : BaseStory
 		{
 			if(!storykey.Contains("spinoff")){
 				goEmoticonTip.SetActive(true);
-				DefaultTweenAlpha(goEmoticonTip, 1.0f, 0f, 1f, 3f);
+				M_Function.DefaultTweenAlpha(goEmoticonTip, 1.0f, 0f, 1f, 3f);
 			}
 		}
 		
@@ -1009,7 +1009,7 @@ public class StoryTalkScript : BaseStory
 				
 			}else{
 				GameObject goTalk = FindChildObject(goTable,"SelectTalk_"+i.ToString("d2"));
-				DefaultTweenAlpha(goTalk, 1.0f, 0.5f,1.0f, 0f);
+				M_Function.DefaultTweenAlpha(goTalk, 1.0f, 0.5f,1.0f, 0f);
 				DefaultTweenScale(goTalk, Vector3.one, Vector3.one * 0.95f, 1.0f, 0f);
 			}
 			

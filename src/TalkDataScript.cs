@@ -97,7 +97,7 @@ public class TalkDataScript : MonoBehaviour
 	/// An empty name hides both the name and the portrait. An empty sprite name gives the default
 	/// background and no portrait; otherwise "x" uses background "x_bg".
 	/// </summary>
-	public void SetUp(string N, string T, string spritename)
+	public void SetUp(string N, string T, string spritename = null)
 	{
 		SetUp(T);
 		if (Name != null)
@@ -143,7 +143,7 @@ public class TalkDataScript : MonoBehaviour
 		}
 	}
 
-	public void SetUp(string N, EmoticonTable emogi, string spritename)
+	public void SetUp(string N, EmoticonTable emogi, string spritename = null)
 	{
 		SetEmotion(emogi.Imgfile);
 		if (Name != null)
@@ -189,7 +189,7 @@ public class TalkDataScript : MonoBehaviour
 		}
 	}
 
-	public void SetUp(string N, Sprite Img, string spritename)
+	public void SetUp(string N, Sprite Img, string spritename = null)
 	{
 		SetImage(Img);
 		if (Name != null)

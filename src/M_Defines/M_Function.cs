@@ -72,7 +72,7 @@ namespace M_Defines
             tp.enabled = true;
             tp.ResetToBeginning();
         }
-        public static void DefaultTweenAlpha(GameObject go, float from = 0.0f, float to = 1.0f, float duration = 1.0f, float delay = 0.0f, UITweener.Style style = UITweener.Style.Once)
+        public static void DefaultTweenAlpha(this GameObject go, float from = 0.0f, float to = 1.0f, float duration = 1.0f, float delay = 0.0f, UITweener.Style style = UITweener.Style.Once)
         {
             TweenAlpha tp = go.GetComponent<TweenAlpha>();
             if (tp == null)

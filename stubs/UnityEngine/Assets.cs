@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's asset types: TextAsset (text/bytes of a Resources file), Sprite,
-// Texture, RenderTexture, Material, Shader, AudioClip and the TextureFormat/FilterMode/WrapMode
-// enums. Art is not drawn: these are blank placeholders that keep what the code sets on them.
+// Texture, RenderTexture, Material, Shader, AudioClip and the TextureFormat enum. Art is not
+// drawn: these are blank placeholders that keep what the code sets on them.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -86,29 +86,21 @@ namespace UnityEngine
 
         public virtual int width { get { return m_Width; } set { m_Width = value; } }
         public virtual int height { get { return m_Height; } set { m_Height = value; } }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
-        public float mipMapBias { get; set; }
     }
 
     public class RenderTexture : Texture
     {
         internal Color32[] m_Pixels;
 
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
-
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        public RenderTexture(int width, int height, int depth)
         {
             m_Width = width;
             m_Height = height;
             this.depth = depth;
-            this.format = format;
             m_Pixels = new Color32[Math.Max(0, width * height)];
         }
 
         public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
         public int antiAliasing { get; set; } = 1;
 
         public static RenderTexture active { get; set; }
@@ -243,25 +235,5 @@ namespace UnityEngine
         BGRA32 = 14,
         ETC_RGB4 = 34,
         ETC2_RGBA8 = 47,
-    }
-
-    public enum RenderTextureFormat
-    {
-        ARGB32 = 0,
-        Depth = 1,
-        Default = 7,
-    }
-
-    public enum FilterMode
-    {
-        Point = 0,
-        Bilinear = 1,
-        Trilinear = 2,
-    }
-
-    public enum TextureWrapMode
-    {
-        Repeat = 0,
-        Clamp = 1,
     }
 }

@@ -97,10 +97,4 @@ namespace UnityEngine
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
-
-    public class AudioListener : Behaviour
-    {
-        public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
-    }
 }

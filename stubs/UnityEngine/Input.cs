@@ -12,7 +12,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); } }
         public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
         public static int touchCount { get { return 0; } }
-        public static Touch[] touches { get { return new Touch[0]; } }
         public static bool touchSupported { get { return true; } }
         public static bool anyKey { get { return false; } }
         public static bool anyKeyDown { get { return false; } }
@@ -21,7 +20,6 @@ namespace UnityEngine
         public static Gyroscope gyro { get { return s_Gyro; } }
         public static bool imeIsSelected { get { return false; } }
 
-        public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }
         public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKey(string name) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
@@ -48,25 +46,6 @@ namespace UnityEngine
         public Vector3 rotationRate { get { return Vector3.zero; } }
         public Vector3 rotationRateUnbiased { get { return Vector3.zero; } }
         public Vector3 userAcceleration { get { return Vector3.zero; } }
-    }
-
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
-    }
-
-    public enum TouchPhase
-    {
-        Began = 0,
-        Moved = 1,
-        Stationary = 2,
-        Ended = 3,
-        Canceled = 4,
     }
 
     public enum KeyCode

@@ -11,7 +11,6 @@ namespace UnityEngine
         public static int height { get; private set; } = 1280;
         public static float dpi { get { return 320f; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static bool fullScreen { get; set; } = true;
         public static bool autorotateToPortrait { get; set; } = true;
         public static bool autorotateToPortraitUpsideDown { get; set; }
@@ -24,16 +23,6 @@ namespace UnityEngine
             Screen.height = height;
             fullScreen = fullscreen;
         }
-    }
-
-    public enum ScreenOrientation
-    {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
     }
 
     public sealed class SleepTimeout

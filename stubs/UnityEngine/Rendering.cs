@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's Renderer, Animator and Animation: they keep what the code sets;
-// nothing is drawn or animated (Animator.Play records the state name).
+// Stand-in for the Unity engine's Renderer and Animator: they keep what the code sets; nothing is
+// drawn or animated (Animator.Play records the state name).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -37,17 +37,12 @@ namespace UnityEngine
         public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = value; } }
     }
 
-    public class MeshRenderer : Renderer
-    {
-    }
-
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> m_Parameters = new Dictionary<string, object>();
 
         public float speed { get; set; } = 1f;
         public string currentState { get; private set; }
-        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
 
         public void Rebind()
         {
@@ -66,18 +61,5 @@ namespace UnityEngine
         public int GetInteger(string name) { return m_Parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
         public void SetFloat(string name, float value) { m_Parameters[name] = value; }
         public float GetFloat(string name) { return m_Parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-    }
-
-    public class RuntimeAnimatorController : Object
-    {
-    }
-
-    public class Animation : Behaviour
-    {
-        public bool isPlaying { get { return false; } }
-        public bool Play() { return true; }
-        public bool Play(string animation) { return true; }
-        public void Stop() { }
-        public void Stop(string name) { }
     }
 }

@@ -121,7 +121,7 @@ namespace UnityEngine
             if (systemTypeInstance == typeof(TextAsset) || systemTypeInstance == typeof(Object))
             {
                 string file = FindTextFile(path);
-                if (file != null) result = new TextAsset(File.ReadAllBytes(file), LastPart(path));
+                if (file != null) result = new TextAsset(File.ReadAllBytes(file), Path.GetFileNameWithoutExtension(file));
             }
             if ((object)result == null && systemTypeInstance == typeof(Object))
                 return Load(path, typeof(GameObject));

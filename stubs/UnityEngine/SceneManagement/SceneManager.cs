@@ -5,7 +5,6 @@
 // DontDestroyOnLoad. UnloadScene(Async) destroys the scene's root objects.
 using System;
 using System.Collections.Generic;
-using UnityEngine.Events;
 
 namespace UnityEngine.SceneManagement
 {
@@ -50,10 +49,6 @@ namespace UnityEngine.SceneManagement
         internal static string s_ActiveScene = string.Empty;
         internal static readonly List<string> s_Loaded = new List<string>();
 
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
-
         public static int sceneCount { get { return s_Loaded.Count; } }
 
         public static Scene GetActiveScene() { return new Scene(s_ActiveScene); }
@@ -68,9 +63,7 @@ namespace UnityEngine.SceneManagement
         public static bool SetActiveScene(Scene scene)
         {
             if (!scene.isLoaded) return false;
-            Scene old = GetActiveScene();
             s_ActiveScene = scene.name;
-            if (activeSceneChanged != null) activeSceneChanged(old, scene);
             return true;
         }
 
@@ -135,8 +128,6 @@ namespace UnityEngine.SceneManagement
                     if (go.m_Scene == DontDestroyOnLoadScene) continue;
                     Engine.DestroyNow(go);
                 }
-                foreach (string s in s_Loaded.ToArray())
-                    if (sceneUnloaded != null) sceneUnloaded(new Scene(s));
                 s_Loaded.Clear();
                 s_ActiveScene = sceneName;
                 Engine.s_LevelLoadTime = Time.s_Time;
@@ -145,7 +136,6 @@ namespace UnityEngine.SceneManagement
             string script;
             SceneAssets.Scenes.TryGetValue(sceneName, out script);
             Placeholders.MakeRoot(sceneName, script, false, sceneName);
-            if (sceneLoaded != null) sceneLoaded(new Scene(sceneName), mode);
         }
 
         static bool DoUnload(string sceneName)
@@ -158,7 +148,6 @@ namespace UnityEngine.SceneManagement
             }
             s_Loaded.Remove(sceneName);
             if (s_ActiveScene == sceneName) s_ActiveScene = s_Loaded.Count > 0 ? s_Loaded[0] : string.Empty;
-            if (sceneUnloaded != null) sceneUnloaded(new Scene(sceneName));
             return true;
         }
 

@@ -1,0 +1,10 @@
+// Stand-in for the Google Mobile Ads SDK's GoogleMobileAds.Api.CustomNativeEventArgs: the event
+// data of a loaded custom native template ad (none are ever loaded here).
+using System;
+
+namespace GoogleMobileAds.Api
+{
+    public class CustomNativeEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,49 @@
+// Stand-in for NGUI's UIInput: a text field. Its value shows in its label (the UILabel on the
+// same object unless one is set); a new value runs onChange, and Submit runs onSubmit, each with
+// current set to this input.
+using System.Collections.Generic;
+using UnityEngine;
+
+[UnityEngine.PlaceholderComponent]
+public class UIInput : MonoBehaviour
+{
+	public static UIInput current;
+
+	public UILabel label;
+	public int characterLimit = 0;
+	public List<EventDelegate> onSubmit = new List<EventDelegate>();
+	public List<EventDelegate> onChange = new List<EventDelegate>();
+
+	[SerializeField] string mValue = string.Empty;
+
+	public string value
+	{
+		get { return mValue; }
+		set { Set(value, true); }
+	}
+
+	public void Set(string value, bool notify = true)
+	{
+		if (value == null) value = string.Empty;
+		if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
+		if (value == mValue) return;
+		mValue = value;
+		if (label == null) label = GetComponent<UILabel>();
+		if (label != null) label.text = mValue;
+		if (notify) Run(onChange);
+	}
+
+	/// <summary>What pressing return in the field does: runs onSubmit.</summary>
+	public void Submit()
+	{
+		Run(onSubmit);
+	}
+
+	void Run(List<EventDelegate> list)
+	{
+		UIInput prev = current;
+		current = this;
+		try { EventDelegate.Execute(list); }
+		finally { current = prev; }
+	}
+}

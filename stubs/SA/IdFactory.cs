@@ -1,0 +1,18 @@
+// Stand-in for Stan's Assets' SA.Common.Util.IdFactory: hands out increasing ids (used for
+// local notification ids).
+namespace SA.Common.Util
+{
+    public static class IdFactory
+    {
+        static int lastId;
+
+        public static int NextId
+        {
+            get
+            {
+                lastId++;
+                return lastId;
+            }
+        }
+    }
+}
