@@ -163,6 +163,7 @@ namespace M_Defines
             GameObject obj = null;
             Transform trans = null;
             List<string> child = new List<string>(childName);
+            parent.transform.Find(child[0]);
             for (int i = 0; i < parent.transform.childCount; i++)
             {
                 trans = parent.transform.GetChild(i);

@@ -1,4 +1,4 @@
-// Stand-in for the Day7 ad library (Day7ADLib): banners, front/mid/end ads and the main icon show
+// Stand-in for the ad library Day7ADLib: banners, front/mid/end ads and the main icon show
 // nothing; Init reports success through InitAdComplete on the next frame; ad-free is kept in memory
 // (the game sets it again from its saved items on load).
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Day7 ad plugin's Android bridge (Day7AdPlugin.AndroidInterface): the runtime
+// Stand-in for the ad plugin's Android bridge Day7AdPlugin.AndroidInterface: the runtime
 // permission is not granted until requestPermission() is called; the flag is a static that tests may reset.
 namespace Day7AdPlugin
 {

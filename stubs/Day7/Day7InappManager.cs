@@ -1,4 +1,4 @@
-// Stand-in for the Day7 in-app billing SDK (Day7InappManager): no store is reachable, so every
+// Stand-in for the in-app billing SDK class Day7InappManager: no store is reachable, so every
 // purchase and restore answers unpaid through PurchaseFailedEvent / RestoreFailedEvent, at once.
 // Only a test's own call to SimulatePurchaseSuccess / SimulateRestoreSuccess raises a success event.
 using System;

@@ -1,6 +1,6 @@
-// Stand-in helper for the Day7 ad SDK: makes the hidden, scene-surviving GameObject that hosts one of
-// the SDK's components (the real SDK keeps such a host object for its native callbacks), so their
-// delayed answers run on the engine loop and their state lives as long as the engine's objects.
+// Stand-in helper for the ad SDK classes (Day7ADLib, Day7OfferwallAds, Day7VideoAdManager): makes
+// the hidden, scene-surviving GameObject that hosts one of them, so their delayed answers run on the
+// engine loop and their state lives as long as the engine's objects (Engine.Reset starts them afresh).
 using UnityEngine;
 
 internal static class Day7Objects

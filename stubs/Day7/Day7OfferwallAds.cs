@@ -1,4 +1,4 @@
-// Stand-in for the Day7 offerwall and analytics SDK (Day7OfferwallAds): offerwalls and popups show
+// Stand-in for the offerwall and analytics SDK class Day7OfferwallAds: offerwalls and popups show
 // nothing and earn nothing (the wall closes a moment later with Event_OfferwallCancel); analytics
 // calls are logged; the user id is a local one kept in PlayerPrefs.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Day7 rewarded video ad manager (Day7VideoAdManager): shows nothing and, about
+// Stand-in for the rewarded video ad manager Day7VideoAdManager: shows nothing and, about
 // one second of game time later, raises Day7VideoAdFinished as if the video had been watched.
 using System;
 using System.Collections;

@@ -232,7 +232,8 @@ public static class GameServer
 
     /// <summary>
     /// {"code","desc","data":[event...]}: the events of the file whose start_dt..end_dt holds the
-    /// server's now. Each event is sent as written (end_dt, list of {"key"}).
+    /// server's now. Each event is sent as written (end_dt, list of {"key"}); one with end_time
+    /// instead of end_dt ends at that time of the current server day.
     /// </summary>
     static string OfferList(string file)
     {
@@ -243,6 +244,10 @@ public static class GameServer
         {
             foreach (JSONNode ev in data.Children)
             {
+                // "end_time": "HH:mm:ss" makes a daily offer that ends at that time of the server's day.
+                string endTime = ev["end_time"];
+                if (!string.IsNullOrEmpty(endTime))
+                    ev["end_dt"] = now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + " " + endTime;
                 if (IsOpen(ev, now))
                     list.Add(ev);
             }

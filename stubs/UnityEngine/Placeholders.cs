@@ -39,8 +39,32 @@ namespace UnityEngine
             child.m_Transform.m_Parent = parent.m_Transform;
             parent.m_Transform.m_Children.Add(child.m_Transform);
             child.m_IsAsset = false;
+            string script = ChildScript(PathOf(child));
+            if (script != null)
+            {
+                Type t = ResolveType(script);
+                Component c = t == null ? null : child.AddComponentInternal(t, false);
+                if ((object)c != null) WireFields(c, child);
+            }
             child.UpdateActiveState();
             return child;
+        }
+
+        /// <summary>"root/child/.../name", clones named as their prefab.</summary>
+        static string PathOf(GameObject go)
+        {
+            string path = go.name;
+            for (Transform t = go.m_Transform.m_Parent; (object)t != null; t = t.m_Parent)
+                path = t.m_GameObject.name + "/" + path;
+            return path.Replace("(Clone)", "");
+        }
+
+        /// <summary>The script SceneAssets.Children names for a path that ends with one of its keys.</summary>
+        static string ChildScript(string path)
+        {
+            foreach (KeyValuePair<string, string> entry in SceneAssets.Children)
+                if (path == entry.Key || path.EndsWith("/" + entry.Key)) return entry.Value;
+            return null;
         }
 
         /// <summary>Finds a script type by its name (full or short) among the loaded assemblies.</summary>

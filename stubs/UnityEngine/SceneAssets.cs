@@ -1,6 +1,6 @@
 // Stand-in only: the map that replaces the scenes and prefabs that are not written (see
-// Placeholders.cs). One line per scene or prefab that carries a script, and nothing else.
-// Scripts are named by type name and resolved by reflection when the scene or prefab is loaded.
+// Placeholders.cs). One line per scene, prefab or scene object that carries a script, and nothing
+// else. Scripts are named by type name and resolved by reflection when the object is made.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -21,6 +21,14 @@ namespace UnityEngine
 
         /// <summary>Resources path of a prefab -> script on the prefab's root object.</summary>
         public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
+        {
+        };
+
+        /// <summary>
+        /// Path of an object inside a scene or prefab ("LogoScene/OutgameCamera/Panel/TopPanel") -> the
+        /// script it carries. An object made blank under a placeholder gets it when its path ends with the key.
+        /// </summary>
+        public static readonly Dictionary<string, string> Children = new Dictionary<string, string>
         {
         };
 

@@ -1,4 +1,4 @@
-// Stand-in for the VelmeFen plugin's VelmeFen.Singleton<T>: a MonoBehaviour singleton; Instance
+// Stand-in for a plugin's VelmeFen.Singleton<T>: a MonoBehaviour singleton; Instance
 // returns the live component, creating a GameObject named after T (kept across scenes) on first use.
 using UnityEngine;
 
