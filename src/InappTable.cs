@@ -2,7 +2,7 @@ using M_Defines;
 
 /// <summary>
 /// An in-app product: Productkey is the store id, Items the ItemTable keys it grants
-/// ('|'-separated). Price is in won; othervalue, when set, is the price before a sale.
+/// ('|'-separated). Price is in won; othervalue, when set, is the sale price paid instead of Price.
 /// limitcount above 0 makes it a once-only product.
 /// </summary>
 public class InappTable : MTable
@@ -45,20 +45,20 @@ public class InappTable : MTable
 
     public bool isSale()
     {
-        int before;
-        return int.TryParse(othervalue, out before) && before > Price;
+        int sale;
+        return int.TryParse(othervalue, out sale) && sale < Price;
     }
 
     /// <summary>
-    /// Percent off the price before the sale, e.g. 11000 down to 3300 gives 70.
+    /// Percent off Price, e.g. 11000 down to 3300 gives 70.
     /// </summary>
     public int getSaleper()
     {
-        int before;
-        if (!int.TryParse(othervalue, out before) || before <= 0)
+        int sale;
+        if (!int.TryParse(othervalue, out sale) || Price <= 0)
         {
             return 0;
         }
-        return (int)System.Math.Round((1.0 - (double)Price / before) * 100.0);
+        return (int)System.Math.Round((1.0 - (double)sale / Price) * 100.0);
     }
 }

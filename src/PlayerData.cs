@@ -2,7 +2,6 @@ using M_Defines;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using UnityEngine;
 
 /// <summary>
 /// Everything one player owns and has done: currencies, story progress, affection, items,

@@ -9,6 +9,8 @@
 // fields of such types (GameObject, Transform, components, arrays and lists of them) get blank
 // children named after the field (array/list items "<field>_<i>", count from SceneAssets.ArrayCounts
 // "<Script>.<field>", default 1).
+// Objects SceneAssets.Saved lists under a root are made with it (saved active or inactive), with
+// the inspector values SceneAssets.Values gives their scripts.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -122,12 +124,45 @@ namespace UnityEngine
                     if ((object)c != null) WireFields(c, root);
                 }
             }
+            MakeSaved(root);
             if (!asset)
             {
                 root.m_IsAsset = false;
                 root.UpdateActiveState();
             }
             return root;
+        }
+
+        /// <summary>
+        /// Makes the objects SceneAssets.Saved lists under this root ("root/a/b" -> saved active or
+        /// not), so that a global GameObject.Find or GetComponentsInChildren sees them as the scene
+        /// or prefab would, and gives their scripts the inspector values SceneAssets.Values names.
+        /// </summary>
+        static void MakeSaved(GameObject root)
+        {
+            foreach (KeyValuePair<string, bool> entry in SceneAssets.Saved)
+            {
+                if (!entry.Key.StartsWith(root.name + "/", StringComparison.Ordinal)) continue;
+                GameObject go = root;
+                foreach (string part in entry.Key.Substring(root.name.Length + 1).Split('/'))
+                {
+                    Transform found = null;
+                    foreach (Transform c in go.m_Transform.m_Children)
+                        if (c.m_GameObject.name == part) { found = c; break; }
+                    go = (object)found != null ? found.m_GameObject : MakeChild(go, part);
+                }
+                go.m_ActiveSelf = entry.Value;
+                foreach (KeyValuePair<string, string> value in SceneAssets.Values)
+                {
+                    int dot = value.Key.LastIndexOf('.');
+                    if (dot < 0 || value.Key.Substring(0, dot) != entry.Key) continue;
+                    foreach (Component c in go.m_Components)
+                    {
+                        FieldInfo f = c.GetType().GetField(value.Key.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                        if (f != null) f.SetValue(c, Convert.ChangeType(value.Value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+                    }
+                }
+            }
         }
 
         internal static void WireFields(Component script, GameObject holder)
