@@ -206,6 +206,7 @@ public class LoginPopup : BCLayer
                             // time is read as DateTime ticks.
                             dt = new System.DateTime(time);
                             dateTime = desc;
+                            tempdata = data;
 
                             SetStep(M_Defines.M_LOGINSTEP.START_LOAD);
                             Init();

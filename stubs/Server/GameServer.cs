@@ -134,6 +134,9 @@ public static class GameServer
         string dir = Path.Combine(AppContext.BaseDirectory, besideBuild);
         if (Directory.Exists(dir))
             return dir;
+        // Copied beside the build under its repo path.
+        if (Directory.Exists(Path.Combine(AppContext.BaseDirectory, inRepo)))
+            return Path.Combine(AppContext.BaseDirectory, inRepo);
         // Not copied beside the build: look for the repo folder above it.
         DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
         while (d != null)

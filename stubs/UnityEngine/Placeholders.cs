@@ -8,9 +8,13 @@
 // When the map (SceneAssets.cs) gives a placeholder a script, its unset public and [SerializeField]
 // fields of such types (GameObject, Transform, components, arrays and lists of them) get blank
 // children named after the field (array/list items "<field>_<i>", count from SceneAssets.ArrayCounts
-// "<Script>.<field>", default 1).
+// "<Script>.<field>", default 1). A placeholder whose path ends with a key of SceneAssets.HeldChildren is
+// made holding those blank children (for code that counts or walks children before finding them).
 // Objects SceneAssets.Saved lists under a root are made with it (saved active or inactive), with
-// the inspector values SceneAssets.Values gives their scripts.
+// the inspector values SceneAssets.Values gives their scripts (and the root's: "root.field"; "path.Type.field"
+// for a saved engine/NGUI component; an asset field names the asset, an enum field its member).
+// SceneAssets.Layers gives the layer a scene object or prefab is saved on (its blank children take
+// their parent's).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -38,9 +42,14 @@ namespace UnityEngine
             GameObject child = new GameObject(n, true);
             child.m_Placeholder = true;
             child.layer = parent.layer;
+            int savedLayer;
+            if (SceneAssets.Layers.TryGetValue(PathOf(child), out savedLayer)) child.layer = savedLayer;
             child.m_Transform.m_Parent = parent.m_Transform;
             parent.m_Transform.m_Children.Add(child.m_Transform);
             child.m_IsAsset = false;
+            string[] held;
+            if (SceneAssets.HeldChildren.TryGetValue(ChildKey(PathOf(child), SceneAssets.HeldChildren.Keys), out held))
+                foreach (string h in held) MakeChild(child, h);
             string script = ChildScript(PathOf(child));
             if (script != null)
             {
@@ -59,6 +68,14 @@ namespace UnityEngine
             for (Transform t = go.m_Transform.m_Parent; (object)t != null; t = t.m_Parent)
                 path = t.m_GameObject.name + "/" + path;
             return path.Replace("(Clone)", "");
+        }
+
+        /// <summary>The key among keys that path is or ends with ("" when none).</summary>
+        static string ChildKey(string path, IEnumerable<string> keys)
+        {
+            foreach (string key in keys)
+                if (path == key || path.EndsWith("/" + key)) return key;
+            return string.Empty;
         }
 
         /// <summary>The script SceneAssets.Children names for a path that ends with one of its keys.</summary>
@@ -124,6 +141,7 @@ namespace UnityEngine
                     if ((object)c != null) WireFields(c, root);
                 }
             }
+            SetValues(root, root.name);
             MakeSaved(root);
             if (!asset)
             {
@@ -152,15 +170,38 @@ namespace UnityEngine
                     go = (object)found != null ? found.m_GameObject : MakeChild(go, part);
                 }
                 go.m_ActiveSelf = entry.Value;
-                foreach (KeyValuePair<string, string> value in SceneAssets.Values)
+                SetValues(go, entry.Key);
+            }
+        }
+
+        /// <summary>
+        /// Gives the scripts of the object saved at path the inspector values SceneAssets.Values names
+        /// ("path.field", or "path.Type.field" for a saved engine/NGUI component; an asset field names
+        /// the asset, an enum field its member).
+        /// </summary>
+        static void SetValues(GameObject go, string path)
+        {
+            foreach (KeyValuePair<string, string> value in SceneAssets.Values)
+            {
+                int dot = value.Key.LastIndexOf('.');
+                if (dot < 0) continue;
+                string target = value.Key.Substring(0, dot);
+                if (target != path)
                 {
-                    int dot = value.Key.LastIndexOf('.');
-                    if (dot < 0 || value.Key.Substring(0, dot) != entry.Key) continue;
-                    foreach (Component c in go.m_Components)
-                    {
-                        FieldInfo f = c.GetType().GetField(value.Key.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-                        if (f != null) f.SetValue(c, Convert.ChangeType(value.Value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
-                    }
+                    int typeDot = target.LastIndexOf('.');
+                    if (typeDot < 0 || target.Substring(0, typeDot) != path) continue;
+                    Type t = ResolveType(target.Substring(typeDot + 1));
+                    if (t == null || !IsPlaceholderType(t)) continue;
+                    go.GetComponent(t);
+                }
+                foreach (Component c in go.m_Components)
+                {
+                    FieldInfo f = c.GetType().GetField(value.Key.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                    if (f == null) continue;
+                    object v = typeof(Object).IsAssignableFrom(f.FieldType) ? Resources.Load(value.Value, f.FieldType)
+                        : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value.Value)
+                        : Convert.ChangeType(value.Value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture);
+                    f.SetValue(c, v);
                 }
             }
         }

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's device classes: Screen (a 720x1280 portrait phone), SleepTimeout,
 // QualitySettings, Handheld (Vibrate logs), TouchScreenKeyboard (keeps the text the code or a test
-// sets; done when closed) and Caching (bundle cache bookkeeping, see AssetBundle.cs).
+// sets, through Current; done when closed) and Caching (bundle cache bookkeeping, see AssetBundle.cs).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -64,6 +64,9 @@ namespace UnityEngine
         public static bool visible { get { return (object)s_Current != null && s_Current.active; } }
 
         public static TouchScreenKeyboard Open(string text) { return s_Current = new TouchScreenKeyboard(text); }
+
+        /// <summary>Stand-in only: the keyboard opened last, for a test or the host to type into and close.</summary>
+        public static TouchScreenKeyboard Current { get { return s_Current; } }
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType)
         {

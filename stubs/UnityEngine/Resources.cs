@@ -77,6 +77,8 @@ namespace UnityEngine
                 string script;
                 if (!SceneAssets.Prefabs.TryGetValue(path, out script)) SceneAssets.Prefabs.TryGetValue(n, out script);
                 GameObject prefab = Placeholders.MakeRoot(n, script, true, null);
+                foreach (KeyValuePair<string, int> layer in SceneAssets.Layers)
+                    if (path.StartsWith(layer.Key, StringComparison.Ordinal)) prefab.layer = layer.Value;
                 if (type == typeof(GameObject) || type == typeof(Object)) return prefab;
                 return prefab.GetComponent(type);
             }

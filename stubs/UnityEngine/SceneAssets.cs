@@ -23,6 +23,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, string> Prefabs = new Dictionary<string, string>
         {
             { "Prefabs/Popup/LoginPopup", "LoginPopup" },
+            { "Prefabs/Popup/SetNamePopup", "SetNamePopupScript" },
+            { "Prefabs/Gallery/ImageTable", "GalleryTableScript" },
             { "Prefabs/Popup/SetupPopup", "SetupPopupScript" },
             { "Prefabs/Popup/ShopPopup", "ShopPopupScript" },
             { "Prefabs/Popup/CodiPopup", "CodiPopup" },
@@ -55,6 +57,7 @@ namespace UnityEngine
             { "Prefabs/Popup/TurningPointPopup", "TurningPointPopup" },
             { "Prefabs/Popup/CharacterSelectPopup", "CharacterSelectPopupScript" },
             { "Prefabs/Popup/NextTalkPopup", "NextTalkPopup" },
+            { "Prefabs/Popup/TutorialPopup", "TutorialPopup" },
             { "Prefabs/Talk/BasicTalk", "BasicTalkScript" },
             { "Prefabs/Talk/SpecialTalk", "SpecialTalkScript" },
             { "Prefabs/Talk/SpecialHistory", "SpecialHistoryScript" },
@@ -71,6 +74,12 @@ namespace UnityEngine
             { "Prefabs/Popup/SpecialPopup", "SpecialPopup" },
             { "Prefabs/Popup/SpecialShopPopup", "SpecialShopPopup" },
             { "Prefabs/ToastItem", "ToastItemScript" },
+            { "Prefabs/Popup/OtherItemSelectPopup", "OtherShopItemBuyPopupScript" },
+            { "Prefabs/Character/Girl", "GirlCharacter" },
+            { "Prefabs/Character/Boy_1", "BoyCharacter" },
+            { "Prefabs/Character/Boy_2", "BoyCharacter" },
+            { "Prefabs/Character/Boy_3", "BoyCharacter" },
+            { "Prefabs/Character/Boy_4", "BoyCharacter" },
         };
 
         /// <summary>
@@ -89,14 +98,27 @@ namespace UnityEngine
             { "ParticleCamera/Panel/ToastPanel", "ToastPanel" },
             { "OutgameCamera/Panel/TopPanel", "TopPanel" },
             { "IngameCamera/Panel/Box_Talk", "BoxTalkScript" },
+            { "CallContainer/CharPanel/Boy_1", "BoyCharacter" },
+            { "CallContainer/CharPanel/Boy_2", "BoyCharacter" },
+            { "CallContainer/CharPanel/Boy_3", "BoyCharacter" },
+            { "CallContainer/CharPanel/Boy_4", "BoyCharacter" },
+            { "CallContainer/Playertalk/g1", "GirlCharacter" },
+            { "ParticleCamera/Panel/SelectEffect", "SelectBoxEffect" },
+            { "OneThoundPackPopup/arrGobj_0", "BoyCharacter" },
+            { "OneThoundPackPopup/arrGobj_1", "BoyCharacter" },
+            { "StoryScene/Camera/Panel/GalleryStoryPopup", "GalleryStoryPopup" },
             { "IngameCamera/Panel/PhoneHold", "PhoneHoldEffect" },
             { "IngameCamera/Panel/PhoneUnHold", "PhoneHoldEffect" },
             { "PopupCamera/Panel/UpdateShopPopup", "UpdateShopPopup" },
             { "PopupCamera/Panel/ShareGroupPopup", "ShareGroupPopup" },
             { "PopupCamera/Panel/ChargeGroupPopup", "FreeChargePopup" },
             { "ParticleCamera/Panel/Loading", "LoadingLayer" },
+            { "PopupCamera/Panel/CheatManager", "CheatManager" },
             { "PopupCamera/Panel/PushPopup", "PushScript" },
             { "CharacterPanel/Container/Character/Panel/g1", "GirlCharacter" },
+            { "DragPanel/Grid/Icon_Event", "TimeEventIconScript" },
+            { "DragPanel/Grid/TestEvent/Icon_Event1", "TimeEventIconScript" },
+            { "DragPanel/Grid/TestEvent/Icon_Event2", "TimeEventIconScript" },
             { "AppUI/TalkList", "TalkList" },
             { "AppUI/SNS", "SNS" },
             { "AppUI/TodoList", "TodoList" },
@@ -110,6 +132,20 @@ namespace UnityEngine
             { "TodoList/Bg/Scroll View/Grid/Item_02", "TodoItem" },
             { "TodoList/Bg/Scroll View/Grid/Item_03", "TodoItem" },
             { "TodoList/Bg/Scroll View/Grid/Item_04", "TodoItem" },
+            { "PremiumContainer/Set_02", "ShopPremiumItemScript" },
+            { "GirlContainer/Top_01_0", "ShopSingleItemScript" },
+            { "GirlContainer/Set_01", "ShopSetItemScript" },
+            { "Other Scroll View/Grid/Story_01_1", "ShopOtherItemScript" },
+            { "CodiPopup/sShotCamera", "screenShot" },
+        };
+
+        /// <summary>
+        /// Path of an object inside a scene or prefab (matched like Children) -> the names of the blank
+        /// children it holds from the start, for code that counts or walks children before it finds them.
+        /// </summary>
+        public static readonly Dictionary<string, string[]> HeldChildren = new Dictionary<string, string[]>
+        {
+            { "SoundContainer/Sprite_box/Bell/Table", new[] { "BellItem_0", "BellItem_1", "BellItem_2", "BellItem_3", "BellItem_4", "BellItem_5", "BellItem_6" } },
         };
 
         /// <summary>"Script.field" -> number of blank items for an array/list field the code does not size.</summary>
@@ -117,6 +153,9 @@ namespace UnityEngine
         {
             { "LoginPopup.arrbtnSocial", 2 },
             { "LoginPopup.arrbtnStart", 2 },
+            { "ShareGroupPopup.goItems", 4 },
+            { "FreeChargePopup.goItems", 4 },
+            { "OneThoundPackPopup.arrGobj", 2 },
         };
 
         /// <summary>
@@ -128,6 +167,8 @@ namespace UnityEngine
         {
             { "LogoScene/OutgameCamera/Panel/TopPanel", false },
             { "LogoScene/PopupCamera/Panel/PushPopup", false },
+            { "Story_Call/CallContainer/SelectTalk", false },
+            { "Story_Direct/Bg", true },
             { "WaitRoomScene/Camera/DragPanel/Grid/Icon_00", true },
             { "WaitRoomScene/Camera/DragPanel/Grid/Icon_01", true },
             { "WaitRoomScene/Camera/DragPanel/Grid/Icon_02", true },
@@ -158,16 +199,59 @@ namespace UnityEngine
             { "WaitRoomScene/AppUI/TodoList/Bg/Scroll View/Grid/Item_03", true },
             { "WaitRoomScene/AppUI/TodoList/Bg/Scroll View/Grid/Item_04", true },
             { "SNSItem/Sprite_heart/Sprite", false },
+            { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/PremiumContainer/Set_02", true },
+            { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/GirlContainer/Top_01_0", true },
+            { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/GirlContainer/Set_01", true },
+            { "WaitRoomScene/AppUI/Shop/Bg/Other Scroll View/Grid/Story_01_1", true },
+            { "DailyCheckPopup/Grid/CheckItem_00", true },
+            { "DailyCheckPopup/Grid/CheckItem_01", true },
+            { "DailyCheckPopup/Grid/CheckItem_02", true },
+            { "DailyCheckPopup/Grid/CheckItem_03", true },
+            { "DailyCheckPopup/Grid/CheckItem_04", true },
+            { "DailyCheckPopup/Grid/CheckItem_05", true },
+            { "DailyCheckPopup/Grid/CheckItem_06", true },
+            { "DailyCheckPopup/Grid/CheckItem_07", true },
+            { "LogoScene/PopupCamera/Panel/DefaultPopup", false },
+            { "LogoScene/PopupCamera/Panel/DefaultTwoPopup", false },
+            { "LogoScene/PopupCamera/Panel/DefaultCostPopup", false },
+            { "LogoScene/PopupCamera/Panel/DefaultIconPopup", false },
+            { "LogoScene/PopupCamera/Panel/DefaultIconTwoPopup", false },
+            { "LogoScene/PopupCamera/Panel/DefaultIconCostPopup", false },
+            { "LogoScene/PopupCamera/Panel/ToastPopup", false },
+            { "LogoScene/PopupCamera/Panel/UpdateShopPopup", false },
+            { "LogoScene/PopupCamera/Panel/ShareGroupPopup", false },
+            { "LogoScene/PopupCamera/Panel/ChargeGroupPopup", false },
         };
 
-        /// <summary>"Saved path.field" -> the inspector value of that field on the object's script.</summary>
+        /// <summary>
+        /// Layer an object is saved on: a scene object by its path from the root ("LogoScene/PopupCamera"),
+        /// a prefab by the start of its Resources path ("Prefabs/Popup/"). Blank children take their parent's.
+        /// </summary>
+        public static readonly Dictionary<string, int> Layers = new Dictionary<string, int>
+        {
+            { "LogoScene/PopupCamera", 10 },
+            { "Prefabs/Popup/", 10 },
+        };
+
+        /// <summary>
+        /// "Saved path.field" (or a prefab root's "root.field") -> the inspector value of that field on the
+        /// object's script; "Saved path.Type.field" for a saved engine/NGUI component.
+        /// </summary>
         public static readonly Dictionary<string, string> Values = new Dictionary<string, string>
         {
+            { "Story_Direct/Bg.UI2DSprite.mSprite", "4_bg_insta" },
+            { "Cover_SpecialDate.type", "SPECIAL" },
+            { "Cover_Memory.type", "MEMORY" },
+            { "Cover_Ending.type", "ENDING" },
             { "WaitRoomScene/AppUI/TodoList/Bg/Scroll View/Grid/Item_00.InstpectorKey", "daily_1" },
             { "WaitRoomScene/AppUI/TodoList/Bg/Scroll View/Grid/Item_01.InstpectorKey", "daily_3" },
             { "WaitRoomScene/AppUI/TodoList/Bg/Scroll View/Grid/Item_02.InstpectorKey", "daily_4" },
             { "WaitRoomScene/AppUI/TodoList/Bg/Scroll View/Grid/Item_03.InstpectorKey", "todo_talk_1" },
             { "WaitRoomScene/AppUI/TodoList/Bg/Scroll View/Grid/Item_04.InstpectorKey", "todo_diary_1" },
+            { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/PremiumContainer/Set_02._key", "Set_02" },
+            { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/GirlContainer/Top_01_0._key", "Top_01_0" },
+            { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/GirlContainer/Set_01._key", "Set_01" },
+            { "WaitRoomScene/AppUI/Shop/Bg/Other Scroll View/Grid/Story_01_1._key", "Story_01_1" },
         };
     }
 }

@@ -1,0 +1,222 @@
+using System;
+using System.Text;
+using M_Defines;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The apps the wait room opens, each through its icon, its rows and its buttons.</summary>
+    public class AppTests : GameTest
+    {
+        static DataManager DM { get { return DataManager.Instance; } }
+        static PlayerData P { get { return DataManager.Instance.player; } }
+
+        // Reaches the wait room with a named player who has finished the prologue, then opens the
+        // given story keys as the stories before them would.
+        void EnterWaitRoom(params string[] openKeys)
+        {
+            StartGame("김", "하나");
+            CloseEntryPopups();
+            foreach (string key in openKeys)
+                DM.SetOpenStoryKey(key);
+            CloseEntryPopups();
+        }
+
+        // Closes the popups and banners that queue in front of the wait room, as the back key does.
+        static void CloseEntryPopups()
+        {
+            BCScene scene = Get(Common.SCENE_WAITROOM).GetComponent<BCScene>();
+            for (int i = 0; i < 20 && scene.isWaitLayer(); i++)
+            {
+                Wait(1);
+                if (scene.isWaitLayer())
+                    scene.BackPressed();
+            }
+            Wait(1);
+        }
+
+        static GameObject Get(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            Assert.True(go != null, "no active object " + path);
+            return go;
+        }
+
+        // Taps a wait-room icon and lets the app open.
+        static GameObject OpenApp(string click, string app)
+        {
+            Get("WaitRoomScene").SendMessage(click);
+            Engine.Run(2);
+            return Get("AppUI/" + app);
+        }
+
+        static string Text(string path)
+        {
+            return Get(path).GetComponent<UILabel>().text;
+        }
+
+        static void Accept(string popup)
+        {
+            Get("PopupCamera/Panel/" + popup).GetComponent<DefaultPopupScript>().DoOnClick();
+            Engine.Run(1);
+        }
+
+        [Fact]
+        public void TalkListShowsOpenTalksAndARowOpensItsStory()
+        {
+            EnterWaitRoom();
+            OpenApp("DoOnClickTalk", "TalkList");
+
+            Assert.Equal("현수", Text("TalkScroll/Table/hs/Label_name"));
+            Assert.Equal("야 김하나, 학교 첫날 어땠어?", Text("TalkScroll/Table/hs/Label_message"));
+
+            Get("TalkScroll/Table/hs").SendMessage("DoOnClick");
+            Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType<StoryTalkScript>() != null, 10));
+        }
+
+        [Fact]
+        public void AnExpiredSpecialTalkIsBoughtBackForGold()
+        {
+            EnterWaitRoom("specialtalk_jh_1");
+            P.listSpecialTalk.Remove("specialtalk_jh_1");
+            P.listTimeEndSpecialTalk.Add("specialtalk_jh_1");
+            P.listEndSpecialTalk.Add("specialtalk_jh_1");
+            P.Gold = 6000;
+
+            OpenApp("DoOnClickTalk", "TalkList");
+            Get("AppUI/TalkList").GetComponent<TalkList>().DoOnClickTap(Get("TapContainer/Btn_history"));
+            Engine.Run(1);
+            Assert.Equal("5,000", Text("HistoryScroll/Table/st_jh_1/Sprite_cost/Label"));
+
+            Get("HistoryScroll/Table/st_jh_1").SendMessage("DoOnClick");
+            Engine.Run(1);
+            Accept("DefaultIconCostPopup");
+            Assert.Equal(1000, P.Gold);
+            Assert.DoesNotContain("specialtalk_jh_1", P.listTimeEndSpecialTalk);
+            Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType<StoryTalkScript>() != null, 10));
+        }
+
+        [Fact]
+        public void SnsShowsOpenPostsKeepsALikeAndAddsAComment()
+        {
+            EnterWaitRoom("E_01_C_instadirect_ti");
+            OpenApp("DoOnClickSNS", "SNS");
+
+            GameObject post = Get("NewspeedScroll/Panel/Table/SNSItem(Clone)");
+            Assert.Equal("태오", Text("SNSItem(Clone)/Label_name"));
+            Assert.Equal(2, post.transform.Find("Table").childCount);
+
+            post.SendMessage("DoOnClickLike");
+            Assert.Equal("7_btn_icon1_c", post.transform.Find("Sprite_heart").GetComponent<UISprite>().spriteName);
+            Assert.Contains("insta1", P.listLikeSNS);
+
+            post.SendMessage("DoOnClickAddRecommand");
+            Wait(0.1f);
+            TouchScreenKeyboard.Current.text = "멋지다";
+            TouchScreenKeyboard.Current.active = false;
+            Wait(0.1f);
+            Assert.Equal(3, post.transform.Find("Table").childCount);
+            Assert.Contains(P.listRecommandSNS, r => r.StartsWith("insta1+guest_user+멋지다+"));
+
+            // Both are kept: opened again (left from the direct tab, so no story plays), the feed
+            // shows the post liked, with the comment.
+            GameObject sns = Get("AppUI/SNS");
+            sns.SendMessage("DoOnClickTap", Get("TapContainer/Btn_direct"));
+            Wait(1);
+            Assert.Equal("태오", Text("DirectScroll/Table/dm_ti/Label_name"));
+            sns.SendMessage("DoOnClickBack");
+            Wait(2);
+            Assert.False(sns.activeSelf);
+            OpenApp("DoOnClickSNS", "SNS");
+            post = Get("NewspeedScroll/Panel/Table/SNSItem(Clone)");
+            Assert.Equal("7_btn_icon1_c", post.transform.Find("Sprite_heart").GetComponent<UISprite>().spriteName);
+            Assert.Equal(3, post.transform.Find("Table").childCount);
+        }
+
+        [Fact]
+        public void LeavingSnsPlaysItsPendingStory()
+        {
+            EnterWaitRoom("E_01_C_instadirect_ti");
+            OpenApp("DoOnClickSNS", "SNS").SendMessage("DoOnClickBack");
+            Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType<StoryDirectScript>() != null, 40));
+        }
+
+        [Fact]
+        public void AlarmListsOpenAlarmsAndClosingEndsTheirStories()
+        {
+            EnterWaitRoom("E_01_C_instadirect_ti");
+            GameObject app = OpenApp("DoOnClickAlram", "Alram");
+            Assert.Equal("내일 1교시 체육. 체육복 챙기기!", Text("Alram/Bg/Scroll View/Table/AlramItem(Clone)/Label"));
+
+            app.SendMessage("DoOnClickBack");
+            Wait(1);
+            Assert.Contains("E_01_C_instadirect_ti", P.listStorykeys);
+            Assert.False(app.activeSelf);
+        }
+
+        [Fact]
+        public void ATodoRewardIsPaidOnce()
+        {
+            EnterWaitRoom();
+            DM.AddTodolistPoint(M_TODOLISTSUBTYPE.WatchVideo);
+            int gold = P.Gold;
+            OpenApp("DoOnClickToDoList", "TodoList");
+
+            GameObject row = Get("TodoList/Bg/Scroll View/Grid/Item_00");
+            Assert.Equal("영상 1번 보기", Text("Item_00/Label_desc"));
+            row.SendMessage("DoOnClickGet");
+            row.SendMessage("DoOnClickGet");
+            Wait(0.5f);
+
+            Assert.Equal(gold + 50, P.Gold);
+            Assert.True(P.DailyMissionCheck.ContainsKey("daily_1"));
+            // A daily mission done counts toward the all-daily-missions row.
+            Assert.Equal(1, P.DailyMissionValue["daily_4"]);
+            Assert.Equal("10_btn_a_clear", Get("Item_00/Btn_get/Btn_Sprite").GetComponent<UISprite>().spriteName);
+        }
+
+        [Fact]
+        public void DiaryMemoryOpensItsStoryAndADateNeedsItsSet()
+        {
+            EnterWaitRoom("E_01_C_none_hy");
+            OpenApp("DoOnClickDiary", "Diary");
+            Assert.Equal("도서관", Text("Scroll View_left/Table/DiaryItem(Clone)/Label_title"));
+            GameObject date = Get("Scroll View_right/Table/DateDiaryItem(Clone)");
+            Assert.Equal("현수와 데이트", Text("DateDiaryItem(Clone)/Label_title"));
+
+            // No piece of the set owned: the set's buy popup, no story.
+            date.SendMessage("DoOnClick");
+            Wait(1);
+            Assert.Equal("프리미엄 세트", Text(Common.GOBJ_SETITEMBUY_POPUP + "/Desc/Label"));
+            Assert.Equal(0, DM.StoryAddPoint);
+            Get(Common.GOBJ_SETITEMBUY_POPUP).SendMessage("DoOnClickClose");
+            Wait(1);
+
+            // One piece owned but the set not worn: every piece is given and worn, and the popup's
+            // button then starts the date with its bonus point.
+            DM.UpDataItemData("Prem_01_Top");
+            date.SendMessage("DoOnClick");
+            Wait(1);
+            Assert.Contains("Prem_01_Hair", P.listItemkeys);
+            Assert.True(DM.GetCharacterInfo("0").isEquipItem("Prem_01_Top"));
+            Assert.True(DM.GetCharacterInfo("0").isEquipItem("Prem_01_Hair"));
+            Accept("DefaultPopup");
+            Assert.Equal(Common.DEFAULT_STORY_DATE_POINT, DM.StoryAddPoint);
+        }
+
+                static string Dump(Transform t, int depth = 0, StringBuilder sb = null)
+        {
+            sb = sb ?? new StringBuilder();
+            if (!t.gameObject.activeInHierarchy) return sb.ToString();
+            sb.Append(' ', depth * 2).Append(t.name);
+            UILabel label;
+            if (t.gameObject.TryGetComponent(out label) && !string.IsNullOrEmpty(label.text))
+                sb.Append("  \"").Append(label.text).Append('"');
+            sb.AppendLine();
+            for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), depth + 1, sb);
+            return sb.ToString();
+        }
+    }
+}

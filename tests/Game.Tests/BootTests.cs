@@ -1,0 +1,77 @@
+using System;
+using M_Defines;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class BootTests : GameTest
+    {
+        static DataManager DM { get { return MonoSingleton<DataManager>.Instance; } }
+
+        // The start-up chain of a new player: Logo (managers), Permission, Intro (bundle check,
+        // guest login), Main, Download, the name popup, the wait room; the save holds the name,
+        // and a second start goes from Main straight to the wait room.
+        [Fact]
+        public void NewPlayerReachesWaitRoomAndSecondStartSkipsDownload()
+        {
+            StartGame("Kim", "Minji");
+
+            Assert.Equal(Common.SCENE_WAITROOM, CurrentScene);
+            Assert.Equal("KimMinji", DM.player.FullName.Replace(" ", ""));
+            GameObject top = MonoSingleton<AppManager>.Instance.GetGameItem(Common.GOBJ_TOPPANEL);
+            Assert.True(top.activeInHierarchy);
+            Assert.Equal(DM.player.Gold.ToString("n0"), top.transform.Find("Container/Btn_Gold/Label").GetComponent<UILabel>().text);
+            Assert.Equal(DM.player.Battery + "%", top.transform.Find("Container/Btn_Battery/Label").GetComponent<UILabel>().text);
+            Assert.True(Day7AdPlugin.AndroidInterface.checkPermission());
+            Assert.Empty(Errors);
+
+            Restart();
+            DM.Initalize();
+            Assert.True(DM.LocalLoadData());
+            Assert.Equal("KimMinji", DM.player.FullName.Replace(" ", ""));
+
+            Restart();
+            bool sawDownload = false, sawPermission = false;
+            StartToMain();
+            Send(Common.SCENE_MAIN, "DoOnClickStart");
+            Assert.True(WaitFor(() =>
+            {
+                sawDownload |= Find(Common.SCENE_DOWNLOAD) != null;
+                sawPermission |= Find(Common.SCENE_PERMISSION) != null;
+                return InScene(Common.SCENE_WAITROOM);
+            }));
+            Assert.False(sawDownload);
+            Assert.False(sawPermission);
+            Assert.Equal("KimMinji", DM.player.FullName.Replace(" ", ""));
+            Assert.Empty(Errors);
+        }
+
+        // The name popup refuses a missing surname or given name (toast, popup stays, nothing
+        // saved); with both, a new player's prologue starts.
+        [Fact]
+        public void NamePopupRefusesEmptyNameThenStartsPrologue()
+        {
+            StartToMain();
+            Send(Common.SCENE_MAIN, "DoOnClickStart");
+            Assert.True(WaitFor(() => InScene(Common.SCENE_DOWNLOAD)));
+            DownloadToNamePopup();
+
+            Type(Common.GOBJ_SETNAME_POPUP + "/Input_last/Label", "Kim");
+            Type(Common.GOBJ_SETNAME_POPUP + "/Input_name/Label", "");
+            Send(Common.GOBJ_SETNAME_POPUP, "DoOnClickAccept");
+            Wait(1);
+            Assert.NotNull(Find(Common.GOBJ_SETNAME_POPUP));
+            Assert.Equal("성, 이름을 모두 입력해주세요!", Find(Common.GOBJ_TOAST_TEXT_POPUP + "/Object/Desc").GetComponent<UILabel>().text);
+            Assert.True(string.IsNullOrEmpty(DM.player.FullName));
+            Assert.False(MonoSingleton<AppManager>.Instance.isStoryState);
+
+            EnterName("Kim", "Minji", skipPrologue: false);
+            Assert.True(WaitFor(() => MonoSingleton<AppManager>.Instance.isStoryState));
+            Assert.Null(Find(Common.GOBJ_SETNAME_POPUP));
+            Assert.Equal("Prologue", DM.curStoryKey);
+            Assert.Empty(Errors);
+        }
+    }
+}
