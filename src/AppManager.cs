@@ -2006,7 +2006,7 @@ public class AppManager : MonoSingleton<AppManager>
         }
         else
         {
-
+            MonoSingleton<DataManager>.Instance.player.LoginType = MonoSingleton<DataManager>.Instance.LoginType;
             _waitroom.transform.parent.GetComponent<WaitRoom>().CheckGuestLogin();
         }
         MonoSingleton<DataManager>.Instance.LocalSaveData();

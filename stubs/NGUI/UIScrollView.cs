@@ -1,7 +1,8 @@
 // Stand-in for NGUI's UIScrollView: a panel whose content can be scrolled. bounds is the box
 // around the widgets under it; SetDragAmount and ResetPosition move the panel and its clip offset
 // so the view shows that part of the content (0 = top/left edge, 1 = bottom/right edge).
-// Nothing is dragged headless, so isDragging stays false. OnHighOverDrag is this game's own
+// Nothing is dragged headless, so isDragging stays false unless a test sets it (a finger on the
+// view) and clears it (lifted). OnHighOverDrag is this game's own
 // hook for a drag past the top; it is kept for the code to set.
 // movement defaults to Vertical here: the placeholder has no inspector settings and the game's
 // scroll lists run top to bottom.
@@ -26,10 +27,7 @@ public class UIScrollView : MonoBehaviour
 		get { return GetComponent<UIPanel>(); }
 	}
 
-	public bool isDragging
-	{
-		get { return false; }
-	}
+	public bool isDragging { get; set; }
 
 	public Bounds bounds
 	{

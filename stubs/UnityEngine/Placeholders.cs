@@ -12,7 +12,8 @@
 // made holding those blank children (for code that counts or walks children before finding them).
 // Objects SceneAssets.Saved lists under a root are made with it (saved active or inactive), with
 // the inspector values SceneAssets.Values gives their scripts (and the root's: "root.field"; "path.Type.field"
-// for a saved engine/NGUI component; an asset field names the asset, an enum field its member).
+// for a saved engine/NGUI component; an asset field names the asset, an enum field its member; "./a/b" names
+// the object at a/b under the saved one, for an object field wired deeper than a blank child of its own).
 // SceneAssets.Layers gives the layer a scene object or prefab is saved on (its blank children take
 // their parent's).
 using System;
@@ -198,12 +199,23 @@ namespace UnityEngine
                 {
                     FieldInfo f = c.GetType().GetField(value.Key.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
                     if (f == null) continue;
-                    object v = typeof(Object).IsAssignableFrom(f.FieldType) ? Resources.Load(value.Value, f.FieldType)
+                    object v = value.Value.StartsWith("./", StringComparison.Ordinal) ? Relative(go, value.Value.Substring(2), f.FieldType)
+                        : typeof(Object).IsAssignableFrom(f.FieldType) ? Resources.Load(value.Value, f.FieldType)
                         : f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value.Value)
                         : Convert.ChangeType(value.Value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture);
                     f.SetValue(c, v);
                 }
             }
+        }
+
+        /// <summary>An object field whose value is "./a/b": the object at a/b under the saved object (made blank), or its component.</summary>
+        static object Relative(GameObject go, string path, Type t)
+        {
+            GameObject child = go.m_Transform.Find(path).m_GameObject;
+            if (t == typeof(GameObject)) return child;
+            if (t == typeof(Transform)) return child.m_Transform;
+            Component comp = child.FindComponent(t);
+            return (object)comp != null ? comp : child.AddComponentInternal(t, true);
         }
 
         internal static void WireFields(Component script, GameObject holder)

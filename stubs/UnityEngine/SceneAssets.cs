@@ -68,6 +68,7 @@ namespace UnityEngine
             { "Prefabs/Diary/MemoryDiaryItem", "BasicDiaryScript" },
             { "Prefabs/Diary/DateDiaryItem", "DateDiaryScript" },
             { "Prefabs/Alram/AlramItem", "AlramItemScript" },
+            { "Prefabs/Tel/TelItem", "TelItemScript" },
             { "Prefabs/Popup/ImagePopup", "ImagePopup" },
             { "Prefabs/Popup/ProfilePopup", "ProfilePopup" },
             { "Prefabs/Popup/VoicePopup", "VoicePopup" },
@@ -124,6 +125,7 @@ namespace UnityEngine
             { "AppUI/TodoList", "TodoList" },
             { "AppUI/Alram", "Alarm" },
             { "AppUI/Diary", "Diary" },
+            { "AppUI/Tel", "TEL" },
             { "AppUI/Gallery", "GalleryScript" },
             { "AppUI/Shop", "ShopPopupScript" },
             { "AppUI/SpecialStory", "SpecialStory" },
@@ -137,6 +139,7 @@ namespace UnityEngine
             { "GirlContainer/Set_01", "ShopSetItemScript" },
             { "Other Scroll View/Grid/Story_01_1", "ShopOtherItemScript" },
             { "CodiPopup/sShotCamera", "screenShot" },
+            { "PackageContainer/Grid/inapp_package_1", "PackageItemScript" },
         };
 
         /// <summary>
@@ -169,6 +172,9 @@ namespace UnityEngine
             { "LogoScene/PopupCamera/Panel/PushPopup", false },
             { "Story_Call/CallContainer/SelectTalk", false },
             { "Story_Direct/Bg", true },
+            { "Story_Direct/ChatPanel/SelectBox", false },
+            { "Story_Direct/ChatPanel/SelectHintBox", false },
+            { "Story_Direct/ChatPanel/EmoticonBox", false },
             { "WaitRoomScene/Camera/DragPanel/Grid/Icon_00", true },
             { "WaitRoomScene/Camera/DragPanel/Grid/Icon_01", true },
             { "WaitRoomScene/Camera/DragPanel/Grid/Icon_02", true },
@@ -221,6 +227,7 @@ namespace UnityEngine
             { "LogoScene/PopupCamera/Panel/UpdateShopPopup", false },
             { "LogoScene/PopupCamera/Panel/ShareGroupPopup", false },
             { "LogoScene/PopupCamera/Panel/ChargeGroupPopup", false },
+            { "SpecialShopPopup/PackageContainer/Grid/inapp_package_1", true },
         };
 
         /// <summary>
@@ -252,6 +259,8 @@ namespace UnityEngine
             { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/GirlContainer/Top_01_0._key", "Top_01_0" },
             { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/GirlContainer/Set_01._key", "Set_01" },
             { "WaitRoomScene/AppUI/Shop/Bg/Other Scroll View/Grid/Story_01_1._key", "Story_01_1" },
+            { "SpecialShopPopup/PackageContainer/Grid/inapp_package_1.key", "inapp_package_1" },
+            { "SpecialShopPopup/PackageContainer/Grid/inapp_package_1.uiSalepercent", "./Sprite_sale/Label" },
         };
     }
 }

@@ -206,6 +206,200 @@ namespace Game.Tests
             Assert.Equal(Common.DEFAULT_STORY_DATE_POINT, DM.StoryAddPoint);
         }
 
+                [Fact]
+        public void AGalleryBackgroundSetAsWallpaperIsSaved()
+        {
+            EnterWaitRoom();
+            // The background picture shows once its items are owned and it is collected.
+            DM.UpDataItemData("Set_01_0");
+            DM.UpDataItemData("Set_01_Top");
+            DM.UpdateGallery("gallery_bg_1");
+            GameObject app = OpenApp("DoOnClickGallery", "Gallery");
+            app.SendMessage("DoOnClickTap", Get("TapContainer/Table/Tap_04"));
+            Wait(0.5f);
+            Assert.Equal("배경화면 (1)", Text("Tap_04/Label"));
+
+            Get("Scroll View/Table/ImageTable(Clone)/ImageItem(Clone)").SendMessage("DoOnClick");
+            Wait(1);
+            Get("PopupCamera/Panel/" + Common.GOBJ_IMAGE_POPUP).SendMessage("DoOnClickSetBg");
+            Wait(1);
+
+            Assert.Equal("bg_1", P.MainBackground);
+            Assert.True(P.isFullScreenBg);
+            Assert.NotNull(DM.LoadBackgroundFile());
+            Assert.Equal(1280, AppManager.Instance._waitroom.transform.Find("BasePanel/Bg").GetComponent<UI2DSprite>().height);
+        }
+
+        [Fact]
+        public void AGalleryPictureReplaysItsStory()
+        {
+            EnterWaitRoom();
+            DM.UpdateGallery("gallery_illust_1");
+            GameObject app = OpenApp("DoOnClickGallery", "Gallery");
+            app.SendMessage("DoOnClickTap", Get("TapContainer/Table/Tap_03"));
+            Wait(0.5f);
+            ImagePopup popup = AppManager.Instance.ShowGameItem(Common.GOBJ_IMAGE_POPUP, M_CAMERA.POPUP).GetComponent<ImagePopup>();
+            popup.Setup("gallery_illust_1");
+            Assert.Equal("농구장", Text(Common.GOBJ_IMAGE_POPUP + "/IllustContainer/Sprite/Label_desc"));
+
+            popup.DoOnClickHistory();
+            Assert.True(AppManager.Instance.isReplay);
+            Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType<StoryCallScript>() != null, 20));
+        }
+
+                [Fact]
+        public void WaitRoomButtonsToggleTheProfileSwipePagesCountTheGiftAndGoBack()
+        {
+            EnterWaitRoom();
+            GameObject room = Get(Common.SCENE_WAITROOM);
+
+            // Profile toggle.
+            bool shown = P.WaitRoomProfileEnable;
+            room.SendMessage("OnClickProfile");
+            Assert.Equal(!shown, P.WaitRoomProfileEnable);
+            Assert.Equal(shown ? "OFF" : "ON", Text("CharacterPanel/Container/onoffPanel/Btn_onoff/Label"));
+            room.SendMessage("OnClickProfile");
+            Assert.Equal(shown, P.WaitRoomProfileEnable);
+
+            // A drag left past half the page snaps to page 2, one right snaps back to page 1.
+            UIScrollView scroll = Get("WaitRoomScene/Camera/DragPanel").GetComponent<UIScrollView>();
+            scroll.isDragging = true;
+            Wait(0.5f);
+            scroll.panel.clipOffset = new Vector2(500, 0);
+            scroll.isDragging = false;
+            Wait(0.1f);
+            Assert.Equal("app_page_1", Get("BasePanel/Page/02").GetComponent<UISprite>().spriteName);
+            Assert.Equal("app_page", Get("BasePanel/Page/01").GetComponent<UISprite>().spriteName);
+            scroll.isDragging = true;
+            Wait(0.5f);
+            scroll.panel.clipOffset = new Vector2(100, 0);
+            scroll.isDragging = false;
+            Wait(0.1f);
+            Assert.Equal("app_page_1", Get("BasePanel/Page/01").GetComponent<UISprite>().spriteName);
+
+            // The daily gift counts down to its time, then shows as ready.
+            P.GiftTime = TimeManager.Instance.Now.AddMinutes(10);
+            Wait(1);
+            Assert.Matches("^(09:5[0-9]|10:00)$", Text("DragPanel/Grid/Icon_05/Sprite_time/Label"));
+            P.GiftTime = TimeManager.Instance.Now.AddMinutes(-1);
+            Wait(1);
+            Assert.Equal("00:00:00", room.transform.Find("Camera/DragPanel/Grid/Icon_05/Sprite_time/Label").GetComponent<UILabel>().text);
+            Assert.NotNull(GameObject.Find("DragPanel/Grid/Icon_05/Sprite"));
+            Assert.Null(GameObject.Find("DragPanel/Grid/Icon_05/Sprite_time"));
+
+            // Back with nothing open goes to the main menu.
+            room.GetComponent<BCScene>().BackPressed();
+            Assert.True(WaitFor(() => InScene(Common.SCENE_MAIN), 10));
+        }
+
+                [Fact]
+        public void GainsShowOnTheTopPanelAndAsToastsAndItsButtonsOpenTheShopTab()
+        {
+            EnterWaitRoom();
+            int gold = P.Gold;
+            DM.UpdatePlayerData(M_DATA.GOLD, 1234);
+            AppManager.Instance.UpdateBaseData();
+            Wait(0.2f);
+            Assert.Equal((gold + 1234).ToString("n0"), Text("TopPanel/Container/Btn_Gold/Label"));
+            Assert.Equal("1,234", Text("ToastPanel/Container/Table/ToastItem(Clone)/Item/Label_value"));
+            Assert.Equal("9_2_gift_1", Get("ToastItem(Clone)/Item/Sprite_icon").GetComponent<UISprite>().spriteName);
+            Wait(3);
+            Assert.Null(GameObject.Find("ToastItem(Clone)"));
+
+            Get("TopPanel").SendMessage("DoOnClickCharge", Get("TopPanel/Container/Btn_Talk"));
+            Wait(0.5f);
+            Assert.Equal(M_SPECIALSHOPTAP.TALK, Get(Common.GOBJ_SPECIALSHOP_POPUP).GetComponent<SpecialShopPopup>().tap);
+            Assert.NotNull(GameObject.Find(Common.GOBJ_SPECIALSHOP_POPUP + "/TalkTable"));
+            Assert.Null(GameObject.Find(Common.GOBJ_SPECIALSHOP_POPUP + "/GoldTable"));
+        }
+
+        [Fact]
+        public void APushBannerShowsTheNewContentAndOpensItsApp()
+        {
+            EnterWaitRoom();
+            DM.SetOpenStoryKey("E_01_C_instadirect_ti");
+            // As when the player comes back to the room.
+            AppManager.Instance.ShowPushPopup();
+            PushScript push = null;
+            Assert.True(WaitFor(() => (push = Array.Find(UnityEngine.Object.FindObjectsOfType<PushScript>(),
+                p => p.gameObject.activeInHierarchy && p.data != null)) != null, 5));
+            Assert.Equal("SNS", push.goTitle.GetComponent<UILabel>().text);
+            Assert.Contains("태오에게서 DM이 왔어요.", push.goDesc.GetComponent<UILabel>().text);
+
+            push.DoOnClickBtn();
+            Assert.True(WaitFor(() => GameObject.Find("AppUI/SNS/Bg/DirectScroll/Table/dm_ti") != null, 10));
+        }
+
+                [Fact]
+        public void ThePhoneListsContactsAndCallsAndDialingPlaysTheCallForThisHour()
+        {
+            EnterWaitRoom("E_02_C_call_hy");
+            GameObject app = OpenApp("DoOnClickTel", "Tel");
+            Assert.Equal("하율", Text("AddressScroll/Table/tel_hy/Label_name"));
+            Assert.Equal("010-1111-0004", Text("AddressScroll/Table/tel_hy/Label_number"));
+
+            app.SendMessage("DoOnClickTap", Get("TapContainer/Btn_call"));
+            Assert.Equal("하율", Text("CallScroll/Table/call_hy_1/Label_name"));
+            // 준호's missed call is due all day.
+            Assert.NotNull(GameObject.Find("CallScroll/Table/missed_tel_jh/Sprite_missed"));
+
+            Get("CallScroll/Table/call_hy_1").SendMessage("DoOnClick");
+            Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType<StoryCallScript>() != null, 20));
+            Assert.Equal(TimeManager.Instance.Now.Hour == 0 ? 24 : TimeManager.Instance.Now.Hour, P.CallTimelist["call_hy_1"]);
+        }
+
+                [Fact]
+        public void EveryAppIconOpensItsAppAndBackClosesIt()
+        {
+            EnterWaitRoom();
+            string[][] apps = { new[] { "DoOnClickTalk", "TalkList" }, new[] { "DoOnClickSNS", "SNS" }, new[] { "DoOnClickAlram", "Alram" },
+                new[] { "DoOnClickToDoList", "TodoList" }, new[] { "DoOnClickDiary", "Diary" }, new[] { "DoOnClickGallery", "Gallery" },
+                new[] { "DoOnClickTel", "Tel" }, new[] { "DoOnClickSpecialStory", "SpecialStory" } };
+            foreach (string[] app in apps)
+            {
+                GameObject go = OpenApp(app[0], app[1]);
+                Assert.Equal(AppManager.Instance.listApp[AppManager.Instance.ActiveAppName], go);
+                Assert.False(AppManager.Instance._waitroom.activeSelf);
+                go.SendMessage("DoOnClickBack");
+                Wait(1.5f);
+                Assert.False(go.activeSelf, app[1]);
+                Assert.True(AppManager.Instance._waitroom.activeSelf, app[1]);
+                Assert.Equal(string.Empty, AppManager.Instance.ActiveAppName);
+            }
+        }
+
+        [Fact]
+        public void TheSpecialAndVoicePopupsSwitchTabsAndKeepTheirTodayToggle()
+        {
+            EnterWaitRoom();
+            Get(Common.SCENE_WAITROOM).SendMessage("DoOnClickSpecial");
+            Wait(0.5f);
+            GameObject popup = Get(Common.GOBJ_SPECIAL_POPUP);
+            Assert.NotNull(GameObject.Find(Common.GOBJ_SPECIAL_POPUP + "/GoldPackage"));
+            popup.SendMessage("DoOnClickVoice");
+            Assert.NotNull(GameObject.Find(Common.GOBJ_SPECIAL_POPUP + "/VoiceContainer"));
+            Assert.Null(GameObject.Find(Common.GOBJ_SPECIAL_POPUP + "/GoldPackage"));
+            popup.SendMessage("DoOnClickStory");
+            Assert.NotNull(GameObject.Find(Common.GOBJ_SPECIAL_POPUP + "/SpecialStory/2D Sprite_disable"));
+
+            GameObject today = Get(Common.GOBJ_SPECIAL_POPUP + "/Btn_today");
+            today.GetComponent<UIToggle>().value = true;
+            popup.SendMessage("DoOnClickTodayAuto", today);
+            Assert.Equal(1, PlayerPrefs.GetInt("SpeicialEventpopup"));
+            popup.SendMessage("DoOnClickClose");
+
+            GameObject voice = AppManager.Instance.ShowGameItem(Common.GOBJ_VOICE_POPUP, M_CAMERA.POPUP);
+            Wait(0.5f);
+            VoicePopup script = voice.GetComponent<VoicePopup>();
+            Assert.False(script.uiAutobtn.value);
+            script.uiAutobtn.value = true;
+            script.DoOnClickTodayAuto(script.uiAutobtn.gameObject);
+            script.DoOnClickClose();
+            Wait(0.5f);
+            script = AppManager.Instance.ShowGameItem(Common.GOBJ_VOICE_POPUP, M_CAMERA.POPUP).GetComponent<VoicePopup>();
+            Assert.True(script.uiAutobtn.value);
+        }
+
                 static string Dump(Transform t, int depth = 0, StringBuilder sb = null)
         {
             sb = sb ?? new StringBuilder();

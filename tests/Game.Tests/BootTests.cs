@@ -11,15 +11,16 @@ namespace Game.Tests
         static DataManager DM { get { return MonoSingleton<DataManager>.Instance; } }
 
         // The start-up chain of a new player: Logo (managers), Permission, Intro (bundle check,
-        // guest login), Main, Download, the name popup, the wait room; the save holds the name,
-        // and a second start goes from Main straight to the wait room.
+        // guest login), Main, Download, the name popup, the wait room with gold and battery on the
+        // top panel; the save holds the name; a second start asks neither permission nor login and
+        // goes from Main straight to the wait room.
         [Fact]
         public void NewPlayerReachesWaitRoomAndSecondStartSkipsDownload()
         {
             StartGame("Kim", "Minji");
 
             Assert.Equal(Common.SCENE_WAITROOM, CurrentScene);
-            Assert.Equal("KimMinji", DM.player.FullName.Replace(" ", ""));
+            Assert.Equal("KimMinji", DM.player.FullName);
             GameObject top = MonoSingleton<AppManager>.Instance.GetGameItem(Common.GOBJ_TOPPANEL);
             Assert.True(top.activeInHierarchy);
             Assert.Equal(DM.player.Gold.ToString("n0"), top.transform.Find("Container/Btn_Gold/Label").GetComponent<UILabel>().text);
@@ -30,21 +31,28 @@ namespace Game.Tests
             Restart();
             DM.Initalize();
             Assert.True(DM.LocalLoadData());
-            Assert.Equal("KimMinji", DM.player.FullName.Replace(" ", ""));
+            Assert.Equal("KimMinji", DM.player.FullName);
 
             Restart();
-            bool sawDownload = false, sawPermission = false;
-            StartToMain();
+            bool sawDownload = false, sawPermission = false, sawLogin = false;
+            SceneManager.LoadScene(Common.SCENE_LOGO);
+            Assert.True(WaitFor(() =>
+            {
+                sawPermission |= Find(Common.SCENE_PERMISSION) != null;
+                sawLogin |= Find(Common.GOBJ_LOGIN_POPUP) != null;
+                return InScene(Common.SCENE_MAIN);
+            }, 60));
+            Wait(1);
             Send(Common.SCENE_MAIN, "DoOnClickStart");
             Assert.True(WaitFor(() =>
             {
                 sawDownload |= Find(Common.SCENE_DOWNLOAD) != null;
-                sawPermission |= Find(Common.SCENE_PERMISSION) != null;
                 return InScene(Common.SCENE_WAITROOM);
             }));
             Assert.False(sawDownload);
             Assert.False(sawPermission);
-            Assert.Equal("KimMinji", DM.player.FullName.Replace(" ", ""));
+            Assert.False(sawLogin);
+            Assert.Equal("KimMinji", DM.player.FullName);
             Assert.Empty(Errors);
         }
 
@@ -72,6 +80,34 @@ namespace Game.Tests
             Assert.Null(Find(Common.GOBJ_SETNAME_POPUP));
             Assert.Equal("Prologue", DM.curStoryKey);
             Assert.Empty(Errors);
+        }
+
+        // The back key closes the top layer first (the wait room's first-day popups), then
+        // leaves the wait room for the main menu; on the main menu it ends the game (end ad, quit).
+        [Fact]
+        public void BackClosesLayersThenLeavesWaitRoomThenQuits()
+        {
+            StartGame();
+            Assert.NotNull(Find(Common.GOBJ_DAILYCHECK_POPUP));
+
+            Back();
+            Assert.Null(Find(Common.GOBJ_DAILYCHECK_POPUP));
+            Assert.Equal(Common.SCENE_WAITROOM, CurrentScene);
+
+            for (int i = 0; i < 10 && CurrentScene == Common.SCENE_WAITROOM; i++)
+                Back();
+            Assert.True(InScene(Common.SCENE_MAIN));
+            Assert.False(Engine.HasQuit);
+
+            Back();
+            Assert.True(Engine.HasQuit);
+            Assert.Empty(Errors);
+        }
+
+        static void Back()
+        {
+            BCSceneManager.Instance.Action(BCSceneManager.ACTION.ACTION_BACKKEY);
+            Wait(4);
         }
     }
 }

@@ -11,22 +11,6 @@ namespace Game.Tests
     {
         static PlayerData Player { get { return MonoSingleton<DataManager>.Instance.player; } }
 
-        /// <summary>The start as far as the main menu (its coupon and event buttons).</summary>
-        void ToMain()
-        {
-            GameServer.Start();
-            Day7AdPlugin.AndroidInterface.permissionGranted = true;
-            SceneManager.LoadScene(Common.SCENE_LOGO);
-            Assert.True(WaitFor(() => Find(Common.GOBJ_LOGIN_POPUP) != null || InScene(Common.SCENE_MAIN), 60));
-            if (Find(Common.GOBJ_LOGIN_POPUP) != null)
-            {
-                Send(Common.GOBJ_LOGIN_POPUP, "DoOnClickGuest");
-                Send(Common.GOBJ_LOGIN_POPUP, "DoOnClickGuest02");
-            }
-            Assert.True(WaitFor(() => InScene(Common.SCENE_MAIN), 10));
-            Wait(1);
-        }
-
         static string PopupText(string popup)
         {
             GameObject desc = Find(popup + "/Desc");
@@ -36,7 +20,7 @@ namespace Game.Tests
         [Fact]
         public void CouponPaysOnceAndUnknownOrEmptyCodesAreRefused()
         {
-            ToMain();
+            StartToMain();
             Send(Common.SCENE_MAIN, "DoOnClickCoupon");
             string field = Common.GOBJ_SETUP_POPUP + "/CouponContainer/Sprite_box/Sprite_input/Label";
             int gold = Player.Gold, talk = Player.Message;
@@ -71,7 +55,7 @@ namespace Game.Tests
         [Fact]
         public void VideoAdPaysWithinTheDailyCap()
         {
-            ToMain();
+            StartToMain();
             Send(Common.SCENE_MAIN, "DoOnClickEvent");
             int gold = Player.Gold;
             for (int i = 1; i <= Common.MAX_DAILY_SHOW_AD; i++)
@@ -97,6 +81,25 @@ namespace Game.Tests
         {
             Send(Common.SCENE_WAITROOM, "DoOnClickShop");
             Assert.True(WaitFor(() => Find(GirlTop + "/btn_buy/Label") != null, 5));
+        }
+
+        /// <summary>Closes the popups the wait room opens on a start (claiming the daily check) until upTo shows.</summary>
+        static void CloseStartPopups(string upTo = null)
+        {
+            for (int i = 0; i < 20 && (upTo == null || Find(upTo) == null); i++)
+            {
+                bool any = false;
+                foreach (string popup in new[] { Common.GOBJ_DAILYCHECK_POPUP, Common.GOBJ_SPECIAL_POPUP, Common.GOBJ_TUTORIAL_POPUP, Common.GOBJ_TIMEEVENT_POPUP, "PopupCamera/Panel/DefaultPopup" })
+                {
+                    if (popup == upTo || Find(popup) == null)
+                        continue;
+                    any = true;
+                    Send(popup, popup.EndsWith("DefaultPopup") ? "DoOnClick" : popup == Common.GOBJ_DAILYCHECK_POPUP ? "DoOnClickRecv" : "DoOnClickClose");
+                }
+                if (!any && upTo == null && i > 5)
+                    break;
+                Wait(1);
+            }
         }
 
         static bool Equipped(string key)
@@ -167,15 +170,6 @@ namespace Game.Tests
             Assert.NotNull(Find(PremiumSet + "/ItemGroup"));
         }
 
-        /// <summary>Quits the game (it saves) and starts it again on the same data.</summary>
-        void Restart()
-        {
-            Application.Quit();
-            Engine.Reset();
-            Engine.SetPersistentDataPath(DataPath);
-            StartGame();
-        }
-
         [Fact]
         public void DailyCheckPaysOnceADay()
         {
@@ -187,12 +181,14 @@ namespace Game.Tests
             Assert.Null(Find(Common.GOBJ_DAILYCHECK_POPUP));
 
             Restart();
+            StartGame();
             Wait(2);
             Assert.Null(Find(Common.GOBJ_DAILYCHECK_POPUP));
             Assert.Equal(0, Player.DayCount);
 
-            GameServer.Advance(TimeSpan.FromDays(1));
             Restart();
+            GameServer.Advance(TimeSpan.FromDays(1));
+            StartGame();
             Assert.True(WaitFor(() => Find(Common.GOBJ_DAILYCHECK_POPUP) != null, 5));
             Assert.Equal(1, Player.DayCount);
             int talk = Player.Message;
@@ -202,25 +198,130 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Scratch()
+        public void TimeEventPackShowsItsSalePriceAndStaysUnpaid()
         {
             StartGame();
-            Wait(3);
-            Console.WriteLine("DAILY " + (Find(Common.GOBJ_DAILYCHECK_POPUP) != null) + " TE " + (Find(Common.GOBJ_TIMEEVENT_POPUP) != null));
-            if (Find(Common.GOBJ_DAILYCHECK_POPUP) != null) Send(Common.GOBJ_DAILYCHECK_POPUP, "DoOnClickRecv");
-            Wait(3);
-            Console.WriteLine("DAILY " + (Find(Common.GOBJ_DAILYCHECK_POPUP) != null) + " TE " + (Find(Common.GOBJ_TIMEEVENT_POPUP) != null));
-            foreach (GameObject r in Engine.RootObjects()) if (r.name == "LogoScene") Dump(r.transform.Find("PopupCamera/Panel"), 0);
-            Console.WriteLine("EV " + MonoSingleton<PackageManager>.Instance.EventData.Count + " cam " + Find("WaitRoomScene/Camera") + " list " + string.Join(",", Player.listTimeEvent) + " pref " + PlayerPrefs.GetInt("TimeEventPopup_inapp_package_1"));
-            foreach (string e in Errors) Console.WriteLine("ERR " + e.Split('\n')[0]);
+            // The wait room queues the offer of the shop API's package list behind its other popups.
+            CloseStartPopups(Common.GOBJ_TIMEEVENT_POPUP);
+            string buy = Common.GOBJ_TIMEEVENT_POPUP + "/Bg/btn_buy/";
+            Assert.Equal("\\3,300", Find(buy + "Label_price").GetComponent<UILabel>().text);
+            Assert.Equal("\\11,000", Find(buy + "Label_discount").GetComponent<UILabel>().text);
+            Assert.Equal("70%", Find(Common.GOBJ_TIMEEVENT_POPUP + "/Bg/Sprite_sale/Label").GetComponent<UILabel>().text);
+
+            int talk = Player.Message;
+            Send(Common.GOBJ_TIMEEVENT_POPUP, "DoOnClickBuy");
+            Wait(1);
+            Assert.Empty(Player.listTimeEvent);
+            Assert.Equal(talk, Player.Message);
+            Assert.NotNull(Find(Common.GOBJ_TIMEEVENT_POPUP));
+
+            Day7InappManager.SimulatePurchaseSuccess("inapp_package_1");
+            Wait(1);
+            Assert.Contains("inapp_package_1", Player.listTimeEvent);
+            Assert.Equal(talk + 30, Player.Message);
+            Assert.True(MonoSingleton<DataManager>.Instance.isInappkey("inapp_package_1"));
+            Assert.Null(Find(Common.GOBJ_TIMEEVENT_POPUP));
         }
 
-        static void Dump(Transform t, int d)
+        static int Wealth { get { return Player.Gold + Player.Message + Player.Battery; } }
+
+        [Fact]
+        public void GiftBoxOpensEveryHalfHourAndTheVideoDoublesIt()
         {
-            if (!t.gameObject.activeInHierarchy) return;
-            UILabel l = t.GetComponent<UILabel>();
-            Console.WriteLine(new string(' ', d * 2) + t.name + (l != null && !string.IsNullOrEmpty(l.text) ? " \"" + l.text + "\"" : ""));
-            for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), d + 1);
+            StartGame();
+            CloseStartPopups();
+            Send(Common.SCENE_WAITROOM, "DoOnClickDailyGift");
+            Assert.True(WaitFor(() => Find(Common.GOBJ_GIFTBOX_POPUP) != null, 5));
+            Wait(1);
+            int before = Wealth;
+            Send(Common.GOBJ_GIFTBOX_POPUP, "DoOnClickRecv");
+            Wait(5);
+            Assert.Equal(1, Player.GiftCount);
+            int first = Wealth - before;
+            Assert.True(first > 0);
+
+            Send("PopupCamera/Panel/DefaultIconPopup", "DoOnClick");
+            Send(Common.GOBJ_GIFTBOX_POPUP, "DoOnClickRecv");
+            Wait(5);
+            Assert.Equal(1, Player.GiftCount);
+            Assert.Equal(before + first, Wealth);
+
+            // Half an hour later on the server clock, seen when the app comes back.
+            GameServer.Advance(TimeSpan.FromMinutes(31));
+            Engine.Pause(true);
+            Engine.Pause(false);
+            Wait(2);
+            before = Wealth;
+            Send(Common.GOBJ_GIFTBOX_POPUP, "DoOnClickVideoRecv");
+            Wait(6);
+            Assert.Equal(2, Player.GiftCount);
+            Assert.True(Wealth - before >= 2 && (Wealth - before) % 2 == 0);
+        }
+
+        [Fact]
+        public void FollowingAPagePaysOnceOnReturn()
+        {
+            StartGame();
+            CloseStartPopups();
+            Send(Common.SCENE_WAITROOM, "DoOnClickSharePopup");
+            GameObject page = Find("ShareGroupPopup/goItems_1");
+            int gold = Player.Gold;
+            for (int i = 0; i < 2; i++)
+            {
+                Send("ShareGroupPopup", "DoOnClickShare", page);
+                Engine.Pause(true);
+                Engine.Pause(false);
+                Wait(1);
+                Assert.Equal(gold + 10, Player.Gold);
+            }
+            Assert.True(Player.arrShare[1]);
+            Assert.Null(Find("ShareGroupPopup/goItems_1/Sprite"));
+            Assert.NotNull(Find("ShareGroupPopup/goItems_0/Sprite"));
+        }
+
+        void OpenChargeShop()
+        {
+            Send("OutgameCamera/Panel/TopPanel", "DoOnClickCharge", Find("TopPanel/Container/Btn_Gold"));
+        }
+
+        [Fact]
+        public void PackageRowShowsItsSaleAndIsOwnedOnlyAfterAPaidPurchase()
+        {
+            StartGame();
+            CloseStartPopups();
+            OpenChargeShop();
+            Send(Common.GOBJ_SPECIALSHOP_POPUP, "DoOnClickTap", Find(Common.GOBJ_SPECIALSHOP_POPUP + "/TapContainer/Table/Btn_package"));
+            const string row = "PackageContainer/Grid/inapp_package_1";
+            Assert.Equal("\\3,300", Find(row + "/uiRealPrice").GetComponent<UILabel>().text);
+            Assert.Equal("\\11,000", Find(row + "/uiCurPrice").GetComponent<UILabel>().text);
+            Assert.Equal("70%", Find(row + "/Sprite_sale/Label").GetComponent<UILabel>().text);
+
+            Send(row, "DoOnClickBuy");
+            Wait(1);
+            Assert.NotNull(Find(row + "/goBuy"));
+            Assert.False(MonoSingleton<DataManager>.Instance.isInappkey("inapp_package_1"));
+
+            Day7InappManager.SimulatePurchaseSuccess("inapp_package_1");
+            Wait(1);
+            Assert.Null(Find(row + "/goBuy"));
+            Assert.NotNull(Find(row + "/goSuccessBuy"));
+            Assert.Null(Find(row + "/Sprite_sale"));
+        }
+
+        [Fact]
+        public void LeavingTheChargeShopEmptyHandedOffersAPayingVideo()
+        {
+            StartGame();
+            CloseStartPopups();
+            OpenChargeShop();
+            Send(Common.GOBJ_SPECIALSHOP_POPUP, "DoOnClickClose");
+            Assert.NotNull(Find(Common.GOBJ_CHARGEINDUCTION_POPUP));
+            Assert.Equal("0/" + Common.MAX_DAILY_SHOW_AD, Find(Common.GOBJ_CHARGEINDUCTION_POPUP + "/uiVideoCount").GetComponent<UILabel>().text);
+            int gold = Player.Gold;
+            Send(Common.GOBJ_CHARGEINDUCTION_POPUP, "DoOnClickGoVideo");
+            Wait(2);
+            Assert.Equal(gold + Common.ADVIDEO_REARD_VALUE, Player.Gold);
+            Assert.Null(Find(Common.GOBJ_CHARGEINDUCTION_POPUP));
         }
     }
 }

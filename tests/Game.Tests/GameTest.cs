@@ -23,9 +23,27 @@ namespace Game.Tests
 
         readonly Action<LogType, string> onLog;
 
+        static GameTest()
+        {
+            // The server stand-in of this test process listens on a free port of its own unless
+            // GAME_SERVER names one, so test runs and a running example do not meet.
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_SERVER")))
+            {
+                System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                Environment.SetEnvironmentVariable("GAME_SERVER", "http://127.0.0.1:" + port);
+            }
+        }
+
         protected GameTest()
         {
-            DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            // One folder per test process, emptied for each test: the game keeps
+            // Application.persistentDataPath in statics (DataManager.storypath), as a device would.
+            DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+            if (Directory.Exists(DataPath))
+                Directory.Delete(DataPath, true);
             Directory.CreateDirectory(DataPath);
             Engine.Reset();
             Engine.SetPersistentDataPath(DataPath);
@@ -107,11 +125,12 @@ namespace Game.Tests
 
         /// <summary>
         /// Starts the game as a new player would: the server stand-in, LogoScene, the permission
-        /// consent (when asked), the guest login, the main menu's start, the download scene's tutorial
-        /// and the name popup. Returns in the wait room, or with skipPrologue false once the prologue
-        /// story is showing (AppManager.isStoryState; it is a TEXT story over the download scene). skipPrologue ends the prologue the way the
-        /// game does when it is played (DataManager.SetEndStory) before the name is accepted.
-        /// On a later start (a saved player in DataPath) it goes from the main menu to the wait room.
+        /// consent (when asked), the guest login, the main menu's start, the download scene's
+        /// tutorial and the name popup. Returns in the wait room; with skipPrologue false, once the
+        /// prologue story shows instead (AppManager.isStoryState: a TEXT story over the download
+        /// scene). skipPrologue ends the prologue as the game does when it is played
+        /// (DataManager.SetEndStory) before the name is accepted. On a later start (a saved player
+        /// in DataPath, see Restart) it goes from the main menu to the wait room.
         /// </summary>
         protected void StartGame(string lastName = "Kim", string firstName = "Minji", bool skipPrologue = true)
         {
@@ -201,7 +220,8 @@ namespace Game.Tests
 
         /// <summary>
         /// Puts back the first value of every static event/delegate field of the game and its
-        /// stand-ins (outside UnityEngine), drops the runtime permission and moves the server clock back.
+        /// stand-ins (outside UnityEngine), drops the runtime permission, the cheat flag and the bundle
+        /// cache marks (the cache folder is in DataPath), and moves the server clock back.
         /// </summary>
         static void ResetStatics()
         {
@@ -223,6 +243,7 @@ namespace Game.Tests
             foreach (KeyValuePair<FieldInfo, object> e in s_StaticEvents)
                 e.Key.SetValue(null, e.Value);
             Day7AdPlugin.AndroidInterface.permissionGranted = false;
+            TelItemScript.isCheat = false;
             Caching.ClearCache();
             GameServer.ResetClock();
         }
