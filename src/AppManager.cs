@@ -1297,7 +1297,7 @@ public class AppManager : MonoSingleton<AppManager>
         switch (contents)
         {
             case M_APPLIST.TALK:
-                dicAppTap[Common.APP_TALK] = 1;
+                dicAppTap[Common.APP_TALK] = (int)TalkList.TAPTYPE.TALKLIST;
                 _waitroom.transform.parent.GetComponent<WaitRoom>().DoOnClickTalk();
                 break;
             case M_APPLIST.INSTA:

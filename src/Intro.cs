@@ -147,8 +147,6 @@ public class Intro : BCScene
 			Loginpopup.GetComponent<LoginPopup> ().SetStep (M_LOGINSTEP.NONE);
 
 			Loginpopup.SetActive (true);
-
-			AddLayer (Loginpopup.GetComponent<LoginPopup>());
 		}
 		else {
 		yield return new WaitForSeconds(1f);

@@ -161,6 +161,7 @@ namespace UnityEngine
         {
             foreach (KeyValuePair<string, bool> entry in SceneAssets.Saved)
             {
+                if (entry.Key == root.name) root.m_ActiveSelf = entry.Value;
                 if (!entry.Key.StartsWith(root.name + "/", StringComparison.Ordinal)) continue;
                 GameObject go = root;
                 foreach (string part in entry.Key.Substring(root.name.Length + 1).Split('/'))

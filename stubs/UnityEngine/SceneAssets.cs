@@ -126,6 +126,7 @@ namespace UnityEngine
             { "AppUI/Alram", "Alarm" },
             { "AppUI/Diary", "Diary" },
             { "AppUI/Tel", "TEL" },
+            { "AppUI/LoveMeter", "LoveMeter" },
             { "AppUI/Gallery", "GalleryScript" },
             { "AppUI/Shop", "ShopPopupScript" },
             { "AppUI/SpecialStory", "SpecialStory" },
@@ -134,12 +135,23 @@ namespace UnityEngine
             { "TodoList/Bg/Scroll View/Grid/Item_02", "TodoItem" },
             { "TodoList/Bg/Scroll View/Grid/Item_03", "TodoItem" },
             { "TodoList/Bg/Scroll View/Grid/Item_04", "TodoItem" },
+            { "SpecialShopPopup/TalkTable/Item_00", "SpecialShopItemScript" },
+            { "FriendContainer/Scroll View/PlayerList/Profile", "ProfileScript" },
+            { "StoryScene/Camera/Panel/SNSStoryPopup", "SNSStoryPopup" },
+            { "FriendList/Table/Profile_1", "ProfileScript" },
+            { "FriendList/Table/Profile_2", "ProfileScript" },
+            { "FriendList/Table/Profile_3", "ProfileScript" },
+            { "FriendList/Table/Profile_4", "ProfileScript" },
             { "PremiumContainer/Set_02", "ShopPremiumItemScript" },
             { "GirlContainer/Top_01_0", "ShopSingleItemScript" },
             { "GirlContainer/Set_01", "ShopSetItemScript" },
             { "Other Scroll View/Grid/Story_01_1", "ShopOtherItemScript" },
             { "CodiPopup/sShotCamera", "screenShot" },
             { "PackageContainer/Grid/inapp_package_1", "PackageItemScript" },
+            { "FreeEventPopup/EventTable/Item_twitter", "FreeEventItemScript" },
+            { "FreeEventPopup/EventTable/Item_insta", "FreeEventItemScript" },
+            { "FreeEventPopup/EventTable/Item_yellowid", "FreeEventItemScript" },
+            { "FreeEventPopup/EventTable/Item_kakaostory", "FreeEventItemScript" },
         };
 
         /// <summary>
@@ -162,14 +174,15 @@ namespace UnityEngine
         };
 
         /// <summary>
-        /// Path of an object saved in a scene or prefab, from its root ("WaitRoomScene/AppUI") -> saved
-        /// active or not. These are made with their root, so a global GameObject.Find or
+        /// Path of an object saved in a scene or prefab, from its root ("WaitRoomScene/AppUI"; a prefab's
+        /// root alone, "SpecialShopPopup") -> saved active or not. These are made with their root, so a global GameObject.Find or
         /// GetComponentsInChildren finds them as the scene or prefab would.
         /// </summary>
         public static readonly Dictionary<string, bool> Saved = new Dictionary<string, bool>
         {
             { "LogoScene/OutgameCamera/Panel/TopPanel", false },
             { "LogoScene/PopupCamera/Panel/PushPopup", false },
+            { "SetupPopup", false },
             { "Story_Call/CallContainer/SelectTalk", false },
             { "Story_Direct/Bg", true },
             { "Story_Direct/ChatPanel/SelectBox", false },
@@ -205,6 +218,15 @@ namespace UnityEngine
             { "WaitRoomScene/AppUI/TodoList/Bg/Scroll View/Grid/Item_03", true },
             { "WaitRoomScene/AppUI/TodoList/Bg/Scroll View/Grid/Item_04", true },
             { "SNSItem/Sprite_heart/Sprite", false },
+            { "SpecialShopPopup", false },
+            { "StoryScene/Camera/Panel/GalleryStoryPopup", false },
+            { "StoryScene/Camera/Panel/SNSStoryPopup", false },
+            { "Story_SendTalk/FriendContainer/Scroll View/PlayerList/Profile", true },
+            { "Story_SendTalk/FriendContainer/Scroll View/FriendList/Table/Profile_1", true },
+            { "Story_SendTalk/FriendContainer/Scroll View/FriendList/Table/Profile_2", true },
+            { "Story_SendTalk/FriendContainer/Scroll View/FriendList/Table/Profile_3", true },
+            { "Story_SendTalk/FriendContainer/Scroll View/FriendList/Table/Profile_4", true },
+            { "SpecialShopPopup/TalkTable/Item_00", true },
             { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/PremiumContainer/Set_02", true },
             { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/GirlContainer/Top_01_0", true },
             { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/GirlContainer/Set_01", true },
@@ -228,6 +250,10 @@ namespace UnityEngine
             { "LogoScene/PopupCamera/Panel/ShareGroupPopup", false },
             { "LogoScene/PopupCamera/Panel/ChargeGroupPopup", false },
             { "SpecialShopPopup/PackageContainer/Grid/inapp_package_1", true },
+            { "FreeEventPopup/EventTable/Item_twitter", true },
+            { "FreeEventPopup/EventTable/Item_insta", true },
+            { "FreeEventPopup/EventTable/Item_yellowid", true },
+            { "FreeEventPopup/EventTable/Item_kakaostory", true },
         };
 
         /// <summary>
@@ -255,12 +281,22 @@ namespace UnityEngine
             { "WaitRoomScene/AppUI/TodoList/Bg/Scroll View/Grid/Item_02.InstpectorKey", "daily_4" },
             { "WaitRoomScene/AppUI/TodoList/Bg/Scroll View/Grid/Item_03.InstpectorKey", "todo_talk_1" },
             { "WaitRoomScene/AppUI/TodoList/Bg/Scroll View/Grid/Item_04.InstpectorKey", "todo_diary_1" },
+            { "SpecialShopPopup/TalkTable/Item_00.itemkey", "Talk_01" },
+            { "Story_SendTalk/FriendContainer/Scroll View/PlayerList/Profile.charkey", "0" },
+            { "Story_SendTalk/FriendContainer/Scroll View/FriendList/Table/Profile_1.charkey", "1" },
+            { "Story_SendTalk/FriendContainer/Scroll View/FriendList/Table/Profile_2.charkey", "2" },
+            { "Story_SendTalk/FriendContainer/Scroll View/FriendList/Table/Profile_3.charkey", "3" },
+            { "Story_SendTalk/FriendContainer/Scroll View/FriendList/Table/Profile_4.charkey", "4" },
             { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/PremiumContainer/Set_02._key", "Set_02" },
             { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/GirlContainer/Top_01_0._key", "Top_01_0" },
             { "WaitRoomScene/AppUI/Shop/Bg/Codibook/Codi Scroll View/Table/GirlContainer/Set_01._key", "Set_01" },
             { "WaitRoomScene/AppUI/Shop/Bg/Other Scroll View/Grid/Story_01_1._key", "Story_01_1" },
             { "SpecialShopPopup/PackageContainer/Grid/inapp_package_1.key", "inapp_package_1" },
             { "SpecialShopPopup/PackageContainer/Grid/inapp_package_1.uiSalepercent", "./Sprite_sale/Label" },
+            { "FreeEventPopup/EventTable/Item_twitter.type", "TWITTER_SHARE" },
+            { "FreeEventPopup/EventTable/Item_insta.type", "INSTA_SHARE" },
+            { "FreeEventPopup/EventTable/Item_yellowid.type", "YELLOWID_ADD" },
+            { "FreeEventPopup/EventTable/Item_kakaostory.type", "KAKAOSTORY_FOLLOW" },
         };
     }
 }

@@ -53,6 +53,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EventSharesAndFollowsPayOnce()
+        {
+            StartToMain();
+            Assert.True(WaitFor(() => Player.Gold == 500, 5));
+            Send(Common.SCENE_MAIN, "DoOnClickEvent");
+            string twitter = Common.GOBJ_FREEEVENT_POPUP + "/EventTable/Item_twitter";
+            string yellow = Common.GOBJ_FREEEVENT_POPUP + "/EventTable/Item_yellowid";
+            Assert.Equal("+150", Find(twitter + "/Sprite_reward/Label").GetComponent<UILabel>().text);
+            for (int i = 0; i < 2; i++)
+            {
+                Send(twitter, "DoOnClick");
+                Wait(1);
+                Assert.Equal(650, Player.Gold);
+            }
+            Assert.NotNull(Find(twitter + "/Btn_share/Sprite"));
+
+            // A follow pays when the player comes back from the page.
+            for (int i = 0; i < 2; i++)
+            {
+                Send(yellow, "DoOnClick");
+                Engine.Pause(true);
+                Engine.Pause(false);
+                Wait(1);
+                Assert.Equal(800, Player.Gold);
+            }
+        }
+
+        [Fact]
         public void VideoAdPaysWithinTheDailyCap()
         {
             StartToMain();
@@ -80,7 +108,7 @@ namespace Game.Tests
         void OpenShop()
         {
             Send(Common.SCENE_WAITROOM, "DoOnClickShop");
-            Assert.True(WaitFor(() => Find(GirlTop + "/btn_buy/Label") != null, 5));
+            Assert.True(WaitFor(() => Find("Shop/Bg/Codibook/Charm_pt/Sprite/Label_AP/Label") != null, 5));
         }
 
         /// <summary>Closes the popups the wait room opens on a start (claiming the daily check) until upTo shows.</summary>
@@ -322,6 +350,51 @@ namespace Game.Tests
             Wait(2);
             Assert.Equal(gold + Common.ADVIDEO_REARD_VALUE, Player.Gold);
             Assert.Null(Find(Common.GOBJ_CHARGEINDUCTION_POPUP));
+        }
+
+        [Fact]
+        public void ServerEventPaysOncePerPlayer()
+        {
+            StartToMain();
+            Assert.True(WaitFor(() => Player.Gold == 500, 5));
+            Assert.Contains("골드 500", PopupText("PopupCamera/Panel/DefaultPopup"));
+
+            Restart();
+            StartToMain();
+            Wait(3);
+            Assert.Equal(500, Player.Gold);
+            Assert.Null(Find("PopupCamera/Panel/DefaultPopup"));
+        }
+
+        [Fact]
+        public void SetsAndOtherTabItemsSellForGoldAndASetIsRefusedOnceAPieceIsOwned()
+        {
+            StartGame();
+            CloseStartPopups();
+            OpenShop();
+            const string set = "GirlContainer/Set_01";
+            Assert.Equal("10% 할인", Find(set + "/Label_set/Label_discount").GetComponent<UILabel>().text);
+            Player.Gold = 2000;
+            Send(set, "DoOnClickBuy");
+            Send("PopupCamera/Panel/DefaultTwoPopup", "DoOnClick");
+            Assert.Equal(1100, Player.Gold);
+            Assert.True(Equipped("Set_01_0") && Equipped("Set_01_Top"));
+            Assert.NotNull(Find(set + "/Label_set/btn_unequip"));
+            Send(Common.GOBJ_CODI_POPUP, "DoOnClickClose");
+
+            Send(set, "DoOnClickBuy");
+            Assert.Contains("SET 구매가 불가능", PopupText("PopupCamera/Panel/DefaultPopup"));
+            Send("PopupCamera/Panel/DefaultPopup", "DoOnClick");
+            Assert.Equal(1100, Player.Gold);
+
+            Send("WaitRoomScene/AppUI/Shop", "DoOnClickShopTap", Find("Shop/Bg/TapContainer/Other"));
+            const string other = "Other Scroll View/Grid/Story_01_1";
+            Assert.Equal("400", Find(other + "/btn_buy/Label").GetComponent<UILabel>().text);
+            Send(other, "DoOnClickBuy");
+            Send("PopupCamera/Panel/DefaultTwoPopup", "DoOnClick");
+            Assert.Equal(700, Player.Gold);
+            Assert.True(MonoSingleton<DataManager>.Instance.isInvenItem("Story_01_1"));
+            Assert.NotNull(Find(other + "/btn_have"));
         }
     }
 }

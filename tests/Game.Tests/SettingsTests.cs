@@ -90,7 +90,7 @@ namespace Game.Tests
             Wait(1);
             Assert.Equal(M_LOGINTYPE.GOOGLE, DM.LoginType);
             DM.player.SetName("Kim", "Minji");
-            Wait(2);
+            Wait(2); // what the main menu queued goes up first
 
             DM.player.Gold = 100;
             DM.CloudSaveData();
@@ -114,7 +114,7 @@ namespace Game.Tests
             Assert.True(WaitFor(() => InScene(Common.SCENE_MAIN), 20));
             Wait(1);
             Assert.Equal(200, DM.player.Gold);
-            Assert.Equal("KimMinji", DM.player.FullName.Replace(" ", ""));
+            Assert.Equal("Kim", DM.player._lastName);
         }
 
         [Fact]
@@ -133,6 +133,11 @@ namespace Game.Tests
 
             DM.player.Gold = 500;
             Assert.False(DM.CloudLoadData("not a save"));
+            Assert.Equal(0, DM.player.Gold);
+            // A broken local save is no player either.
+            DM.player.Gold = 500;
+            PlayerPrefs.SetString("PlayerData_00", "not a save");
+            Assert.False(DM.LocalLoadData());
             Assert.Equal(0, DM.player.Gold);
         }
 
@@ -174,13 +179,15 @@ namespace Game.Tests
             string cheat = "LogoScene/PopupCamera/Panel/CheatManager";
             Send(cheat, "DoOnClickOpen");
             Assert.NotNull(Find(cheat + "/Container"));
-            int gold = DM.player.Gold, talk = DM.player.Message, day = DM.player.DayCount;
+            int gold = DM.player.Gold, talk = DM.player.Message, battery = DM.player.Battery, day = DM.player.DayCount;
             int affection = DM.GetCharacterInfo("2").totalPoint;
 
             Type(cheat + "/uiGoldInput", "500");
             Send(cheat, "DoOnClickAddGold");
             Type(cheat + "/uiTalkInput", "7");
             Send(cheat, "DoOnClickAddTalk");
+            Type(cheat + "/uiBatteryInput", "-3");
+            Send(cheat, "DoOnClickAddBattery");
             Send(cheat, "DoOnClickCharAddPoint_2");
             DM.player.isDailyCheck = true;
             Send(cheat, "DoOnClickAddDay");
@@ -189,6 +196,7 @@ namespace Game.Tests
 
             Assert.Equal(gold + 500, DM.player.Gold);
             Assert.Equal(talk + 7, DM.player.Message);
+            Assert.Equal(battery - 3, DM.player.Battery);
             Assert.Equal(15, DM.player.CharVarPoints[1]);
             Assert.Equal(affection + 15, DM.GetCharacterInfo("2").totalPoint);
             Assert.Equal(day + 1, DM.player.DayCount);
@@ -198,6 +206,27 @@ namespace Game.Tests
             Assert.True(TelItemScript.isCheat);
             Assert.Null(Find(cheat + "/Container"));
             TelItemScript.isCheat = false;
+
+            // The story cheats: open a story by its key, end every open talk, drop the items.
+            Send(cheat, "DoOnClickOpen");
+            Type(cheat + "/uiStoryKeyInput", "E_01_C_talk_hs");
+            Send(cheat, "SetOpenStory");
+            Assert.Contains("E_01_C_talk_hs", DM.player.OpenStorykeys);
+            Type(cheat + "/uiStoryKeyInput", "");
+            Send(cheat, "SetEndStory");
+            Assert.DoesNotContain("E_01_C_talk_hs", DM.player.OpenStorykeys);
+            Assert.Contains("E_01_C_talk_hs", DM.player.listStorykeys);
+            DM.player.listItemkeys.Add("NoAD_01");
+            DM.player.listInappkeys.Add("inapp_noad");
+            Send(cheat, "DoOnClickDeleteItem");
+            Assert.Empty(DM.player.listItemkeys);
+            Assert.Empty(DM.player.listInappkeys);
+
+            // And the reset: no saved data is left, and the game quits.
+            Send(cheat, "DoOnClickDeletePlayerprefs");
+            Assert.True(Engine.HasQuit);
+            Assert.False(PlayerPrefs.HasKey("LoginType"));
+            Assert.False(PlayerPrefs.HasKey("PlayerData_00"));
         }
 
         [Fact]
@@ -218,6 +247,22 @@ namespace Game.Tests
             Wait(1);
             Assert.Null(Find(push));
             Assert.Equal(Common.APP_TALK, MonoSingleton<AppManager>.Instance.ActiveAppName);
+        }
+
+        [Fact]
+        public void PendingPushesFollowThePushTableOrderAndAReadOneNeverReturns()
+        {
+            StartToMain();
+            DM.OpenPush("todo_1|PUSH_TODO");
+            DM.OpenPush("insta1|PUSH_SNS");
+            DM.OpenPush("st_jh_1|PUSH_TALKSPECIAL|E_02_C_talk_jh");
+            DM.OpenPush("insta1|PUSH_SNS");
+            Assert.Equal(new[] { "st_jh_1|PUSH_TALKSPECIAL|E_02_C_talk_jh", "insta1|PUSH_SNS", "todo_1|PUSH_TODO" }, DM.player.listOpenPush);
+
+            DM.ReadPush("insta1|PUSH_SNS");
+            DM.OpenPush("insta1|PUSH_SNS");
+            Assert.Equal(new[] { "st_jh_1|PUSH_TALKSPECIAL|E_02_C_talk_jh", "todo_1|PUSH_TODO" }, DM.player.listOpenPush);
+            Assert.Equal("st_jh_1|PUSH_TALKSPECIAL|E_02_C_talk_jh", DM.GetOpenPush());
         }
 
         [Fact]
@@ -253,6 +298,7 @@ namespace Game.Tests
             Send(Common.SCENE_WAITROOM, "DoOnClickConnect");
             Wait(1);
             Assert.Equal(M_LOGINTYPE.GOOGLE, DM.LoginType);
+            Assert.True(InScene(Common.SCENE_WAITROOM));
             Assert.Null(Find(Common.SCENE_WAITROOM + "/Camera/DragPanel/Grid (1)/Icon_connect"));
             DM.UpdatePlayerData(M_DATA.GOLD, 321);
             DM.LocalSaveData(true);
@@ -276,6 +322,32 @@ namespace Game.Tests
             Assert.Equal("Kim", DM.player._lastName);
             Assert.Equal(gold, DM.player.Gold);
             Assert.Equal(M_LOGINTYPE.GOOGLE, DM.player.LoginType);
+        }
+
+        [Fact]
+        public void LinkingWithCloudDataCanKeepThisPhonesPlayer()
+        {
+            PlayerData cloud = new PlayerData();
+            cloud.SetName("Kim", "Minji");
+            Directory.CreateDirectory(Path.Combine(DataPath, "snapshots"));
+            File.WriteAllText(Path.Combine(DataPath, "snapshots", "Day7GamesSaveFile.json"), System.Text.Json.JsonSerializer.Serialize(new
+            {
+                Title = "Day7GamesSaveFile", Description = "12/01/2026 9:00:00", LastModifiedTimestamp = 1L, PlayedTime = 1L,
+                Data = AESENC.AES.AESEncrypt256(JsonUtility.ToJson(cloud)),
+            }));
+            StartGame("Lee", "Sora");
+            Send(Common.SCENE_WAITROOM, "DoOnClickConnect");
+            Assert.True(WaitFor(() => Find(Common.GOBJ_LOGIN_POPUP + "/Step_04") != null, 3));
+            Assert.Contains("12/01/2026 9:00:00", Find(Common.GOBJ_LOGIN_POPUP + "/Step_04/Label").GetComponent<UILabel>().text);
+            Send(Common.GOBJ_LOGIN_POPUP, "DoOnClickSave");
+            Assert.Null(Find(Common.GOBJ_LOGIN_POPUP));
+            Assert.Equal("Lee", DM.player._lastName);
+            Assert.Equal(M_LOGINTYPE.GOOGLE, DM.LoginType);
+            Assert.Equal(M_LOGINTYPE.GOOGLE, DM.player.LoginType);
+            // From now on this phone's player is what the cloud keeps.
+            DM.LocalSaveData(true);
+            Wait(2);
+            Assert.Contains("\"_lastName\":\"Lee\"", Snapshot(DataPath));
         }
 
         [Fact]
@@ -345,7 +417,6 @@ namespace Game.Tests
             Send(popup, "DoOnClickOpenPrivacyRule");
             Debug.LogWritten -= log;
             Assert.Equal("Application.OpenURL: " + Common.PrivateDoc, opened);
-
         }
 
         static string TalkLogs()

@@ -1,131 +1,507 @@
-using System;
-using System.IO;
-using System.Text;
+using System.Collections.Generic;
+using System.Linq;
 using M_Defines;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>
+    /// Stories played as a player plays them: opened from the wait room (AppManager.ShowStory, as
+    /// the apps' rows do), lines advanced by tapping (DoOnClickNext), choices picked by their buttons.
+    /// </summary>
     public class StoryTests : GameTest
     {
         const string Ingame = "LogoScene/IngameCamera/Panel/";
+        const string Text = Ingame + "STORY_TEXT";
+        const string Talk = Ingame + "STORY_TALK";
+        const string Direct = Ingame + "STORY_DIRECT";
+        const string Call = Ingame + "STORY_CALL";
+        const string Box = Ingame + "Box_Talk";
 
-        static void Dump(string file)
-        {
-            StringBuilder sb = new StringBuilder();
-            foreach (GameObject r in Engine.RootObjects()) Show(r.transform, 0, sb);
-            File.WriteAllText("/tmp/stories/" + file, sb.ToString());
-        }
-        static void Show(Transform t, int depth, StringBuilder sb)
-        {
-            if (!t.gameObject.activeInHierarchy) return;
-            sb.Append(' ', depth * 2).Append(t.name);
-            foreach (Component c in t.gameObject.GetComponents<Component>()) sb.Append(" <").Append(c.GetType().Name).Append('>');
-            UILabel label;
-            if (t.gameObject.TryGetComponent(out label) && !string.IsNullOrEmpty(label.text)) sb.Append("  \"").Append(label.text.Replace("\n", "\\n")).Append('"');
-            sb.AppendLine();
-            for (int i = 0; i < t.childCount; i++) Show(t.GetChild(i), depth + 1, sb);
-        }
+        static PlayerData Player { get { return MonoSingleton<DataManager>.Instance.player; } }
 
-        static PlayerData Player { get { return DataManager.Instance.player; } }
-
-        /// <summary>A new player: managers up, login and name as the game's start does, then MainStartAction.</summary>
-        void NewPlayer()
+        /// <summary>A new player who has read the prologue and answered the wait room's popups.</summary>
+        void StartInWaitRoom()
         {
-            GameServer.Start();
-            SceneManager.LoadScene(Common.SCENE_LOGO);
-            Assert.True(WaitFor(() => AppManager.Instance.IsInit && DataManager.Instance.IsInit, 10));
-            if (!DataManager.Instance.LocalLoadData()) DataManager.Instance.Login();
-            Player.SetName("김", "민지");
-            Wait(4);
-            AppManager.Instance.MainStartAction();
-            Wait(3);
+            StartGame("김", "민지", skipPrologue: false);
+            TapThrough(Text);
+            Assert.True(WaitFor(() => InScene(Common.SCENE_WAITROOM), 20), "wait room after the prologue");
+            ClearWaitPopups();
         }
 
-        /// <summary>Taps method on the story object until it is gone (or max taps).</summary>
-        static int TapThrough(string path, string method = "DoOnClickNext", int max = 30, float gap = 1.2f)
+        /// <summary>Taps method on the object at path until it closes; returns the taps made.</summary>
+        static int TapThrough(string path, string method = "DoOnClickNext", int max = 30)
         {
             int n = 0;
-            while (n < max && Find(path) != null) { Send(path, method); Wait(gap); n++; }
+            for (; n < max && Find(path) != null; n++)
+            {
+                Send(path, method);
+                Wait(1.2f);
+            }
             return n;
         }
 
-        /// <summary>Answers the wait-room popups a new player meets (daily check, tutorial, offers), top one first, until none waits.</summary>
-        static void ClearWaitPopups()
+        /// <summary>Taps until the object under path shows (a choice box), at most max taps.</summary>
+        static void TapUntil(string path, string shown, int max = 10)
+        {
+            for (int i = 0; i < max && Find(shown) == null; i++)
+            {
+                Send(path, "DoOnClickNext");
+                Wait(1.2f);
+            }
+            Assert.NotNull(Find(shown));
+        }
+
+        /// <summary>
+        /// Answers the wait room's popups (daily check, offers, tutorial), top one first, until none
+        /// waits or the popup named until shows.
+        /// </summary>
+        static void ClearWaitPopups(string until = null)
         {
             BCScene scene = BCSceneManager.Instance.CurrentScene().scene.GetComponent<BCScene>();
-            for (int i = 0; i < 20 && scene.isWaitLayer(); i++)
+            for (int i = 0; i < 20 && scene.isWaitLayer() && (until == null || Find(until) == null); i++)
             {
-                GameObject top = AppManager.Instance.listPopup.FindLast(g => g != null && g.activeInHierarchy);
+                GameObject top = MonoSingleton<AppManager>.Instance.listPopup.FindLast(g => g != null && g.activeInHierarchy);
                 string name = top != null ? top.name : Find(Common.GOBJ_TUTORIAL_POPUP) != null ? Common.GOBJ_TUTORIAL_POPUP : null;
-                if (name == Common.GOBJ_DAILYCHECK_POPUP) Send(name, "DoOnClickRecv");
-                else if (name != null) Send(name, "DoOnClickClose");
-                File.AppendAllText("/tmp/stories/bg.txt", "closed " + name + " bg=" + (AppManager.Instance.goPopupBG == null ? "null" : AppManager.Instance.goPopupBG.transform.parent?.name) + " popups=" + string.Join(",", AppManager.Instance.listPopup.ConvertAll(g => g == null ? "x" : g.name + g.layer)) + "\n");
+                if (name == Common.GOBJ_DAILYCHECK_POPUP)
+                    Send(name, "DoOnClickRecv");
+                else if (name != null)
+                    Send(name, "DoOnClickClose");
                 Wait(1);
             }
         }
 
-        [Fact]
-        public void Scratch()
+        /// <summary>What a room's row does (BasicTalkScript.DoOnClick, also in the SNS app's direct tab): names the room, opens its story.</summary>
+        static void OpenTalk(string room, string key, string layer)
         {
-            NewPlayer();
-            File.WriteAllText("/tmp/stories/bg.txt", "");
-            Dump("a.txt");
-            File.AppendAllText("/tmp/stories/bg.txt", "prologue bg=" + (AppManager.Instance.goPopupBG == null ? "null" : AppManager.Instance.goPopupBG.transform.parent?.name) + " popups=" + string.Join(",", AppManager.Instance.listPopup.ConvertAll(g => g == null ? "x" : g.name)) + "\n");
-            TapThrough(Ingame + "STORY_TEXT");
-            Wait(6);
-            ClearWaitPopups();
-            Dump("b.txt");
-            File.AppendAllText("/tmp/stories/bg.txt", "bg null=" + (AppManager.Instance.goPopupBG == null) + " parent=" + (AppManager.Instance.goPopupBG == null ? "" : AppManager.Instance.goPopupBG.transform.parent?.name) + " popups=" + AppManager.Instance.listPopup.Count);
-            File.WriteAllText("/tmp/stories/b-info.txt", BCSceneManager.Instance.CurrentSceneName() + " open=" + string.Join(",", Player.OpenStorykeys) + " ended=" + string.Join(",", Player.listStorykeys) + " waitlayers=" + string.Join(",", ((System.Collections.Generic.List<BCLayer>)typeof(BCScene).GetField("listWaitLayer", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(BCSceneManager.Instance.CurrentScene().scene.GetComponent<BCScene>())).ConvertAll(l => l.name)) + " cur=" + typeof(BCScene).GetField("curWaitLayer", System.Reflection.BindingFlags.NonPublic|System.Reflection.BindingFlags.Instance).GetValue(BCSceneManager.Instance.CurrentScene().scene.GetComponent<BCScene>()) + " waitlayer=" + ((BCScene)BCSceneManager.Instance.CurrentScene().scene.GetComponent<BCScene>()).isWaitLayer() + " isWaitStory=" + AppManager.Instance.isWaitStory + " isStoryState=" + AppManager.Instance.isStoryState);
-            AppManager.Instance.AddData("Talk_target", "hs");
-            AppManager.Instance.ShowStory("E_01_C_talk_hs");
-            Wait(3);
-            Dump("c.txt");
-            string talk = Ingame + "STORY_TALK";
-            for (int i = 0; i < 4; i++) { Send(talk, "DoOnClickNext"); Wait(1.1f); }
-            Dump("d.txt");
-            Send(talk, "DoOnClickSelectTalk", Find(talk + "/ChatPanel/SelectBox/Table/SelectTalk_00"));
+            MonoSingleton<AppManager>.Instance.AddData("Talk_target", room);
+            MonoSingleton<AppManager>.Instance.ShowStory(key);
+            Assert.True(WaitFor(() => Find(layer) != null, 10), key + " opens");
+            Wait(1.5f);
+        }
+
+        static List<string> Labels(string path)
+        {
+            return Find(path).GetComponentsInChildren<UILabel>().Select(l => l.text).ToList();
+        }
+
+        /// <summary>The wait room's talk icon, then the room's row in the talk list.</summary>
+        static void OpenTalkRoom(string room)
+        {
+            Send(Common.SCENE_WAITROOM, "DoOnClickTalk");
             Wait(2);
-            Dump("e.txt");
-            TapThrough(talk);
-            Wait(3);
-            Dump("f.txt");
-            string call = Ingame + "STORY_CALL";
-            WaitFor(() => Find(call) != null, 20);
-            Dump("g.txt");
-            Send(call, "DoOnClickAccept");
+            Send("TalkScroll/Table/" + room, "DoOnClick");
+            Assert.True(WaitFor(() => Find(Talk) != null, 10), room + " opens");
+            Wait(1.5f);
+        }
+
+        /// <summary>Plays the first talk (현수) to its end with the choice at index choice.</summary>
+        static void PlayFirstTalk(int choice)
+        {
+            OpenTalkRoom("hs");
+            TapUntil(Talk, Talk + "/ChatPanel/SelectBox");
+            Send(Talk, "DoOnClickSelectTalk", Find(Talk + "/ChatPanel/SelectBox/Table/SelectTalk_0" + choice));
+            Wait(2);
+            TapThrough(Talk);
+        }
+
+        [Fact]
+        public void PrologueOfANewPlayerEndsInTheWaitRoom()
+        {
+            StartGame("김", "민지", skipPrologue: false);
+
+            Assert.Contains("프롤로그", Labels(Text));
+            Assert.Contains("김민지의 이야기는 이 작은 화면 속에서 시작된다.", Labels(Text));
+            Assert.Equal(5, TapThrough(Text));
+            Assert.True(WaitFor(() => InScene(Common.SCENE_WAITROOM), 20));
+            Assert.Contains("Prologue", Player.listStorykeys);
+            Assert.DoesNotContain("Prologue", Player.OpenStorykeys);
+            Assert.Contains("E_01_C_talk_hs", Player.OpenStorykeys);
+        }
+
+        [Fact]
+        public void TalkChoiceRaisesThatCharactersPointsAndOpensTheNextStory()
+        {
+            StartInWaitRoom();
+            OpenTalkRoom("hs");
+            Assert.Contains("야 김민지, 학교 첫날 어땠어?", Labels(Talk));
+
+            TapUntil(Talk, Talk + "/ChatPanel/SelectBox");
+            Assert.Contains("음… 생각해 볼게.", Labels(Talk + "/ChatPanel/SelectBox"));
+            Send(Talk, "DoOnClickSelectTalk", Find(Talk + "/ChatPanel/SelectBox/Table/SelectTalk_00"));
+            Wait(2);
+            Assert.Equal(new[] { 0, 0, 10, 0 }, Player.CharPoints);
+            Assert.Equal(10, MonoSingleton<DataManager>.Instance.GetCharacterInfo("3").totalPoint);
+            Assert.True(MonoSingleton<DataManager>.Instance.isChoiceIndex("E_01_C_talk_hs", 4));
+            Assert.Contains("좋아, 7시 반에 보자!", Labels(Talk));
+
+            Send(Talk, "DoOnClickNext");
+            Wait(1.2f);
+            Assert.Contains("오케이! 늦지 마ㅋㅋ", Labels(Talk));
+            TapThrough(Talk);
+
+            Assert.Contains("E_01_C_talk_hs", Player.listStorykeys);
+            // The next story is 준호's incoming call: it rings once back in the wait room.
+            Assert.True(WaitFor(() => Find(Call) != null, 20));
+            Assert.Contains("수신 보류 중...", Labels(Call));
+        }
+
+        [Fact]
+        public void IncomingCallIsAnsweredAndEndsWithItsLinesRead()
+        {
+            StartInWaitRoom();
+            PlayFirstTalk(2);
+            Assert.True(WaitFor(() => Find(Call) != null, 20));
+            Assert.Contains("준호", Labels(Call));
+            Assert.NotNull(Find(Call + "/WaitContainer/Btn_accept"));
+
+            Send(Call, "DoOnClickAccept");
             Wait(1);
-            for (int i = 0; i < 3; i++) { Send(call, "DoOnClickNext"); Wait(1f); }
-            Dump("h.txt");
-            Send(call, "DoOnClickSelect", Find(call + "/CallContainer/SelectTalk/Table/Select_01"));
+            Assert.Contains("여보세요? 나 준호. 번호 현수한테 받았어.", Labels(Call));
+            TapUntil(Call, Call + "/CallContainer/SelectTalk");
+            Send(Call, "DoOnClickSelect", Find(Call + "/CallContainer/SelectTalk/Table/Select_01"));
             Wait(2);
-            Dump("i.txt");
-            TapThrough(call);
-            Wait(3);
-            Dump("j.txt");
+            Assert.Contains("그래, 기다릴게.", Labels(Call));
+            Assert.Equal(new[] { 5, 0, 0, 0 }, Player.CharPoints);
+
+            TapThrough(Call);
+            Assert.True(WaitFor(() => Find(Call) == null, 5));
+            Assert.Equal(6, Player.dicReadStory["E_01_C_call_jh"]);
+            Assert.Contains("E_01_C_call_jh", Player.listStorykeys);
+            Assert.Contains("E_01_C_instadirect_ti", Player.OpenStorykeys);
+            Assert.True(InScene(Common.SCENE_WAITROOM));
+        }
+
+        [Fact]
+        public void DirectAndNoneStoriesPlayToTheirEndAndTimeTheNextTalk()
+        {
+            StartInWaitRoom();
+            PlayFirstTalk(2);
+            Assert.True(WaitFor(() => Find(Call) != null, 20));
+            Send(Call, "DoOnClickAccept");
+            TapUntil(Call, Call + "/CallContainer/SelectTalk");
+            Send(Call, "DoOnClickSelect", Find(Call + "/CallContainer/SelectTalk/Table/Select_02"));
+            Wait(2);
+            TapThrough(Call);
+            Wait(2);
             ClearWaitPopups();
-            AppManager.Instance.AddData("Talk_target", "dm_ti");
-            AppManager.Instance.ShowStory("E_01_C_instadirect_ti");
-            string dm = Ingame + "STORY_DIRECT";
-            WaitFor(() => Find(dm) != null, 10);
+
+            OpenTalk("dm_ti", "E_01_C_instadirect_ti", Direct);
+            Assert.Contains("안녕! 아까 운동장에서 사진 찍던 사람 나야.", Labels(Direct));
+            TapUntil(Direct, Direct + "/ChatPanel/SelectBox");
+            Send(Direct, "DoOnClickSelectTalk", Find(Direct + "/ChatPanel/SelectBox/Table/SelectTalk_01"));
             Wait(2);
-            for (int i = 0; i < 3; i++) { Send(dm, "DoOnClickNext"); Wait(1.1f); }
-            Send(dm, "DoOnClickSelectTalk", Find(dm + "/ChatPanel/SelectBox/Table/SelectTalk_01"));
+            TapThrough(Direct);
+            Assert.Equal(new[] { 0, 5, 0, 0 }, Player.CharPoints);
+            Assert.Contains("E_01_C_instadirect_ti", Player.listStorykeys);
+
             Wait(2);
-            Dump("k.txt");
-            TapThrough(dm);
-            Wait(3);
             ClearWaitPopups();
-            AppManager.Instance.ShowStory("E_01_C_none_hy");
-            Wait(3);
-            Dump("l.txt");
-            TapThrough(Ingame + "Box_Talk", "DoOnClick", 10, 1.1f);
-            Wait(3);
-            Dump("m.txt");
-            File.WriteAllText("/tmp/stories/c-info.txt", "\npoints " + DataManager.Instance.GetCharacterInfo("3").totalPoint + " charpoints " + string.Join(",", Player.CharPoints) + " open " + string.Join(",", Player.OpenStorykeys) + " ended " + string.Join(",", Player.listStorykeys) + " read " + string.Join(",", Player.dicReadStory) + " next " + Player.NextTalkKey + " at " + Player.NextTalkTime + " callpts " + string.Join(",", Player.CharCallPoints)+ " varpts " + string.Join(",", Player.CharVarPoints) + "\nerrors:\n" + string.Join("\n", Errors.FindAll(e => !e.Contains("PackCallBack") && !e.Contains("Assetbundle is null"))));
+            MonoSingleton<AppManager>.Instance.ShowStory("E_01_C_none_hy");
+            Assert.True(WaitFor(() => Find(Box) != null, 10));
+            Assert.Contains("방과 후 도서관은 조용했다.", Labels(Box));
+            Send(Box, "DoOnClick");
+            Assert.Contains("책장 너머로 하율 선배가 손짓했다.", Labels(Box));
+            for (int i = 0; i < 4; i++)
+                Send(Box, "DoOnClick");
+            Wait(1);
+            Assert.Contains("E_01_C_none_hy", Player.listStorykeys);
+            // Its next stories: the call to 하율 opens now, 준호's talk an hour later.
+            Assert.Contains("E_02_C_call_hy", Player.OpenStorykeys);
+            Assert.Equal("E_02_C_talk_jh", Player.NextTalkKey);
+            Assert.InRange((Player.NextTalkTime - MonoSingleton<TimeManager>.Instance.Now).TotalMinutes, 55, 61);
+        }
+
+        [Fact]
+        public void StoryWhoseScriptIsOnlyOnTheFileServerIsFetchedAndPlays()
+        {
+            StartInWaitRoom();
+            Assert.Null(Resources.Load<TextAsset>("XML/E_03_C_text_hs"));
+
+            MonoSingleton<AppManager>.Instance.ShowStory("E_03_C_text_hs");
+            Assert.True(WaitFor(() => Find(Text) != null, 10));
+            Assert.Equal(2, MonoSingleton<DataManager>.Instance.GetStoryList("E_03_C_text_hs").Count);
+            Assert.Contains("주말 아침, 현수에게서 사진 한 장이 도착했다.", Labels(Text));
+            Assert.Contains("김민지는 사진 속 벚꽃길을 한참 바라보았다.", Labels(Text));
+
+            TapThrough(Text);
+            Assert.Contains("E_03_C_text_hs", Player.listStorykeys);
+            Assert.True(InScene(Common.SCENE_WAITROOM));
+        }
+
+        [Fact]
+        public void StoryOnlyOnTheFileServerDoesNotOpenWhileTheServerIsDown()
+        {
+            StartInWaitRoom();
+            GameServer.Stop();
+
+            MonoSingleton<AppManager>.Instance.ShowStory("E_03_C_text_hs");
+            Wait(5);
+            Assert.Null(Find(Text));
+            Assert.False(MonoSingleton<AppManager>.Instance.isWaitStory);
+            Assert.Empty(MonoSingleton<DataManager>.Instance.listLoadStory);
+            Assert.DoesNotContain("E_03_C_text_hs", Player.listStorykeys);
+        }
+
+        [Fact]
+        public void BasicStoryOpensInStorySceneWithItsCoverAndAChoiceAddsPoints()
+        {
+            StartInWaitRoom();
+            MonoSingleton<AppManager>.Instance.ShowStory("E_02_B_library_hy");
+            Assert.True(WaitFor(() => InScene(Common.SCENE_STORY), 10));
+            Wait(1);
+            string cover = Ingame + Common.GOBJ_STORY_NORMAL_COVER;
+            Assert.Equal(new[] { "2화", "도서관의 선배" }, Labels(cover));
+            Assert.Equal("도서관 문을 열자 종이 냄새가 났다.", Find("StoryScene/Camera/Panel/TextBox/Label_script").GetComponent<UILabel>().text);
+            Send(cover, "DoOnClick");
+            Assert.Null(Find(cover));
+
+            Send(Common.SCENE_STORY, "DoOnClickNext");
+            Wait(1);
+            Assert.Equal(new[] { "하율", "왔구나, 김민지. 책 골라 줄까?" }, Labels("StoryScene/Camera/Panel/TextBox"));
+            Send(Common.SCENE_STORY, "DoOnClickNext");
+            Wait(1);
+            Assert.Contains("추리 소설이요!", Labels("StoryScene/Camera/Panel/SelectBox"));
+            Send("StoryScene/Camera/Panel/SelectBox/SelectItem_0", "DoOnClick");
+            Wait(1);
+            Assert.Equal(new[] { 0, 0, 0, 10 }, Player.CharPoints);
+            Send(Common.SCENE_STORY, "DoOnClickNext");
+            Wait(1);
+            Assert.Contains("그럼 이거. 내가 제일 아끼는 책이야.", Labels("StoryScene/Camera/Panel/TextBox"));
+            Send(Common.SCENE_STORY, "DoOnClickNext");
+            Wait(1);
+            Send(Common.SCENE_STORY, "DoOnClickNext");
+            Assert.True(WaitFor(() => InScene(Common.SCENE_WAITROOM), 10));
+            Assert.Contains("E_02_B_library_hy", Player.listStorykeys);
+        }
+
+        [Fact]
+        public void EachKindOfCoverShowsItsTitleAndTheKindsWithAPictureShowIt()
+        {
+            StartInWaitRoom();
+            var covers = new[]
+            {
+                new { key = "cover_1", obj = Common.GOBJ_STORY_NORMAL_COVER, type = CoverScript.TYPE_COVER.NORMAL, title = "1화", picture = (string)null },
+                new { key = "cover_date_hs", obj = Common.GOBJ_STORY_SPECIAL_COVER, type = CoverScript.TYPE_COVER.SPECIAL, title = "스페셜 데이트", picture = "illust_date_hs" },
+                new { key = "cover_memory_jh", obj = Common.GOBJ_STORY_MEMORY_COVER, type = CoverScript.TYPE_COVER.MEMORY, title = "추억", picture = "illust_memory_jh" },
+                new { key = "cover_ending_ti", obj = Common.GOBJ_STORY_ENDING_COVER, type = CoverScript.TYPE_COVER.ENDING, title = "엔딩", picture = "illust_ending_ti" },
+            };
+            foreach (var c in covers)
+            {
+                MonoSingleton<AppManager>.Instance.ShowCover(c.key);
+                GameObject go = Find(Ingame + c.obj);
+                Assert.Equal(c.type, go.GetComponent<CoverScript>().type);
+                Assert.Equal(c.title, Find(Ingame + c.obj + "/Label_title").GetComponent<UILabel>().text);
+                if (c.picture != null)
+                    Assert.Equal(c.picture, Find(Ingame + c.obj + "/2DSprite_main").GetComponent<UI2DSprite>().sprite2D.name);
+                // A tap before the fade ends is ignored; after it the cover closes.
+                Send(Ingame + c.obj, "DoOnClick");
+                Assert.NotNull(Find(Ingame + c.obj));
+                Wait(1.1f);
+                Send(Ingame + c.obj, "DoOnClick");
+                Assert.Null(Find(Ingame + c.obj));
+            }
+        }
+
+        [Fact]
+        public void TurningPointFirstRouteIsFreeAndAChangeCostsGold()
+        {
+            StartInWaitRoom();
+            MonoSingleton<AppManager>.Instance.ShowStory("E_02_B_library_hy");
+            Assert.True(WaitFor(() => InScene(Common.SCENE_STORY), 10));
+            Wait(1.5f);
+            Send(Ingame + Common.GOBJ_STORY_NORMAL_COVER, "DoOnClick");
+            for (int i = 0; i < 2; i++) { Send(Common.SCENE_STORY, "DoOnClickNext"); Wait(1); }
+            Send("StoryScene/Camera/Panel/SelectBox/SelectItem_2", "DoOnClick");
+            for (int i = 0; i < 4 && InScene(Common.SCENE_STORY); i++) { Wait(1); Send(Common.SCENE_STORY, "DoOnClickNext"); }
+
+            // The story's next key is the turning point: its popup waits in the wait room.
+            Assert.True(WaitFor(() => InScene(Common.SCENE_WAITROOM), 10));
+            ClearWaitPopups(Common.GOBJ_TURNINGPOINT_POPUP);
+            Assert.NotNull(Find(Common.GOBJ_TURNINGPOINT_POPUP));
+            Send(Common.GOBJ_TURNINGPOINT_POPUP, "DoOnClickSelect_01");
+            Wait(5.5f);
+            ClearWaitPopups(Common.GOBJ_CHARSELECT_POPUP);
+            Assert.NotNull(Find(Common.GOBJ_CHARSELECT_POPUP));
+            int gold = Player.Gold;
+            Send(Common.GOBJ_CHARSELECT_POPUP, "DoOnClickAccept");
+            Assert.Equal(1, Player.StorySplitType);
+            Assert.Equal(gold, Player.Gold);
+            Assert.Contains("Branch", Player.listStorykeys);
+            Assert.Null(Find(Common.GOBJ_CHARSELECT_POPUP));
+
+            // A change of route costs CHANGE_ROOT_COST gold: refused without it, paid with it.
+            Wait(2);
+            ClearWaitPopups();
+            Player.Gold = 1000;
+            MonoSingleton<AppManager>.Instance.ShowGameItem(Common.GOBJ_TURNINGPOINT_POPUP, M_CAMERA.POPUP);
+            Send(Common.GOBJ_TURNINGPOINT_POPUP, "DoOnClickSelect_02");
+            Assert.True(WaitFor(() => Find(Common.GOBJ_CHARSELECT_POPUP) != null, 10));
+            Send(Common.GOBJ_CHARSELECT_POPUP, "DoOnClickAccept");
+            Assert.Equal(1, Player.StorySplitType);
+            Assert.Equal(1000, Player.Gold);
+            Assert.NotNull(Find(Common.GOBJ_CHARSELECT_POPUP));
+
+            Player.Gold = Common.CHANGE_ROOT_COST + 500;
+            Send(Common.GOBJ_CHARSELECT_POPUP, "DoOnClickAccept");
+            Assert.Equal(2, Player.StorySplitType);
+            Assert.Equal(500, Player.Gold);
+            Assert.Null(Find(Common.GOBJ_CHARSELECT_POPUP));
+        }
+
+        /// <summary>Opens the story from the wait room and taps it through (a TEXT story), back to the wait room.</summary>
+        static void PlayText(string key)
+        {
+            MonoSingleton<AppManager>.Instance.ShowStory(key);
+            Assert.True(WaitFor(() => Find(Text) != null, 10), key + " opens");
+            Wait(1.2f);
+            TapThrough(Text);
+            Wait(2);
+        }
+
+        [Fact]
+        public void BeforeEndingStoriesOpenTheSecondEndingAndASuccessfulEndingStartsOver()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            Player.StorySplitType = 1;
+            dm.AddChoicePoint(Player.StorySplitType, "1", 100);
+            dm.AddChoicePoint(Player.StorySplitType, "2", 60);
+
+            // Route A's pre-ending, plus the pre-ending of each boy whose meter is full (a happy ending).
+            Assert.Equal(new[] { "A_endbefore_sera" }, dm.GetBeforeEndingStory(false));
+            Assert.Equal(new[] { "A_endbefore_sera", "endbefore_jh" }, dm.GetBeforeEndingStory());
+
+            PlayText("A_endbefore_sera");
+            Assert.DoesNotContain("EndStory_2", Player.OpenStorykeys);
+            PlayText("endbefore_jh");
+            Assert.Contains("EndStory_2", Player.OpenStorykeys);
+            Assert.Equal(M_ENDINGTYPE.STEP_2_UPDATE, dm.Endingtype);
+
+            // The happy ending's next key is "Success": the wait room resets the play and goes to the main menu.
+            ClearWaitPopups();
+            MonoSingleton<AppManager>.Instance.ShowStory("ending_happy_jh");
+            Assert.True(WaitFor(() => Find(Text) != null, 10));
+            Wait(1.2f);
+            TapThrough(Text);
+            Assert.True(WaitFor(() => InScene(Common.SCENE_MAIN), 10));
+            Assert.Equal(new[] { "1" }, Player.listEndingChar);
+            Assert.False(Player.isEndingSuccess);
+            Assert.Equal(0, Player.StorySplitType);
+            Assert.Equal(new[] { 0, 0, 0, 0 }, Player.CharVarPoints);
+            Assert.Equal(new[] { "Prologue" }, Player.listStorykeys);
+            Assert.Contains("specialdate_jh_1", Player.OpenStorykeys);
+        }
+
+        [Fact]
+        public void HintBoughtForGoldShowsTheChoiceWithTheMostPoints()
+        {
+            StartInWaitRoom();
+            // 준호's talk, as the talk timer opens it when it runs out (DataManager.CheckNextStory).
+            MonoSingleton<DataManager>.Instance.SetOpenStoryKey("E_02_C_talk_jh");
+            ClearWaitPopups();
+            OpenTalkRoom("jh");
+            string box = Talk + "/ChatPanel/SelectHintBox";
+            TapUntil(Talk, box);
+            Assert.Contains("500", Labels(box + "/btn_hint"));
+
+            Send(Talk, "DoOnClickHint");
+            string shop = "PopupCamera/Panel/" + Common.GOBJ_HINTSHOP_POPUP;
+            Assert.NotNull(Find(shop));
+            Player.Gold = 100;
+            Send(shop, "DoOnClickBuy");
+            Assert.False(MonoSingleton<DataManager>.Instance.isInvenItem("Hint_01"));
+            Assert.Equal(100, Player.Gold);
+            Assert.NotNull(Find(box + "/btn_hint"));
+
+            Player.Gold = 800;
+            Send(shop, "DoOnClickBuy");
+            Assert.Equal(300, Player.Gold);
+            Assert.True(MonoSingleton<DataManager>.Instance.isInvenItem("Hint_01"));
+            Assert.Null(Find(box + "/btn_hint"));
+            Assert.Equal("+10", Find(box + "/Table/SelectTalk_01/Sprite_hint/Label").GetComponent<UILabel>().text);
+            Assert.Equal("4_btn_talk_c", Find(box + "/Table/SelectTalk_01/SelectTalk").GetComponent<UISprite>().spriteName);
+
+            Send(Talk, "DoOnClickSelectTalk", Find(box + "/Table/SelectTalk_01"));
+            Wait(2);
+            Assert.Equal(new[] { 10, 0, 0, 0 }, Player.CharPoints);
+            Send(Talk, "DoOnClickNext");
+            Wait(1.2f);
+            Assert.Contains("좋지. 내가 쏜다.", Labels(Talk));
+        }
+
+        [Fact]
+        public void NextTalkPopupSpendsTalksToBringTheTimedTalkNow()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            // A story whose next talk comes an hour later, as 하율's library story leaves it.
+            dm.SetOpenStoryKey("E_01_C_none_hy");
+            dm.SetEndStory("E_01_C_none_hy");
+            Assert.Equal("E_02_C_talk_jh", Player.NextTalkKey);
+            Assert.DoesNotContain("E_02_C_talk_jh", Player.OpenStorykeys);
+            ClearWaitPopups();
+
+            Player.Message = 100;
+            MonoSingleton<AppManager>.Instance.ShowGameItem(Common.GOBJ_NEXTTALKL_POPUP);
+            string popup = "PopupCamera/Panel/" + Common.GOBJ_NEXTTALKL_POPUP;
+            Assert.Equal("60", Find(popup + "/Btn_use/Label_price").GetComponent<UILabel>().text);
+            Send(popup, "DoOnClickUseTalk");
+            Assert.Equal(40, Player.Message);
+            Assert.Null(Find(popup));
+            Assert.True(WaitFor(() => Player.OpenStorykeys.Contains("E_02_C_talk_jh"), 5));
+        }
+
+        [Fact]
+        public void RefusedCallEndsAndAReopenedTalkShowsItsSavedLines()
+        {
+            StartInWaitRoom();
+            PlayFirstTalk(1);
+            Assert.True(WaitFor(() => Find(Call) != null, 20));
+            Send(Call, "DoOnClickRefuse");
+            Send("PopupCamera/Panel/DefaultTwoPopup", "DoOnClick");
+            Assert.True(WaitFor(() => Find(Call) == null, 5));
+            Assert.Contains("E_01_C_call_jh", Player.listStorykeys);
+            Assert.Equal(new[] { 0, 0, 5, 0 }, Player.CharPoints);
+
+            Wait(2);
+            ClearWaitPopups();
+            OpenTalkRoom("hs");
+            List<string> lines = Labels(Talk + "/Panel/TalkView/Table");
+            Assert.Contains("야 김민지, 학교 첫날 어땠어?", lines);
+            Assert.Contains("음… 생각해 볼게.", lines);
+            Assert.Contains("그래, 내일 아침에 톡해.", lines);
+            Assert.Contains("잘 자라~", lines);
+            Assert.DoesNotContain("좋아, 7시 반에 보자!", lines);
+            Assert.Null(Find(Talk + "/ChatPanel/SelectBox"));
+            // Nothing is left to read: the next tap closes the room.
+            Assert.Equal(1, TapThrough(Talk));
+            Assert.Equal(new[] { 0, 0, 5, 0 }, Player.CharPoints);
+        }
+
+        [Fact]
+        public void OutgoingCallDialsThenItsChoiceGoesToCallPoints()
+        {
+            StartInWaitRoom();
+            // 하율's call opens with the library story; the phone app's contact row then plays it.
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            dm.SetOpenStoryKey("E_02_C_call_hy");
+            ClearWaitPopups();
+            MonoSingleton<AppManager>.Instance.ShowStory("E_02_C_call_hy");
+            Assert.True(WaitFor(() => Find(Call) != null, 10));
+            Assert.Contains("전화 거는 중...", Labels(Call));
+            Assert.Null(Find(Call + "/WaitContainer/Btn_accept"));
+
+            Assert.True(WaitFor(() => Labels(Call).Contains("여보세요, 선배야. 도서관 방금 닫았어."), 5));
+            TapUntil(Call, Call + "/CallContainer/SelectTalk");
+            Send(Call, "DoOnClickSelect", Find(Call + "/CallContainer/SelectTalk/Table/Select_00"));
+            Wait(2);
+            Assert.Equal(new[] { 0, 0, 0, 10 }, Player.CharCallPoints);
+            Assert.Equal(new[] { 0, 0, 0, 0 }, Player.CharPoints);
+            Assert.Equal(10, dm.GetCharacterInfo("4").totalPoint);
+            TapThrough(Call);
+            Assert.Contains("E_02_C_call_hy", Player.listStorykeys);
         }
     }
 }
