@@ -43,6 +43,7 @@ public class StoryNoneScript : BaseStory
         // The stored index is one less than the current one, which points back to the line that
         // was on screen.
         DataManager.Instance.SetStoryIndex(storykey, storyindex - 1);
+        dicUseEffect.Clear();
         EffectOff();
         gameObject.SetActive(false);
         // Returns to the app that is open, or to the wait room when no app name is set.

@@ -2,8 +2,8 @@
 // around the widgets under it; SetDragAmount and ResetPosition move the panel and its clip offset
 // so the view shows that part of the content (0 = top/left edge, 1 = bottom/right edge).
 // Nothing is dragged headless, so isDragging stays false unless a test sets it (a finger on the
-// view) and clears it (lifted). OnHighOverDrag is this game's own
-// hook for a drag past the top; it is kept for the code to set.
+// view) and clears it (lifted). OnHighOverDrag is this game's own hook for a drag past the top;
+// it is kept for the code to set.
 // movement defaults to Vertical here: the placeholder has no inspector settings and the game's
 // scroll lists run top to bottom.
 using UnityEngine;

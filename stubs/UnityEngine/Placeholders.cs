@@ -8,7 +8,7 @@
 // When the map (SceneAssets.cs) gives a placeholder a script, its unset public and [SerializeField]
 // fields of such types (GameObject, Transform, components, arrays and lists of them) get blank
 // children named after the field (array/list items "<field>_<i>", count from SceneAssets.ArrayCounts
-// "<Script>.<field>", default 1). A placeholder whose path ends with a key of SceneAssets.HeldChildren is
+// "<Script>.<field>", default 1); its unset string fields read "" as the inspector saves them. A placeholder whose path ends with a key of SceneAssets.HeldChildren is
 // made holding those blank children (for code that counts or walks children before finding them).
 // Objects SceneAssets.Saved lists under a root are made with it (saved active or inactive), with
 // the inspector values SceneAssets.Values gives their scripts (and the root's: "root.field"; "path.Type.field"
@@ -247,6 +247,10 @@ namespace UnityEngine
                 else if (IsWirable(ft) && !Object.IsAlive(value as Object))
                 {
                     f.SetValue(script, Blank(holder, f.Name, ft));
+                }
+                else if (ft == typeof(string) && value == null)
+                {
+                    f.SetValue(script, string.Empty);
                 }
             }
         }

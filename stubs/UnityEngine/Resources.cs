@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine's Resources. Load<TextAsset>(path) reads Resources/<path> plus .txt,
 // .xml, .json, .bytes (or .csv) from the folder beside the build (AppContext.BaseDirectory), else the
 // current directory's Resources. Load<GameObject>(path) gives a blank prefab asset named after the
-// path's last part, carrying the script SceneAssets.Prefabs names for that path (see Placeholders.cs);
+// path's last part, carrying the script SceneAssets.Prefabs names for that path (see Placeholders.cs),
+// on the layer SceneAssets.Layers gives the start of that path;
 // Sprite, Texture2D, AudioClip, Material and the like load as blank placeholders named after the
 // path. The same path gives the same asset until UnloadUnusedAssets/Engine.Reset.
 using System;

@@ -152,6 +152,8 @@ namespace UnityEngine
             { "FreeEventPopup/EventTable/Item_insta", "FreeEventItemScript" },
             { "FreeEventPopup/EventTable/Item_yellowid", "FreeEventItemScript" },
             { "FreeEventPopup/EventTable/Item_kakaostory", "FreeEventItemScript" },
+            { "OtherItemBuyPopup/Desc/Item", "ShopOtherItemScript" },
+            { "OtherItemSelectPopup/Desc/Item", "ShopOtherItemScript" },
         };
 
         /// <summary>
@@ -221,6 +223,7 @@ namespace UnityEngine
             { "SpecialShopPopup", false },
             { "StoryScene/Camera/Panel/GalleryStoryPopup", false },
             { "StoryScene/Camera/Panel/SNSStoryPopup", false },
+            { "StoryScene/Camera/Panel/SNSStoryPopup/goBackground", false },
             { "Story_SendTalk/FriendContainer/Scroll View/PlayerList/Profile", true },
             { "Story_SendTalk/FriendContainer/Scroll View/FriendList/Table/Profile_1", true },
             { "Story_SendTalk/FriendContainer/Scroll View/FriendList/Table/Profile_2", true },

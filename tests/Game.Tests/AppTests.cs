@@ -1,8 +1,6 @@
 using System;
-using System.Text;
 using M_Defines;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -77,25 +75,29 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AnExpiredSpecialTalkIsBoughtBackForGold()
+        public void ASpecialTalkCountsDownGoesToTheArchiveWhenTimeIsUpAndIsBoughtBackForGold()
         {
             EnterWaitRoom("specialtalk_jh_1");
-            P.listSpecialTalk.Remove("specialtalk_jh_1");
-            P.listTimeEndSpecialTalk.Add("specialtalk_jh_1");
-            P.listEndSpecialTalk.Add("specialtalk_jh_1");
-            P.Gold = 6000;
+            Assert.Contains("specialtalk_jh_1", P.listSpecialTalk);
+            GameObject app = OpenApp("DoOnClickTalk", "TalkList");
+            Assert.Equal("준호의 비밀 톡", Text("TalkScroll/Table/st_jh_1/Sprite_title/Label_name"));
+            Assert.Matches("^(59분 [0-9]+초|0분 0초)$", Text("TalkScroll/Table/st_jh_1/Label_curtime/Label_time"));
 
-            OpenApp("DoOnClickTalk", "TalkList");
-            Get("AppUI/TalkList").GetComponent<TalkList>().DoOnClickTap(Get("TapContainer/Btn_history"));
-            Engine.Run(1);
+            P.SpecialTalkLimitTime = TimeManager.Instance.Now.AddSeconds(-1);
+            Wait(1.5f);
+            Assert.Contains("specialtalk_jh_1", P.listTimeEndSpecialTalk);
+            Assert.Null(GameObject.Find("TalkScroll/Table/st_jh_1"));
+            app.SendMessage("DoOnClickTap", Get("TapContainer/Btn_history"));
+            Wait(0.5f);
             Assert.Equal("5,000", Text("HistoryScroll/Table/st_jh_1/Sprite_cost/Label"));
 
+            P.Gold = 6000;
             Get("HistoryScroll/Table/st_jh_1").SendMessage("DoOnClick");
-            Engine.Run(1);
+            Wait(0.5f);
             Accept("DefaultIconCostPopup");
             Assert.Equal(1000, P.Gold);
             Assert.DoesNotContain("specialtalk_jh_1", P.listTimeEndSpecialTalk);
-            Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType<StoryTalkScript>() != null, 10));
+            Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType<StoryTalkScript>() != null, 20));
         }
 
         [Fact]
@@ -175,10 +177,33 @@ namespace Game.Tests
             // A daily mission done counts toward the all-daily-missions row.
             Assert.Equal(1, P.DailyMissionValue["daily_4"]);
             Assert.Equal("10_btn_a_clear", Get("Item_00/Btn_get/Btn_Sprite").GetComponent<UISprite>().spriteName);
+
+            // A to-do chain pays its stage once, then the row shows the next stage.
+            DM.AddTodolistPoint(M_TODOLISTSUBTYPE.SendTalk);
+            AppManager.Instance.UpdateBaseData();
+            GameObject chain = Get("TodoList/Bg/Scroll View/Grid/Item_03");
+            chain.SendMessage("DoOnClickGet");
+            chain.SendMessage("DoOnClickGet");
+            Wait(0.5f);
+            Assert.Equal(gold + 100, P.Gold);
+            Assert.True(P.TodolistCheck.ContainsKey("todo_talk_1"));
+            Assert.Equal("/3", Text("Item_03/Label_max"));
+            Assert.Equal("1", Text("Item_03/Label_count"));
         }
 
         [Fact]
-        public void DiaryMemoryOpensItsStoryAndADateNeedsItsSet()
+        public void ADiaryEntryReplaysItsStory()
+        {
+            EnterWaitRoom("E_01_C_none_hy");
+            DM.SetEndStory("E_01_C_none_hy");
+            OpenApp("DoOnClickDiary", "Diary");
+            Assert.False(Get("Scroll View_left/Table/DiaryItem(Clone)").transform.Find("Sprite_lock").gameObject.activeSelf);
+            Get("Scroll View_left/Table/DiaryItem(Clone)").SendMessage("DoOnClick");
+            Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType<StoryNoneScript>() != null, 20));
+        }
+
+        [Fact]
+        public void ADiaryDateNeedsItsSetWornAndThenStartsWithItsBonus()
         {
             EnterWaitRoom("E_01_C_none_hy");
             OpenApp("DoOnClickDiary", "Diary");
@@ -206,7 +231,7 @@ namespace Game.Tests
             Assert.Equal(Common.DEFAULT_STORY_DATE_POINT, DM.StoryAddPoint);
         }
 
-                [Fact]
+        [Fact]
         public void AGalleryBackgroundSetAsWallpaperIsSaved()
         {
             EnterWaitRoom();
@@ -247,11 +272,19 @@ namespace Game.Tests
             Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType<StoryCallScript>() != null, 20));
         }
 
-                [Fact]
-        public void WaitRoomButtonsToggleTheProfileSwipePagesCountTheGiftAndGoBack()
+        [Fact]
+        public void WaitRoomBadgesButtonsPagesGiftCountdownAndBack()
         {
-            EnterWaitRoom();
+            EnterWaitRoom("E_01_C_instadirect_ti");
             GameObject room = Get(Common.SCENE_WAITROOM);
+
+            // Back in the room, the badges count the open talk (1) and the open SNS direct message (1).
+            OpenApp("DoOnClickTalk", "TalkList").SendMessage("DoOnClickBack");
+            Wait(1.5f);
+            Assert.Equal("1", Text("DragPanel/Grid/Icon_00/Sprite/Label"));
+            Assert.Equal("1", Text("DragPanel/Grid/Icon_01/Sprite/Label"));
+            Assert.Null(GameObject.Find("DragPanel/Grid/Icon_03/Sprite"));
+            CloseEntryPopups();
 
             // Profile toggle.
             bool shown = P.WaitRoomProfileEnable;
@@ -292,7 +325,7 @@ namespace Game.Tests
             Assert.True(WaitFor(() => InScene(Common.SCENE_MAIN), 10));
         }
 
-                [Fact]
+        [Fact]
         public void GainsShowOnTheTopPanelAndAsToastsAndItsButtonsOpenTheShopTab()
         {
             EnterWaitRoom();
@@ -314,6 +347,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATalkPushOpensTheTalkListOnItsChats()
+        {
+            EnterWaitRoom();
+            DM.SetOpenStoryKey("E_02_C_talk_jh");
+            AppManager.Instance.ShowPushPopup();
+            PushScript push = null;
+            Assert.True(WaitFor(() => (push = Array.Find(UnityEngine.Object.FindObjectsOfType<PushScript>(),
+                p => p.gameObject.activeInHierarchy && p.data != null && p.readKey.StartsWith("jh|"))) != null, 15));
+            Assert.Contains("준호에게서 새 메시지가 왔어요.", push.goDesc.GetComponent<UILabel>().text);
+
+            push.DoOnClickBtn();
+            Assert.True(WaitFor(() => GameObject.Find("AppUI/TalkList/Bg/TalkScroll/Table/jh") != null, 10));
+        }
+
+        [Fact]
         public void APushBannerShowsTheNewContentAndOpensItsApp()
         {
             EnterWaitRoom();
@@ -330,7 +378,7 @@ namespace Game.Tests
             Assert.True(WaitFor(() => GameObject.Find("AppUI/SNS/Bg/DirectScroll/Table/dm_ti") != null, 10));
         }
 
-                [Fact]
+        [Fact]
         public void ThePhoneListsContactsAndCallsAndDialingPlaysTheCallForThisHour()
         {
             EnterWaitRoom("E_02_C_call_hy");
@@ -348,13 +396,13 @@ namespace Game.Tests
             Assert.Equal(TimeManager.Instance.Now.Hour == 0 ? 24 : TimeManager.Instance.Now.Hour, P.CallTimelist["call_hy_1"]);
         }
 
-                [Fact]
+        [Fact]
         public void EveryAppIconOpensItsAppAndBackClosesIt()
         {
             EnterWaitRoom();
             string[][] apps = { new[] { "DoOnClickTalk", "TalkList" }, new[] { "DoOnClickSNS", "SNS" }, new[] { "DoOnClickAlram", "Alram" },
                 new[] { "DoOnClickToDoList", "TodoList" }, new[] { "DoOnClickDiary", "Diary" }, new[] { "DoOnClickGallery", "Gallery" },
-                new[] { "DoOnClickTel", "Tel" }, new[] { "DoOnClickSpecialStory", "SpecialStory" } };
+                new[] { "DoOnClickTel", "Tel" }, new[] { "DoOnClickLoveMetter", "LoveMeter" }, new[] { "DoOnClickSpecialStory", "SpecialStory" } };
             foreach (string[] app in apps)
             {
                 GameObject go = OpenApp(app[0], app[1]);
@@ -400,17 +448,102 @@ namespace Game.Tests
             Assert.True(script.uiAutobtn.value);
         }
 
-                static string Dump(Transform t, int depth = 0, StringBuilder sb = null)
+        [Fact]
+        public void TheLoveMeterShowsEachBoysAffection()
         {
-            sb = sb ?? new StringBuilder();
-            if (!t.gameObject.activeInHierarchy) return sb.ToString();
-            sb.Append(' ', depth * 2).Append(t.name);
-            UILabel label;
-            if (t.gameObject.TryGetComponent(out label) && !string.IsNullOrEmpty(label.text))
-                sb.Append("  \"").Append(label.text).Append('"');
-            sb.AppendLine();
-            for (int i = 0; i < t.childCount; i++) Dump(t.GetChild(i), depth + 1, sb);
-            return sb.ToString();
+            EnterWaitRoom();
+            DM.AddChoicePoint(0, "1", 15);
+            int per = (int)(DM.GetCharacterInfo("1").GetPointPer() * 100);
+            Assert.True(per > 0);
+
+            GameObject app = OpenApp("DoOnClickLoveMetter", "LoveMeter");
+            Assert.Equal("준호", Text("LoveMeter/Bg/Grid/Char_1/Label_name"));
+            Assert.Equal(per + "%", Text("LoveMeter/Bg/Grid/Char_1/Label_per"));
+            Assert.Equal("하율", Text("LoveMeter/Bg/Grid/Char_4/Label_name"));
+
+            app.SendMessage("DoOnClickBack");
+            Wait(1.5f);
+            Assert.False(app.activeSelf);
+            Assert.False(Get(Common.SCENE_WAITROOM).GetComponent<WaitRoom>().isShowApp);
+        }
+
+        [Fact]
+        public void TheChargeShopSellsTalksForGoldOnlyWhenThereIsEnough()
+        {
+            EnterWaitRoom();
+            P.Gold = 150;
+            int talks = P.Message;
+            Get("TopPanel").SendMessage("DoOnClickCharge", Get("TopPanel/Container/Btn_Talk"));
+            Wait(0.5f);
+            GameObject row = Get(Common.GOBJ_SPECIALSHOP_POPUP + "/TalkTable/Item_00");
+            Assert.Equal("100", Text("Item_00/Sprite_reward/Label"));
+
+            row.SendMessage("DoOnClickBuy");
+            Wait(0.5f);
+            Accept("DefaultIconTwoPopup");
+            Assert.Equal(50, P.Gold);
+            Assert.Equal(talks + 10, P.Message);
+            Assert.Equal("50", Text(Common.GOBJ_SPECIALSHOP_POPUP + "/DataContainer/Btn_Gold/Label"));
+            Accept("DefaultPopup");
+
+            // Not enough gold: the popup offers the gold tab instead.
+            row.SendMessage("DoOnClickBuy");
+            Wait(0.5f);
+            Accept("DefaultTwoPopup");
+            Assert.Equal(50, P.Gold);
+            Assert.Equal(M_SPECIALSHOPTAP.GOLD, Get(Common.GOBJ_SPECIALSHOP_POPUP).GetComponent<SpecialShopPopup>().tap);
+        }
+
+        [Fact]
+        public void AStoryShowsItsGalleryAndSnsPopups()
+        {
+            EnterWaitRoom();
+            AppManager.Instance.ShowStory("E_03_B_photo_ti");
+            Assert.True(WaitFor(() => InScene(Common.SCENE_STORY), 10));
+            Wait(1);
+            GalleryStoryPopup gallery = Get("StoryScene/Camera/Panel/GalleryStoryPopup").GetComponent<GalleryStoryPopup>();
+            Assert.Equal(1, gallery.goTable.transform.childCount);
+
+            Send(Common.SCENE_STORY, "DoOnClickNext");
+            Wait(1);
+            Assert.False(gallery.gameObject.activeSelf);
+            SNSStoryPopup sns = Get("StoryScene/Camera/Panel/SNSStoryPopup").GetComponent<SNSStoryPopup>();
+            Assert.False(sns.goBackground.activeSelf);
+
+            Send(Common.SCENE_STORY, "DoOnClickNext");
+            Wait(2.5f);
+            Assert.True(sns.goBackground.activeSelf);
+            Assert.Equal(1.5f, sns.goMainimg.transform.localScale.x, 2);
+
+            Send(Common.SCENE_STORY, "DoOnClickNext");
+            Wait(1);
+            Assert.False(sns.gameObject.activeSelf);
+            Assert.Equal(1f, sns.goMainimg.transform.localScale.x, 2);
+        }
+
+        [Fact]
+        public void AProfileRowShowsTheBoysStatusAndOpensHisProfile()
+        {
+            EnterWaitRoom("E_01_C_none_hy");
+            GameObject screen = AppManager.Instance.ShowGameItem(Common.GOBJ_STORY_SENDTALK, M_CAMERA.INGAME);
+            Wait(0.5f);
+            GameObject hy = Get("FriendList/Table/Profile_4");
+            hy.GetComponent<ProfileScript>().Setup();
+            Assert.Equal("하율", Text("Profile_4/Label_name"));
+            Assert.Equal("도서관 마감 5시", Text("Profile_4/Message/Label"));
+            Assert.Equal("profile_4_bg", Get("Profile_4/Sprite_profilebg").GetComponent<UISprite>().spriteName);
+            // The player has no member row, so her own row hides.
+            GameObject me = screen.transform.Find("FriendContainer/Scroll View/PlayerList/Profile").gameObject;
+            me.GetComponent<ProfileScript>().Setup();
+            Assert.False(me.activeSelf);
+
+            hy.SendMessage("DoOnClickProfile");
+            Wait(0.5f);
+            Assert.Equal("하율", Text(Common.GOBJ_PROFILE_POPUP + "/Sprite_name/Label_desc"));
+            Assert.Equal("19", Text(Common.GOBJ_PROFILE_POPUP + "/Sprite_age/Label_desc"));
+            Assert.Equal("도서부 선배. 조용하지만 다정하다.", Text(Common.GOBJ_PROFILE_POPUP + "/Sprite_special/Label_desc"));
+            Get(Common.GOBJ_PROFILE_POPUP).SendMessage("DoOnClickClose");
+            Assert.Null(GameObject.Find(Common.GOBJ_PROFILE_POPUP));
         }
     }
 }

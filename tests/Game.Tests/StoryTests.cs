@@ -206,6 +206,7 @@ namespace Game.Tests
             for (int i = 0; i < 4; i++)
                 Send(Box, "DoOnClick");
             Wait(1);
+            Assert.Null(Find(Box));
             Assert.Contains("E_01_C_none_hy", Player.listStorykeys);
             // Its next stories: the call to 하율 opens now, 준호's talk an hour later.
             Assert.Contains("E_02_C_call_hy", Player.OpenStorykeys);
@@ -502,6 +503,103 @@ namespace Game.Tests
             Assert.Equal(10, dm.GetCharacterInfo("4").totalPoint);
             TapThrough(Call);
             Assert.Contains("E_02_C_call_hy", Player.listStorykeys);
+        }
+
+        [Fact]
+        public void SendTalkPicksABoyForFreeThenAnotherBoyCostsGold()
+        {
+            StartInWaitRoom();
+            string pick = Ingame + Common.GOBJ_STORY_SENDTALK + "/FriendContainer/Scroll View/FriendList/Table/";
+            MonoSingleton<AppManager>.Instance.ShowStory("E_03_B_sendtalk");
+            Assert.True(WaitFor(() => InScene(Common.SCENE_STORY), 10));
+            Wait(1);
+            Send(Common.SCENE_STORY, "DoOnClickNext");
+            Wait(1);
+            // Only the boys the line names can be picked; while none of their talks is open, it is free.
+            Assert.NotNull(Find(pick + "Profile_1/btn_talk"));
+            Assert.Null(Find(pick + "Profile_2/btn_talk"));
+            Assert.Null(Find(pick + "Profile_3/btn_talk/Sprite_cost"));
+            Send(pick + "Profile_1/btn_talk", "OnClick");
+            Send("PopupCamera/Panel/DefaultTwoPopup", "DoOnClick");
+            Assert.Contains("specialtalk_jh_1", Player.OpenStorykeys);
+            Assert.Equal("1", MonoSingleton<DataManager>.Instance.StoryCharTarget);
+            Assert.Equal(Common.ADD_STORY_MEMORY_POINT, MonoSingleton<DataManager>.Instance.StoryAddPoint);
+            Assert.Equal("전송 버튼을 눌렀다.", Find("StoryScene/Camera/Panel/TextBox/Label_script").GetComponent<UILabel>().text);
+            Wait(1);
+            Send(Common.SCENE_STORY, "DoOnClickNext");
+            Assert.True(WaitFor(() => InScene(Common.SCENE_WAITROOM), 10));
+
+            // Once one of the talks is open, another boy costs SEND_SPECIALTALK_PRICE gold.
+            ClearWaitPopups();
+            Player.Gold = 2000;
+            MonoSingleton<AppManager>.Instance.ShowStory("E_03_B_sendtalk");
+            Assert.True(WaitFor(() => InScene(Common.SCENE_STORY), 10));
+            Wait(1);
+            Send(Common.SCENE_STORY, "DoOnClickNext");
+            Wait(1);
+            Assert.Equal("1,500", Find(pick + "Profile_3/btn_talk/Sprite_cost/Label").GetComponent<UILabel>().text);
+            Send(pick + "Profile_3/btn_talk", "OnClick");
+            Send("PopupCamera/Panel/DefaultCostPopup", "DoOnClick");
+            Assert.Equal(500, Player.Gold);
+            Assert.Contains("specialtalk_hs_1", Player.OpenStorykeys);
+        }
+
+        [Fact]
+        public void ChatLinesShowAnEmoticonAndAPictureWhoseCouponIsCopiedOnATap()
+        {
+            StartInWaitRoom();
+            MonoSingleton<DataManager>.Instance.SetOpenStoryKey("E_02_C_talk_jh");
+            ClearWaitPopups();
+            OpenTalkRoom("jh");
+            string box = Talk + "/ChatPanel/SelectHintBox";
+            TapUntil(Talk, box);
+            Send(Talk, "DoOnClickSelectTalk", Find(box + "/Table/SelectTalk_02"));
+            Wait(2);
+            for (int i = 0; i < 3; i++)
+            {
+                Send(Talk, "DoOnClickNext");
+                Wait(1.2f);
+            }
+            string table = Talk + "/Panel/TalkView/Table/";
+            Assert.Equal("emo_free_1", Find(table + "talkData_9005/Container/Emotion").GetComponent<UI2DSprite>().sprite2D.name);
+            Send(table + "talkData_9006", "DoOnClickImage");
+            Assert.Equal("SPRING2027", M_Function.clipboard);
+            Assert.Equal("SPRING2027", Find(Talk + "/ImagePanel/2D Sprite/Label").GetComponent<UILabel>().text);
+            Send(Talk, "DoOnClickPopupClose");
+            Assert.Null(Find(Talk + "/ImagePanel"));
+        }
+
+        [Fact]
+        public void SentEmoticonsAreKeptInTheRoomAndEarlierLinesReloadPastTheNewestFifty()
+        {
+            StartInWaitRoom();
+            OpenTalkRoom("hs");
+            Send(Talk, "DoOnClickEmoticon");
+            string emoticon = Talk + "/ChatPanel/EmoticonBox/Scroll View/Table/emoticon_0";
+            Assert.Equal("emo_free_1", Find(emoticon).GetComponent<UI2DSprite>().sprite2D.name);
+            for (int i = 0; i < 50; i++)
+                Send(emoticon, "OnClick");
+            Send(Talk, "DoOnClickChatBoxClose");
+            TapUntil(Talk, Talk + "/ChatPanel/SelectBox");
+            Send(Talk, "DoOnClickSelectTalk", Find(Talk + "/ChatPanel/SelectBox/Table/SelectTalk_00"));
+            Wait(2);
+            TapThrough(Talk);
+            Assert.True(WaitFor(() => Find(Call) != null, 20));
+            Send(Call, "DoOnClickRefuse");
+            Send("PopupCamera/Panel/DefaultTwoPopup", "DoOnClick");
+            Wait(3);
+            ClearWaitPopups();
+
+            // Reopened, the room shows its newest fifty saved rows; dragging past the top loads the rest.
+            OpenTalkRoom("hs");
+            string table = Talk + "/Panel/TalkView/Table";
+            Assert.Equal(50, Find(table).transform.childCount);
+            Assert.DoesNotContain("야 김민지, 학교 첫날 어땠어?", Labels(table));
+            Assert.Contains("잘 자라~", Labels(table));
+            Send(Talk, "ReLoadTalk");
+            Wait(1);
+            Assert.Contains("야 김민지, 학교 첫날 어땠어?", Labels(table));
+            Assert.Equal(57, Find(table).transform.childCount);
         }
     }
 }
