@@ -38,34 +38,30 @@ public static class Program
 
     static bool Run(string line)
     {
-        string[] parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
-        switch (parts[0])
+        string rest = line;
+        string command = Next(ref rest);
+        switch (command)
         {
             case "send":
-                GameObject target = Find(parts[1]);
-                string method = parts[2];
-                string arg = null;
-                int space = method.IndexOf(' ');
-                if (space > 0)
-                {
-                    arg = method.Substring(space + 1).Trim();
-                    method = method.Substring(0, space);
-                }
+                GameObject target = Find(Next(ref rest));
+                string method = Next(ref rest);
+                string arg = Next(ref rest);
                 if (arg == null)
                     target.SendMessage(method);
                 else
                     target.SendMessage(method, Argument(arg));
                 break;
             case "type":
-                Find(parts[1]).GetComponent<UIInput>().value = parts.Length > 2 ? parts[2] : string.Empty;
+                Find(Next(ref rest)).GetComponent<UIInput>().value = rest;
                 break;
             case "wait":
-                Engine.Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
+                Engine.Run(float.Parse(Next(ref rest), CultureInfo.InvariantCulture));
                 break;
             case "show":
                 StringBuilder sb = new StringBuilder();
-                if (parts.Length > 1)
-                    Show(Find(parts[1]).transform, 0, sb);
+                string path = Next(ref rest);
+                if (path != null)
+                    Show(Find(path).transform, 0, sb);
                 else
                     foreach (GameObject root in Engine.RootObjects())
                         Show(root.transform, 0, sb);
@@ -75,10 +71,34 @@ public static class Program
                 Application.Quit();
                 return false;
             default:
-                Console.Error.WriteLine("unknown command: " + parts[0]);
+                Console.Error.WriteLine("unknown command: " + command);
                 break;
         }
         return true;
+    }
+
+    // The next word of rest, or the text between double quotes for a path with spaces; null at the end.
+    static string Next(ref string rest)
+    {
+        rest = rest.TrimStart();
+        if (rest.Length == 0)
+            return null;
+        int end;
+        string word;
+        if (rest[0] == '"' && (end = rest.IndexOf('"', 1)) > 0)
+        {
+            word = rest.Substring(1, end - 1);
+            end++;
+        }
+        else
+        {
+            end = rest.IndexOf(' ');
+            if (end < 0)
+                end = rest.Length;
+            word = rest.Substring(0, end);
+        }
+        rest = rest.Substring(end).TrimStart();
+        return word;
     }
 
     static GameObject Find(string path)
