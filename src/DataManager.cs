@@ -160,6 +160,8 @@ public class DataManager : MonoSingleton<DataManager>
     public void IELoadXml(List<StoryTable> datas)
     {
         string key = listLoadStorykey[0];
+        // A failed download (no rows) is not kept, so the story is fetched again when next opened.
+        if (datas.Count == 0) { listLoadStorykey.RemoveAt(0); return; }
         if (dicStory.ContainsKey(key))
         {
             dicStory[key] = datas;

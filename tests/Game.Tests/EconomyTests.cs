@@ -1,7 +1,6 @@
 using System;
 using M_Defines;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -10,6 +9,13 @@ namespace Game.Tests
     public class EconomyTests : GameTest
     {
         static PlayerData Player { get { return MonoSingleton<DataManager>.Instance.player; } }
+
+        /// <summary>The main menu, once the server's open event (500 gold) has paid.</summary>
+        void ToMain()
+        {
+            StartToMain();
+            Assert.True(WaitFor(() => Player.Gold == 500, 5));
+        }
 
         static string PopupText(string popup)
         {
@@ -20,7 +26,7 @@ namespace Game.Tests
         [Fact]
         public void CouponPaysOnceAndUnknownOrEmptyCodesAreRefused()
         {
-            StartToMain();
+            ToMain();
             Send(Common.SCENE_MAIN, "DoOnClickCoupon");
             string field = Common.GOBJ_SETUP_POPUP + "/CouponContainer/Sprite_box/Sprite_input/Label";
             int gold = Player.Gold, talk = Player.Message;
@@ -55,8 +61,7 @@ namespace Game.Tests
         [Fact]
         public void EventSharesAndFollowsPayOnce()
         {
-            StartToMain();
-            Assert.True(WaitFor(() => Player.Gold == 500, 5));
+            ToMain();
             Send(Common.SCENE_MAIN, "DoOnClickEvent");
             string twitter = Common.GOBJ_FREEEVENT_POPUP + "/EventTable/Item_twitter";
             string yellow = Common.GOBJ_FREEEVENT_POPUP + "/EventTable/Item_yellowid";
@@ -83,7 +88,7 @@ namespace Game.Tests
         [Fact]
         public void VideoAdPaysWithinTheDailyCap()
         {
-            StartToMain();
+            ToMain();
             Send(Common.SCENE_MAIN, "DoOnClickEvent");
             int gold = Player.Gold;
             for (int i = 1; i <= Common.MAX_DAILY_SHOW_AD; i++)
@@ -100,7 +105,7 @@ namespace Game.Tests
             Wait(3);
             Assert.Equal(gold + Common.MAX_DAILY_SHOW_AD * Common.ADVIDEO_REARD_VALUE, Player.Gold);
         }
-    
+
         const string GirlTop = "GirlContainer/Top_01_0";
         const string PremiumSet = "PremiumContainer/Set_02";
 
@@ -231,6 +236,7 @@ namespace Game.Tests
             StartGame();
             // The wait room queues the offer of the shop API's package list behind its other popups.
             CloseStartPopups(Common.GOBJ_TIMEEVENT_POPUP);
+            Assert.NotNull(Find("DragPanel/Grid/Icon_Event"));
             string buy = Common.GOBJ_TIMEEVENT_POPUP + "/Bg/btn_buy/";
             Assert.Equal("\\3,300", Find(buy + "Label_price").GetComponent<UILabel>().text);
             Assert.Equal("\\11,000", Find(buy + "Label_discount").GetComponent<UILabel>().text);
@@ -249,6 +255,7 @@ namespace Game.Tests
             Assert.Equal(talk + 30, Player.Message);
             Assert.True(MonoSingleton<DataManager>.Instance.isInappkey("inapp_package_1"));
             Assert.Null(Find(Common.GOBJ_TIMEEVENT_POPUP));
+            Assert.Null(Find("DragPanel/Grid/Icon_Event"));
         }
 
         static int Wealth { get { return Player.Gold + Player.Message + Player.Battery; } }

@@ -11,15 +11,6 @@ namespace Game.Tests
     {
         static DataManager DM { get { return MonoSingleton<DataManager>.Instance; } }
 
-        public SettingsTests()
-        {
-            // DataManager keeps the data folder of the first run of the process for the chat logs
-            // (as on a phone, where it never changes); keep that folder there, without old logs.
-            Directory.CreateDirectory(TalkFolder);
-            foreach (string file in Directory.GetFiles(TalkFolder, "LocalTalk_*"))
-                File.Delete(file);
-        }
-
         static string TalkFolder
         {
             get { return (string)typeof(DataManager).GetField("storypath", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null); }

@@ -232,7 +232,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StoryOnlyOnTheFileServerDoesNotOpenWhileTheServerIsDown()
+        public void StoryOnTheFileServerDoesNotOpenWhileTheServerIsDownAndOpensOnceItIsBack()
         {
             StartInWaitRoom();
             GameServer.Stop();
@@ -243,6 +243,10 @@ namespace Game.Tests
             Assert.False(MonoSingleton<AppManager>.Instance.isWaitStory);
             Assert.Empty(MonoSingleton<DataManager>.Instance.listLoadStory);
             Assert.DoesNotContain("E_03_C_text_hs", Player.listStorykeys);
+
+            GameServer.Start();
+            MonoSingleton<AppManager>.Instance.ShowStory("E_03_C_text_hs");
+            Assert.True(WaitFor(() => Find(Text) != null, 10));
         }
 
         [Fact]
@@ -600,6 +604,26 @@ namespace Game.Tests
             Wait(1);
             Assert.Contains("야 김민지, 학교 첫날 어땠어?", Labels(table));
             Assert.Equal(57, Find(table).transform.childCount);
+        }
+
+        [Fact]
+        public void StoryChangingTypeMidwayGoesOnInTheNextKindOfLayerFromTheSameLine()
+        {
+            StartInWaitRoom();
+            MonoSingleton<AppManager>.Instance.ShowStory("E_04_C_mix_ti");
+            Assert.True(WaitFor(() => Find(Text) != null, 10));
+            Assert.Equal(new[] { "동아리방 앞에서 휴대폰이 울렸다.", "태오였다.", "4화 옥상" }, Labels(Text));
+            Wait(1.2f);
+            TapThrough(Text);
+
+            // The narration hands over to a chat at its first TALK line.
+            Assert.True(WaitFor(() => Find(Talk) != null, 10));
+            Wait(1.5f);
+            Assert.Contains("지금 옥상 올라올 수 있어?", Labels(Talk));
+            Assert.DoesNotContain("태오였다.", Labels(Talk));
+            Assert.DoesNotContain("E_04_C_mix_ti", Player.listStorykeys);
+            TapThrough(Talk);
+            Assert.Contains("E_04_C_mix_ti", Player.listStorykeys);
         }
     }
 }
