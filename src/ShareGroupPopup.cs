@@ -24,7 +24,7 @@ public class ShareGroupPopup : BCLayer, IPopupUI
 	/// </summary>
 	public string[] arrURL = new string[]
 	{
-		Common.ALSAVIO_YOUTUBE, Common.ALSAVIO_INSTAGRAM, Common.ALSAVIO_TWITTER, Common.ALSAVIO_FACEBOOK
+		Common.ALSAVIO_YOUTUBE, Common.ALSAVIO_INSTAGRAM, Common.ALSAVIO_FACEBOOK, Common.ALSAVIO_TWITTER
 	};
 
 	/// <summary>

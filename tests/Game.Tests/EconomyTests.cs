@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using M_Defines;
 using UnityEngine;
 using Xunit;
@@ -294,12 +295,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FollowingAPagePaysOnceOnReturn()
+        public void FollowingAPagePaysOnceOnReturnAndOpensThatPage()
         {
             StartGame();
             CloseStartPopups();
             Send(Common.SCENE_WAITROOM, "DoOnClickSharePopup");
-            GameObject page = Find("ShareGroupPopup/goItems_1");
+            GameObject page = Find("ShareGroupPopup/goItems_2");
+            List<string> opened = new List<string>();
+            Action<LogType, string> onLog = (type, text) => { if (text.StartsWith("Application.OpenURL: ")) opened.Add(text.Substring(21)); };
+            Debug.LogWritten += onLog;
             int gold = Player.Gold;
             for (int i = 0; i < 2; i++)
             {
@@ -309,8 +313,10 @@ namespace Game.Tests
                 Wait(1);
                 Assert.Equal(gold + 10, Player.Gold);
             }
-            Assert.True(Player.arrShare[1]);
-            Assert.Null(Find("ShareGroupPopup/goItems_1/Sprite"));
+            Debug.LogWritten -= onLog;
+            Assert.Equal(new[] { Common.ALSAVIO_FACEBOOK, Common.ALSAVIO_FACEBOOK }, opened);
+            Assert.True(Player.arrShare[(int)ShareGroupPopup.SHARE_TYPE.facebook]);
+            Assert.Null(Find("ShareGroupPopup/goItems_2/Sprite"));
             Assert.NotNull(Find("ShareGroupPopup/goItems_0/Sprite"));
         }
 
