@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Texture helpers used where a loaded picture has to be shown on a sprite widget.
+/// Texture functions used where a loaded picture has to be shown on a sprite widget.
 /// </summary>
 public static class TextureExtensions
 {

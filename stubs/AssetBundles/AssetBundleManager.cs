@@ -8,7 +8,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using UnityEngine;
 
 namespace AssetBundles
@@ -40,24 +39,21 @@ namespace AssetBundles
             get { return Path.Combine(Application.temporaryCachePath, "AssetBundles"); }
         }
 
-        public static string GetPlatformName()
-        {
-            return Application.platform == RuntimePlatform.IPhonePlayer ? "iOS" : "Android";
-        }
+        /// <summary>The bundles' platform folder (the platform is always Android).</summary>
+        const string Platform = "Android";
 
         /// <summary>e.g. "http://host/game/" gives BaseDownloadingURL "http://host/game/Android/".</summary>
         public static void SetSourceAssetBundleURL(string absolutePath)
         {
             if (!absolutePath.EndsWith("/", StringComparison.Ordinal))
                 absolutePath += "/";
-            BaseDownloadingURL = absolutePath + GetPlatformName() + "/";
+            BaseDownloadingURL = absolutePath + Platform + "/";
         }
 
         /// <summary>Starts downloading the manifest; yield the operation (or poll IsDone) until it is read.</summary>
         public static AssetBundleLoadManifestOperation Initialize()
         {
-            string platform = GetPlatformName();
-            return new AssetBundleLoadManifestOperation(new WWW(BaseDownloadingURL + platform + ".manifest"));
+            return new AssetBundleLoadManifestOperation(new WWW(BaseDownloadingURL + Platform + ".manifest"));
         }
 
         /// <summary>True when this version of the bundle (the manifest's hash) is in the cache.</summary>

@@ -1,4 +1,4 @@
-// Stand-in helper for the ad SDK classes (Day7ADLib, Day7OfferwallAds, Day7VideoAdManager): makes
+// Stand-in only, for the ad SDK classes (Day7ADLib, Day7OfferwallAds, Day7VideoAdManager): makes
 // the hidden, scene-surviving GameObject that hosts one of them, so their delayed answers run on the
 // engine loop and their state lives as long as the engine's objects (Engine.Reset starts them afresh).
 using UnityEngine;

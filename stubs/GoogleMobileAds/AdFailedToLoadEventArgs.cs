@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads SDK's GoogleMobileAds.Api.AdFailedToLoadEventArgs: the event
+// Stand-in for the ads SDK's GoogleMobileAds.Api.AdFailedToLoadEventArgs: the event
 // data of an ad that failed to load.
 using System;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads SDK's GoogleMobileAds.Api.CustomNativeEventArgs: the event
+// Stand-in for the ads SDK's GoogleMobileAds.Api.CustomNativeEventArgs: the event
 // data of a loaded custom native template ad (none are ever loaded here).
 using System;
 

@@ -1,4 +1,4 @@
-// Stand-in for the Myevan Korean particle (josa) helper: Korean.ReplaceJosa picks each marked
+// Stand-in for the Myevan Korean particle (josa) functions: Korean.ReplaceJosa picks each marked
 // particle from the final consonant (jongseong) of the syllable before it, found by Hangul
 // syllable arithmetic. Written from the game's callers, which mark a particle either with both
 // forms in the "(와)과" / "(을)를" style or with the "은/는", "이/가", "를/을", "이랑/랑", "아/야" style.

@@ -1,6 +1,6 @@
 // Stand-in for NGUI's EventDelegate: a call to a method on a target MonoBehaviour, named by
 // methodName and called by reflection with its parameters, or a plain C# callback. The static
-// helpers run, add, set and remove delegates in the lists that buttons, toggles, inputs and
+// functions run, add, set and remove delegates in the lists that buttons, toggles, inputs and
 // tweens hold.
 using System;
 using System.Collections.Generic;
@@ -23,7 +23,6 @@ public class EventDelegate
 		object mValue;
 
 		public Parameter() { }
-		public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
 		public Parameter(object val)
 		{
 			// An engine object is kept in obj, which survives Instantiate; other values are not copied.
@@ -61,7 +60,6 @@ public class EventDelegate
 
 	public EventDelegate() { }
 	public EventDelegate(Callback call) { Set(call); }
-	public EventDelegate(MonoBehaviour target, string methodName) { Set(target, methodName); }
 
 	public MonoBehaviour target
 	{
@@ -270,25 +268,5 @@ public class EventDelegate
 			if (d != null && d.Equals(ev)) return;
 		ev.oneShot = oneShot;
 		list.Add(ev);
-	}
-
-	public static bool Remove(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; i++)
-		{
-			if (list[i] != null && list[i].Equals(callback)) { list.RemoveAt(i); return true; }
-		}
-		return false;
-	}
-
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-	{
-		if (list == null) return false;
-		for (int i = 0; i < list.Count; i++)
-		{
-			if (list[i] != null && list[i].Equals(ev)) { list.RemoveAt(i); return true; }
-		}
-		return false;
 	}
 }

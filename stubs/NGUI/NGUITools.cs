@@ -1,5 +1,5 @@
-// Stand-in for NGUI's NGUITools helpers that the code uses: making children from prefabs,
-// switching objects on and off, adding components and widget-sized box colliders, and layers.
+// Stand-in for NGUI's NGUITools functions that the code uses: adding components and
+// widget-sized box colliders, and layers.
 using UnityEngine;
 
 public static class NGUITools
@@ -10,27 +10,6 @@ public static class NGUITools
 		if (go == null) return null;
 		T[] found = go.GetComponents<T>();
 		return found != null && found.Length > 0 ? found[0] : null;
-	}
-
-	/// <summary>Instantiates prefab as a child of parent with zero position, no rotation and unit scale.</summary>
-	public static GameObject AddChild(GameObject parent, GameObject prefab)
-	{
-		GameObject go = Object.Instantiate(prefab) as GameObject;
-		if (go != null && parent != null)
-		{
-			Transform t = go.transform;
-			t.parent = parent.transform;
-			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
-			go.layer = parent.layer;
-		}
-		return go;
-	}
-
-	public static void SetActive(GameObject go, bool state)
-	{
-		if (go != null) go.SetActive(state);
 	}
 
 	public static T AddMissingComponent<T>(GameObject go) where T : Component

@@ -1,6 +1,5 @@
 // Stand-in for NGUI's TweenAlpha: tweens the alpha of the widget or panel on its object (or, when
 // it has neither, the first widget below it) from `from` to `to`.
-using UnityEngine;
 
 [UnityEngine.PlaceholderComponent]
 public class TweenAlpha : UITweener

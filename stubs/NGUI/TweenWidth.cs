@@ -1,6 +1,5 @@
 // Stand-in for NGUI's TweenWidth: tweens the width of the widget on its object (or the first
 // widget below it) from `from` to `to`, rounded to whole pixels.
-using UnityEngine;
 
 [UnityEngine.PlaceholderComponent]
 public class TweenWidth : UITweener

@@ -9,9 +9,7 @@ public abstract class UIBasicSprite : UIWidget
 	{
 		Simple,
 		Sliced,
-		Tiled,
 		Filled,
-		Advanced,
 	}
 
 	[SerializeField] protected Type mType = Type.Simple;

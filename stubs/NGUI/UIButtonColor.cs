@@ -18,7 +18,6 @@ public class UIButtonColor : UIWidgetContainer
 	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
 	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
 	public Color disabledColor = new Color(128f / 255f, 128f / 255f, 128f / 255f, 1f);
-	public float duration = 0.2f;
 
 	protected State mState = State.Normal;
 	protected Color mDefaultColor = Color.white;
@@ -42,12 +41,6 @@ public class UIButtonColor : UIWidgetContainer
 			mDefaultColor = value;
 			if (mState == State.Normal) ApplyColor(value);
 		}
-	}
-
-	public State state
-	{
-		get { return mState; }
-		set { SetState(value, false); }
 	}
 
 	public virtual void SetState(State state, bool instant)

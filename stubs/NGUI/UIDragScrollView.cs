@@ -5,5 +5,4 @@ using UnityEngine;
 [UnityEngine.PlaceholderComponent]
 public class UIDragScrollView : MonoBehaviour
 {
-	public UIScrollView scrollView;
 }

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UIInput: a text field. Its value shows in its label (the UILabel on the
-// same object unless one is set); a new value runs onChange, and Submit runs onSubmit, each with
+// same object unless one is set); a new value runs onChange with
 // current set to this input.
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,7 +11,6 @@ public class UIInput : MonoBehaviour
 
 	public UILabel label;
 	public int characterLimit = 0;
-	public List<EventDelegate> onSubmit = new List<EventDelegate>();
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] string mValue = string.Empty;
@@ -31,12 +30,6 @@ public class UIInput : MonoBehaviour
 		if (label == null) label = GetComponent<UILabel>();
 		if (label != null) label.text = mValue;
 		if (notify) Run(onChange);
-	}
-
-	/// <summary>What pressing return in the field does: runs onSubmit.</summary>
-	public void Submit()
-	{
-		Run(onSubmit);
 	}
 
 	void Run(List<EventDelegate> list)

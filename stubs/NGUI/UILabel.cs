@@ -12,7 +12,6 @@ public class UILabel : UIWidget
 	public enum Overflow
 	{
 		ShrinkContent,
-		ClampContent,
 		ResizeFreely,
 		ResizeHeight,
 	}

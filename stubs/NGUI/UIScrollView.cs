@@ -16,7 +16,6 @@ public class UIScrollView : MonoBehaviour
 		Horizontal,
 		Vertical,
 		Unrestricted,
-		Custom,
 	}
 
 	public Movement movement = Movement.Vertical;

@@ -1,10 +1,10 @@
 // Stand-in for NGUI's UITable: lays its children out in a table whose cells fit each child's
-// widgets, `columns` per row (0 = all in one row), rows going down (or up), with `padding` on
+// widgets, `columns` per row (0 = all in one row), rows going down, with `padding` on
 // every side of a cell. Reposition does it now, repositionNow on the next frame; onReposition
 // is called after. Inactive children are left out while hideInactive is on.
 // Two defaults differ from NGUI's, because the placeholder has no inspector settings: columns
-// is 1 (the game's tables are top-to-bottom lists) and sorting is Alphabetic (the game names
-// its rows so that name order is display order, e.g. "talkData_0003").
+// is 1 (the game's tables are top-to-bottom lists) and children are sorted by name (the game
+// names its rows so that name order is display order, e.g. "talkData_0003").
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,24 +13,7 @@ public class UITable : UIWidgetContainer
 {
 	public delegate void OnReposition();
 
-	public enum Direction
-	{
-		Down,
-		Up,
-	}
-
-	public enum Sorting
-	{
-		None,
-		Alphabetic,
-		Horizontal,
-		Vertical,
-		Custom,
-	}
-
 	public int columns = 1;
-	public Direction direction = Direction.Down;
-	public Sorting sorting = Sorting.Alphabetic;
 	public bool hideInactive = true;
 	public Vector2 padding = Vector2.zero;
 	public OnReposition onReposition;
@@ -53,16 +36,7 @@ public class UITable : UIWidgetContainer
 	/// <summary>The children the table lays out, in layout order.</summary>
 	public List<Transform> GetChildList()
 	{
-		List<Transform> list = new List<Transform>();
-		for (int i = 0; i < transform.childCount; i++)
-		{
-			Transform t = transform.GetChild(i);
-			if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-		}
-		if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
-		else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
-		return list;
+		return ChildList(hideInactive, true);
 	}
 
 	public void Reposition()
@@ -103,8 +77,7 @@ public class UITable : UIWidgetContainer
 			Transform t = list[i];
 			Vector3 pos = t.localPosition;
 			pos.x = xOff + padding.x - mins[i].x;
-			if (direction == Direction.Down) pos.y = -(yOff + padding.y) - maxs[i].y;
-			else pos.y = yOff + padding.y - mins[i].y;
+			pos.y = -(yOff + padding.y) - maxs[i].y;
 			t.localPosition = pos;
 		}
 

@@ -1,7 +1,6 @@
 // Stand-in for NGUI's UIToggle: a checkbox. Setting value to a new state runs onChange with
 // current set to this toggle; OnClick (sent when it is clicked) flips it.
 using System.Collections.Generic;
-using UnityEngine;
 
 [UnityEngine.PlaceholderComponent]
 public class UIToggle : UIWidgetContainer

@@ -41,13 +41,6 @@ public abstract class UITweener : MonoBehaviour
 		}
 	}
 
-	/// <summary>How far the tween is, 0 at the start and 1 at the end.</summary>
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = value < 0f ? 0f : (value > 1f ? 1f : value); }
-	}
-
 	protected void Update()
 	{
 		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
@@ -105,30 +98,12 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-	public void SetOnFinished(EventDelegate del) { EventDelegate.Set(onFinished, del); }
-	public void AddOnFinished(EventDelegate.Callback del) { EventDelegate.Add(onFinished, del); }
-	public void AddOnFinished(EventDelegate del) { EventDelegate.Add(onFinished, del); }
 
 	/// <summary>Applies the value for factor (0..1) to the target.</summary>
 	public void Sample(float factor, bool isFinished)
 	{
 		float val = factor < 0f ? 0f : (factor > 1f ? 1f : factor);
 		OnUpdate(val, isFinished);
-	}
-
-	public void PlayForward() { Play(true); }
-	public void PlayReverse() { Play(false); }
-
-	/// <summary>Plays towards the end (forward) or back towards the start, from where it is now.</summary>
-	public void Play(bool forward)
-	{
-		float amount = System.Math.Abs(amountPerDelta);
-		mAmountPerDelta = forward ? amount : -amount;
-		if (!enabled)
-		{
-			enabled = true;
-			mStarted = false;
-		}
 	}
 
 	/// <summary>Goes back to the start of the current direction and restarts the delay.</summary>

@@ -1,5 +1,5 @@
-// Stand-in for NGUI's UIWidget: a rectangle with a colour (alpha is the colour's alpha), a size,
-// a depth and a pivot. Nothing is drawn; the values are kept for the code and for layout
+// Stand-in for NGUI's UIWidget: a rectangle with a colour (alpha is the colour's alpha), a size
+// and a pivot. Nothing is drawn; the values are kept for the code and for layout
 // (UITable, UIGrid, UIScrollView bounds and widget colliders).
 using UnityEngine;
 
@@ -23,7 +23,6 @@ public class UIWidget : UIRect
 	[SerializeField] protected Pivot mPivot = Pivot.Center;
 	[SerializeField] protected int mWidth = 100;
 	[SerializeField] protected int mHeight = 100;
-	[SerializeField] protected int mDepth = 0;
 
 	public virtual Color color
 	{
@@ -55,18 +54,6 @@ public class UIWidget : UIRect
 	{
 		get { return mHeight; }
 		set { mHeight = value < minHeight ? minHeight : value; OnResize(); }
-	}
-
-	public int depth
-	{
-		get { return mDepth; }
-		set { mDepth = value; }
-	}
-
-	public Pivot pivot
-	{
-		get { return mPivot; }
-		set { mPivot = value; }
 	}
 
 	/// <summary>Where the pivot sits in the rectangle: x 0 left .. 1 right, y 0 bottom .. 1 top.</summary>

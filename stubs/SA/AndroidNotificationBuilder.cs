@@ -1,4 +1,4 @@
-// Stand-in for Stan's Assets Android Native's AndroidNotificationBuilder: the description of one
+// Stand-in for the SA plugin's AndroidNotificationBuilder: the description of one
 // local notification (id, title, message, delay in seconds, icons, vibration, foreground display).
 public class AndroidNotificationBuilder
 {

@@ -1,4 +1,4 @@
-// Stand-in for Stan's Assets Android Native's AndroidNotificationManager: keeps the list of scheduled
+// Stand-in for the SA plugin's AndroidNotificationManager: keeps the list of scheduled
 // local notifications (nothing is posted) and logs it on every change; the app was never launched
 // from a notification, so the launch id is -1.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for Stan's Assets Android Native's saved-game snapshot types: GP_SnapshotMeta (title,
+// Stand-in for the SA plugin's saved-game snapshot types: GP_SnapshotMeta (title,
 // description, last modified time in Unix milliseconds, played time), GP_Snapshot (meta + string data)
 // and GP_SnapshotConflict (two versions of one snapshot; Resolve keeps the chosen one).
 public class GP_SnapshotMeta
@@ -19,12 +19,6 @@ public class GP_SnapshotConflict
 {
     public GP_Snapshot Snapshot;
     public GP_Snapshot ConflictingSnapshot;
-
-    public GP_SnapshotConflict(GP_Snapshot snapshot, GP_Snapshot conflictingSnapshot)
-    {
-        Snapshot = snapshot;
-        ConflictingSnapshot = conflictingSnapshot;
-    }
 
     public void Resolve(GP_Snapshot snapshot)
     {

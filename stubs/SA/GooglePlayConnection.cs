@@ -1,4 +1,4 @@
-// Stand-in for Stan's Assets Android Native's GooglePlayConnection: Connect signs in a local player
+// Stand-in for the SA plugin's GooglePlayConnection: Connect signs in a local player
 // (a frame later: ActionPlayerConnected, then ActionConnectionResultReceived with success);
 // Disconnect signs out at once (ActionPlayerDisconnected).
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for Stan's Assets Android Native's GooglePlaySavedGamesManager: snapshots are JSON files
+// Stand-in for the SA plugin's GooglePlaySavedGamesManager: snapshots are JSON files
 // under Application.persistentDataPath/snapshots (one per name, overwritten on save); the list of
 // available saves is ordered newest first, so loading the first one returns the last saved.
 // Results come a frame later through the static events, as from the service.

@@ -1,4 +1,4 @@
-// Stand-in for Stan's Assets Android Native's Google Play result and state types: GPConnectionState,
+// Stand-in for the SA plugin's Google Play result and state types: GPConnectionState,
 // GP_ConnectionResultCode, GooglePlayConnectionResult, GooglePlayResult and GP_SpanshotLoadResult.
 public enum GPConnectionState
 {

@@ -1,4 +1,4 @@
-// Stand-in for Stan's Assets' SA.Common.Util.IdFactory: hands out increasing ids (used for
+// Stand-in for the SA plugin's SA.Common.Util.IdFactory: hands out increasing ids (used for
 // local notification ids).
 namespace SA.Common.Util
 {

@@ -1,4 +1,4 @@
-// Stand-in for Stan's Assets' SA.Common.Pattern.Singleton<T>: a MonoBehaviour singleton; Instance
+// Stand-in for the SA plugin's SA.Common.Pattern.Singleton<T>: a MonoBehaviour singleton; Instance
 // returns the live component, creating a GameObject named after T (kept across scenes) on first use.
 // Also declares the SA.Common.Models and SA.Common.Pattern.Template namespaces the game imports.
 using UnityEngine;

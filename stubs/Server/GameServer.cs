@@ -56,20 +56,10 @@ public static class GameServer
         }
     }
 
-    public static bool IsRunning
-    {
-        get { lock (sync) { return listener != null && listener.IsListening; } }
-    }
-
     /// <summary>The server's clock: the machine's time plus what Advance added.</summary>
     public static DateTime Now
     {
         get { lock (sync) { return DateTime.Now + clockOffset; } }
-    }
-
-    public static TimeSpan ClockOffset
-    {
-        get { lock (sync) { return clockOffset; } }
     }
 
     /// <summary>Moves the server clock forward (or back, with a negative span).</summary>
@@ -430,7 +420,7 @@ public static class GameServer
         return Convert.ToHexString(MD5.HashData(BundleBytes(bundle))).ToLowerInvariant();
     }
 
-    // ---- helpers ----
+    // ---- reading data and requests ----
 
     static JSONNode ReadData(string file)
     {

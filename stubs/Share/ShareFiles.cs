@@ -1,4 +1,4 @@
-// Stand-in helper for the share plugins (TwitterManager, InstagramManager): instead of posting,
+// Stand-in only, for the share plugins (TwitterManager, InstagramManager): instead of posting,
 // writes the text and the image under Application.persistentDataPath/shared.
 using System;
 using System.IO;

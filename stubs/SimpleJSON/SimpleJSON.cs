@@ -2,7 +2,6 @@
 // System.Text.Json: the text is parsed with JsonDocument and turned into JSONNode objects.
 // Only what the game and the other stand-ins use: string and int indexers, Value, As* reads,
 // Count, Children, AsArray, implicit string conversions and ToString.
-using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
@@ -66,19 +65,6 @@ namespace SimpleJSON
                 return (int)d;
             }
         }
-
-        public virtual long AsLong
-        {
-            get
-            {
-                long l;
-                if (long.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out l))
-                    return l;
-                return (long)AsDouble;
-            }
-        }
-
-        public virtual float AsFloat { get { return (float)AsDouble; } }
 
         public virtual double AsDouble
         {
@@ -181,16 +167,6 @@ namespace SimpleJSON
             if (s == null)
                 return new JSONNull();
             return new JSONString(s);
-        }
-
-        public static implicit operator JSONNode(int n)
-        {
-            return new JSONNumber(n.ToString(CultureInfo.InvariantCulture));
-        }
-
-        public static implicit operator JSONNode(bool b)
-        {
-            return new JSONBool(b);
         }
 
         // A missing key or a JSON null compares equal to null; a string compares with Value.
@@ -395,11 +371,6 @@ namespace SimpleJSON
         public JSONNumber(string rawText)
         {
             raw = rawText;
-        }
-
-        public JSONNumber(double value)
-        {
-            raw = value.ToString("R", CultureInfo.InvariantCulture);
         }
 
         public override string Value

@@ -1,4 +1,4 @@
-// Stand-in for the Tapjoy SDK's TapjoyUnity.TapjoyRuntimeCallbacks: the base of the game's
+// Stand-in for the offer SDK's TapjoyUnity.TapjoyRuntimeCallbacks: the base of the game's
 // callbacks class; no offers are shown, so only the user-id hook exists.
 namespace TapjoyUnity
 {

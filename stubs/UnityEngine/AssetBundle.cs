@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's AssetBundle, AssetBundleRequest, AssetBundleCreateRequest,
+// Stand-in for the Unity engine's AssetBundle, AssetBundleRequest,
 // AssetBundleManifest and Hash128. Bundles hold no real assets: loading an asset by name gives a
 // blank placeholder of the asked type named after it (as Resources.Load does); a manifest lists the
 // bundle names and hashes it was made with.
@@ -20,18 +20,6 @@ namespace UnityEngine
             lock (s_Loaded) s_Loaded.Add(this);
         }
 
-        /// <summary>Stand-in only: a bundle named bundleName listing assetNames (for the bundle manager stand-in).</summary>
-        public static AssetBundle CreatePlaceholder(string bundleName, IEnumerable<string> assetNames)
-        {
-            return new AssetBundle(bundleName, assetNames);
-        }
-
-        public bool isStreamedSceneAssetBundle { get { return false; } }
-
-        public string[] GetAllAssetNames() { return m_Names.ToArray(); }
-
-        public bool Contains(string name) { return m_Names.Contains(name) || m_Names.Contains(name.ToLowerInvariant()); }
-
         Object Get(string assetName, Type type)
         {
             string key = type.FullName + ":" + assetName;
@@ -42,11 +30,8 @@ namespace UnityEngine
             return o;
         }
 
-        public Object LoadAsset(string name) { return Get(name, typeof(GameObject)); }
-        public Object LoadAsset(string name, Type type) { return Get(name, type); }
         public T LoadAsset<T>(string name) where T : Object { return (T)Get(name, typeof(T)); }
 
-        public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(GameObject)); }
         public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
 
         public AssetBundleRequest LoadAssetAsync(string name, Type type)
@@ -57,13 +42,6 @@ namespace UnityEngine
         }
 
         public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
-        public T[] LoadAllAssets<T>() where T : Object
-        {
-            Object[] all = LoadAllAssets(typeof(T));
-            T[] result = new T[all.Length];
-            for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
-            return result;
-        }
 
         public Object[] LoadAllAssets(Type type)
         {
@@ -77,7 +55,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public AssetBundleRequest LoadAllAssetsAsync() { return LoadAllAssetsAsync(typeof(Object)); }
         public AssetBundleRequest LoadAllAssetsAsync<T>() where T : Object { return LoadAllAssetsAsync(typeof(T)); }
 
         public AssetBundleRequest LoadAllAssetsAsync(Type type)
@@ -87,45 +64,15 @@ namespace UnityEngine
             return r;
         }
 
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (unloadAllLoadedObjects)
-                foreach (Object o in m_Assets.Values) Engine.DestroyNow(o);
-            m_Assets.Clear();
-            lock (s_Loaded) s_Loaded.Remove(this);
-            m_Destroyed = true;
-        }
-
         public static AssetBundle[] GetAllLoadedAssetBundles()
         {
             lock (s_Loaded) return s_Loaded.ToArray();
-        }
-
-        public static void UnloadAllAssetBundles(bool unloadAllObjects)
-        {
-            foreach (AssetBundle b in GetAllLoadedAssetBundles()) b.Unload(unloadAllObjects);
         }
 
         public static AssetBundle LoadFromFile(string path)
         {
             if (!System.IO.File.Exists(path)) return null;
             return new AssetBundle(System.IO.Path.GetFileName(path), null);
-        }
-
-        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-        {
-            AssetBundleCreateRequest r = new AssetBundleCreateRequest(LoadFromFile(path));
-            r.Complete();
-            return r;
-        }
-
-        public static AssetBundle LoadFromMemory(byte[] binary) { return new AssetBundle("memory", null); }
-
-        public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary)
-        {
-            AssetBundleCreateRequest r = new AssetBundleCreateRequest(LoadFromMemory(binary));
-            r.Complete();
-            return r;
         }
 
         internal static void ClearLoaded()
@@ -144,19 +91,9 @@ namespace UnityEngine
         public Object[] allAssets { get { return (Object[])m_Assets.Clone(); } }
     }
 
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        readonly AssetBundle m_Bundle;
-
-        internal AssetBundleCreateRequest(AssetBundle bundle) { m_Bundle = bundle; }
-
-        public AssetBundle assetBundle { get { return m_Bundle; } }
-    }
-
     public class AssetBundleManifest : Object
     {
         readonly Dictionary<string, Hash128> m_Bundles = new Dictionary<string, Hash128>();
-        readonly Dictionary<string, string[]> m_Dependencies = new Dictionary<string, string[]>();
 
         /// <summary>Stand-in only: a manifest listing these bundles (name -> hash text), for the bundle manager stand-in.</summary>
         public static AssetBundleManifest Create(IDictionary<string, string> bundleHashes)
@@ -169,21 +106,11 @@ namespace UnityEngine
 
         public string[] GetAllAssetBundles() { return new List<string>(m_Bundles.Keys).ToArray(); }
 
-        public string[] GetAllAssetBundlesWithVariant() { return new string[0]; }
-
         public Hash128 GetAssetBundleHash(string assetBundleName)
         {
             Hash128 h;
             return assetBundleName != null && m_Bundles.TryGetValue(assetBundleName, out h) ? h : new Hash128();
         }
-
-        public string[] GetAllDependencies(string assetBundleName)
-        {
-            string[] d;
-            return assetBundleName != null && m_Dependencies.TryGetValue(assetBundleName, out d) ? (string[])d.Clone() : new string[0];
-        }
-
-        public string[] GetDirectDependencies(string assetBundleName) { return GetAllDependencies(assetBundleName); }
     }
 
     [Serializable]
@@ -216,7 +143,5 @@ namespace UnityEngine
         public bool Equals(Hash128 other) { return m_U0 == other.m_U0 && m_U1 == other.m_U1 && m_U2 == other.m_U2 && m_U3 == other.m_U3; }
         public override bool Equals(object obj) { return obj is Hash128 h && Equals(h); }
         public override int GetHashCode() { return (int)(m_U0 ^ m_U1 ^ m_U2 ^ m_U3); }
-        public static bool operator ==(Hash128 a, Hash128 b) { return a.Equals(b); }
-        public static bool operator !=(Hash128 a, Hash128 b) { return !a.Equals(b); }
     }
 }

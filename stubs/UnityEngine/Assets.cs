@@ -35,8 +35,6 @@ namespace UnityEngine
             }
         }
 
-        public long dataSize { get { return m_Bytes.Length; } }
-
         public override string ToString() { return text; }
     }
 
@@ -47,9 +45,6 @@ namespace UnityEngine
         Vector2 m_Pivot;
 
         public Texture2D texture { get { return m_Texture; } }
-        public Rect rect { get { return m_Rect; } }
-        public Rect textureRect { get { return m_Rect; } }
-        public Vector2 pivot { get { return m_Pivot; } }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(m_Rect.width / pixelsPerUnit, m_Rect.height / pixelsPerUnit, 0f)); } }
 
@@ -101,17 +96,8 @@ namespace UnityEngine
         }
 
         public int depth { get; set; }
-        public int antiAliasing { get; set; } = 1;
 
         public static RenderTexture active { get; set; }
-
-        public bool Create() { return true; }
-        public void Release() { }
-        public bool IsCreated() { return true; }
-
-        public static RenderTexture GetTemporary(int width, int height) { return new RenderTexture(width, height, 0); }
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
-        public static void ReleaseTemporary(RenderTexture temp) { }
 
         internal void Fill(Color32 c)
         {
@@ -141,29 +127,10 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
         public Texture mainTexture { get; set; }
-        public int renderQueue { get; set; } = 2000;
 
         static string Key(int id) { return "#" + id; }
 
-        public void SetFloat(string name, float value) { m_Properties[name] = value; }
         public void SetFloat(int nameID, float value) { m_Properties[Key(nameID)] = value; }
-        public float GetFloat(string name) { return m_Properties.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-        public float GetFloat(int nameID) { return GetFloat(Key(nameID)); }
-        public void SetInt(string name, int value) { m_Properties[name] = (float)value; }
-        public int GetInt(string name) { return (int)GetFloat(name); }
-        public void SetColor(string name, Color value) { m_Properties[name] = value; }
-        public void SetColor(int nameID, Color value) { m_Properties[Key(nameID)] = value; }
-        public Color GetColor(string name) { return m_Properties.TryGetValue(name, out object v) && v is Color c ? c : Color.clear; }
-        public void SetVector(string name, Vector4 value) { m_Properties[name] = value; }
-        public void SetVector(int nameID, Vector4 value) { m_Properties[Key(nameID)] = value; }
-        public Vector4 GetVector(string name) { return m_Properties.TryGetValue(name, out object v) && v is Vector4 c ? c : Vector4.zero; }
-        public void SetTexture(string name, Texture value) { m_Properties[name] = value; }
-        public void SetTexture(int nameID, Texture value) { m_Properties[Key(nameID)] = value; }
-        public Texture GetTexture(string name) { return m_Properties.TryGetValue(name, out object v) ? v as Texture : null; }
-        public bool HasProperty(string name) { return m_Properties.ContainsKey(name); }
-        public void EnableKeyword(string keyword) { m_Properties["keyword:" + keyword] = true; }
-        public void DisableKeyword(string keyword) { m_Properties.Remove("keyword:" + keyword); }
-        public bool IsKeywordEnabled(string keyword) { return m_Properties.ContainsKey("keyword:" + keyword); }
     }
 
     public sealed class Shader : Object
@@ -191,8 +158,6 @@ namespace UnityEngine
                 return id;
             }
         }
-
-        public bool isSupported { get { return true; } }
     }
 
     public sealed class AudioClip : Object
@@ -200,11 +165,6 @@ namespace UnityEngine
         internal float m_Length;
 
         public float length { get { return m_Length; } }
-        public int samples { get { return (int)(m_Length * frequency); } }
-        public int channels { get { return 2; } }
-        public int frequency { get { return 44100; } }
-        public bool LoadAudioData() { return true; }
-        public bool UnloadAudioData() { return true; }
 
         /// <summary>A blank clip; its length is 1 s so scheduled stops and waits on it pass.</summary>
         internal static AudioClip Placeholder(string name)
@@ -214,26 +174,12 @@ namespace UnityEngine
             c.m_Length = 1f;
             return c;
         }
-
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-        {
-            AudioClip c = new AudioClip();
-            c.name = name;
-            c.m_Length = frequency > 0 ? (float)lengthSamples / frequency : 0f;
-            return c;
-        }
     }
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        ARGB4444 = 2,
         RGB24 = 3,
         RGBA32 = 4,
         ARGB32 = 5,
-        RGB565 = 7,
-        BGRA32 = 14,
-        ETC_RGB4 = 34,
-        ETC2_RGBA8 = 47,
     }
 }

@@ -16,12 +16,6 @@ namespace UnityEngine
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-        public float pitch { get; set; } = 1f;
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
-        public int priority { get; set; } = 128;
-        public float spatialBlend { get; set; }
-        public float panStereo { get; set; }
 
         public bool isPlaying
         {
@@ -61,40 +55,10 @@ namespace UnityEngine
             m_StartOffset = 0f;
         }
 
-        public void Play(ulong delay) { Play(); }
-
-        public void PlayDelayed(float delay)
-        {
-            m_Paused = false;
-            m_StartedAt = Time.s_Time + delay;
-            m_StartOffset = 0f;
-        }
-
-        public void PlayOneShot(AudioClip clip) { }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
-
         public void Stop()
         {
             m_StartedAt = -1;
             m_Paused = false;
         }
-
-        public void Pause()
-        {
-            if (m_StartedAt < 0) return;
-            m_PausedTime = time;
-            m_Paused = true;
-        }
-
-        public void UnPause()
-        {
-            if (!m_Paused) return;
-            m_Paused = false;
-            m_StartedAt = Time.s_Time;
-            m_StartOffset = m_PausedTime;
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
 }

@@ -1,20 +1,18 @@
 // Stand-in for the Unity engine's Debug: Log and LogWarning write to standard output,
-// LogError and LogException to standard error. Assert and the draw calls do nothing visible.
+// LogError and LogException to standard error.
 using System;
 
 namespace UnityEngine
 {
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-
         /// <summary>Stand-in only: raised for every logged line (type, text), e.g. for tests.</summary>
         public static event Action<LogType, string> LogWritten;
 
         static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
-            if (type == LogType.Error || type == LogType.Exception || type == LogType.Assert)
+            if (type == LogType.Error || type == LogType.Exception)
                 Console.Error.WriteLine("[" + type + "] " + text);
             else if (type == LogType.Warning)
                 Console.Out.WriteLine("[Warning] " + text);
@@ -25,37 +23,14 @@ namespace UnityEngine
         }
 
         public static void Log(object message) { Write(LogType.Log, message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, message); }
-        public static void LogFormat(string format, params object[] args) { Write(LogType.Log, string.Format(format, args)); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
-        public static void LogWarning(object message, Object context) { Write(LogType.Warning, message); }
-        public static void LogWarningFormat(string format, params object[] args) { Write(LogType.Warning, string.Format(format, args)); }
         public static void LogError(object message) { Write(LogType.Error, message); }
-        public static void LogError(object message, Object context) { Write(LogType.Error, message); }
-        public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
-        public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition) Write(LogType.Assert, "Assertion failed");
-        }
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition) Write(LogType.Assert, message);
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void Break() { }
     }
 
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4,

@@ -37,11 +37,6 @@ namespace UnityEngine
         /// <summary>True once Application.Quit was called (until Reset).</summary>
         public static bool HasQuit { get { return s_Quit; } }
 
-        /// <summary>Raised after each frame (e.g. for NGUI-side bookkeeping or hosts).</summary>
-        public static event Action FrameEnded;
-
-        public static int FrameCount { get { return Time.frameCount; } }
-
         // ---- Loop ----
 
         public static void Step()
@@ -72,8 +67,6 @@ namespace UnityEngine
             {
                 s_InFrame = false;
             }
-            Action handler = FrameEnded;
-            if (handler != null) handler();
         }
 
         public static void Run(float seconds)
@@ -177,18 +170,6 @@ namespace UnityEngine
             foreach (GameObject go in s_Objects)
                 if (!go.m_Destroyed && !go.m_IsAsset && (object)go.m_Transform.m_Parent == null) list.Add(go);
             return list.ToArray();
-        }
-
-        internal static int RootIndex(GameObject go)
-        {
-            int i = 0;
-            foreach (GameObject o in s_Objects)
-            {
-                if ((object)o.m_Transform.m_Parent != null) continue;
-                if ((object)o == go) return i;
-                i++;
-            }
-            return -1;
         }
 
         internal static IEnumerable<Object> FindLive(Type type)
@@ -337,11 +318,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour mb, string method)
         {
             s_Invokes.RemoveAll(e => (object)e.target == mb && (method == null || e.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return s_Invokes.Exists(e => (object)e.target == mb && (method == null || e.method == method));
         }
 
         static void RunInvokes()

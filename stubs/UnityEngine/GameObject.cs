@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's GameObject: name, tag, layer, its Transform and components,
 // activeSelf/activeInHierarchy (SetActive fires OnEnable/OnDisable, and Awake on first activation),
-// AddComponent/GetComponent(s)(InChildren/InParent), Find among active objects, and
-// SendMessage/BroadcastMessage by reflection. Placeholder objects (scene roots, prefabs and their
+// AddComponent/GetComponent(s)(InChildren), Find among active objects, and
+// SendMessage by reflection. Placeholder objects (scene roots, prefabs and their
 // children, see Placeholders.cs) add a blank engine/UI component when one is asked for and missing.
 using System;
 using System.Collections.Generic;
@@ -41,7 +41,6 @@ namespace UnityEngine
             UpdateActiveState();
         }
 
-        public GameObject gameObject { get { return this; } }
         public Transform transform { get { return m_Transform; } }
 
         public string tag
@@ -73,8 +72,6 @@ namespace UnityEngine
             set { SetActive(value); }
         }
 
-        public bool isStatic { get; set; }
-
         public SceneManagement.Scene scene
         {
             get { return new SceneManagement.Scene(m_Transform.root.m_GameObject.m_Scene); }
@@ -86,13 +83,6 @@ namespace UnityEngine
             if (m_ActiveSelf == value) return;
             m_ActiveSelf = value;
             UpdateActiveState();
-        }
-
-        [Obsolete("use SetActive")]
-        public void SetActiveRecursively(bool state)
-        {
-            foreach (Transform t in m_Transform.m_Children.ToArray()) t.m_GameObject.SetActiveRecursively(state);
-            SetActive(state);
         }
 
         /// <summary>Propagates a change of activeInHierarchy to this object's behaviours and its children.</summary>
@@ -133,14 +123,6 @@ namespace UnityEngine
                 return null;
             }
             if (componentType == typeof(Transform)) return m_Transform;
-            if (componentType.IsDefined(typeof(DisallowMultipleComponent), true) && (object)FindComponent(componentType) != null)
-                return null;
-            foreach (object a in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-            {
-                RequireComponent rc = (RequireComponent)a;
-                foreach (Type t in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (t != null && !t.IsAbstract && (object)FindComponent(t) == null) AddComponentInternal(t, sync);
-            }
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);
@@ -174,13 +156,6 @@ namespace UnityEngine
             return c;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && (c.GetType().Name == type || c.GetType().FullName == type)) return c;
-            return null;
-        }
-
         public bool TryGetComponent<T>(out T component)
         {
             component = (T)(object)FindComponent(typeof(T));
@@ -201,22 +176,12 @@ namespace UnityEngine
                 if (!c.m_Destroyed && c is T t) results.Add(t);
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            List<Component> list = new List<Component>();
-            foreach (Component c in m_Components)
-                if (!c.m_Destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            return list.ToArray();
-        }
-
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
 
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         }
-
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
@@ -243,21 +208,10 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results) { GetComponentsInChildren(false, results); }
-
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
             CollectInChildren(typeof(T), includeInactive, results, true);
-        }
-
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-        {
-            List<Component> list = new List<Component>();
-            CollectInChildren(type, includeInactive, list, true);
-            return list.ToArray();
         }
 
         void CollectInChildren<T>(Type type, bool includeInactive, List<T> results, bool top)
@@ -270,74 +224,14 @@ namespace UnityEngine
                 child.m_GameObject.CollectInChildren(type, includeInactive, results, false);
         }
 
-        public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
-
-        public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T)); }
-
-        public Component GetComponentInParent(Type type)
-        {
-            for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-            {
-                Component c = t.m_GameObject.FindComponent(type);
-                if ((object)c != null) return c;
-            }
-            return null;
-        }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-                foreach (Component c in t.m_GameObject.m_Components)
-                    if (!c.m_Destroyed && c is T x) list.Add(x);
-            return list.ToArray();
-        }
-
         // ---- Messages ----
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+        public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName, object value)
         {
-            bool received = Messages.Send(this, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
+            if (!Messages.Send(this, methodName, value))
                 Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
-        }
-
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-                received |= Messages.Send(t.m_GameObject, methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
-        }
-
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = Broadcast(methodName, parameter);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver! (" + name + ")");
-        }
-
-        bool Broadcast(string methodName, object parameter)
-        {
-            bool received = Messages.Send(this, methodName, parameter);
-            foreach (Transform child in m_Transform.m_Children.ToArray())
-                received |= child.m_GameObject.Broadcast(methodName, parameter);
-            return received;
         }
 
         // ---- Find ----
@@ -364,28 +258,5 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (GameObject go in Engine.AllObjects())
-                if (go.m_Tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.AllObjects())
-                if (go.m_Tag == tag && go.activeInHierarchy) list.Add(go);
-            return list.ToArray();
-        }
-    }
-
-    public enum SendMessageOptions
-    {
-        RequireReceiver = 0,
-        DontRequireReceiver = 1,
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Input: there is no keyboard, mouse or touch screen. Every key and
-// button reads as up, touchCount is 0, mousePosition is the screen centre, and the gyroscope keeps
+// button reads as up, mousePosition is the screen centre, and the gyroscope keeps
 // its settings. (Buttons are pressed by SendMessage from the host instead.)
 namespace UnityEngine
 {
@@ -8,81 +8,28 @@ namespace UnityEngine
         static readonly Gyroscope s_Gyro = new Gyroscope();
 
         public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
         public static Vector3 mousePosition { get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0f); } }
-        public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-        public static int touchCount { get { return 0; } }
-        public static bool touchSupported { get { return true; } }
-        public static bool anyKey { get { return false; } }
-        public static bool anyKeyDown { get { return false; } }
-        public static string inputString { get { return string.Empty; } }
-        public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
         public static Gyroscope gyro { get { return s_Gyro; } }
-        public static bool imeIsSelected { get { return false; } }
 
         public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKey(string name) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
         public static bool GetKeyDown(string name) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetKeyUp(string name) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static bool GetButtonUp(string buttonName) { return false; }
-        public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
-        public static void ResetInputAxes() { }
     }
 
     public class Gyroscope
     {
         public bool enabled { get; set; }
         public float updateInterval { get; set; } = 0.1f;
-        public Quaternion attitude { get { return Quaternion.identity; } }
-        public Vector3 gravity { get { return new Vector3(0f, 0f, -1f); } }
-        public Vector3 rotationRate { get { return Vector3.zero; } }
-        public Vector3 rotationRateUnbiased { get { return Vector3.zero; } }
-        public Vector3 userAcceleration { get { return Vector3.zero; } }
     }
 
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Clear = 12,
         Return = 13,
-        Pause = 19,
         Escape = 27,
         Space = 32,
-        Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52,
-        Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
-        A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107,
-        L = 108, M = 109, N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118,
-        W = 119, X = 120, Y = 121, Z = 122,
-        Delete = 127,
-        KeypadEnter = 271,
         UpArrow = 273,
         DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276,
-        Insert = 277,
-        Home = 278,
-        End = 279,
-        PageUp = 280,
-        PageDown = 281,
-        F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293,
-        RightShift = 303,
-        LeftShift = 304,
-        RightControl = 305,
         LeftControl = 306,
-        RightAlt = 307,
-        LeftAlt = 308,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325,
     }
 }

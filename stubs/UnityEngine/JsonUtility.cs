@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's JsonUtility: ToJson/FromJson/FromJsonOverwrite over the fields Unity
+// Stand-in for the Unity engine's JsonUtility: ToJson/FromJson over the fields Unity
 // serializes (public and [SerializeField], not [NonSerialized]/static/readonly): primitives, enums
 // (as numbers), strings, [Serializable] classes and structs, engine structs (Vector3, Color...),
 // arrays and List<T> of those. No dictionaries, no properties, no nested arrays. Null strings are
@@ -41,13 +41,6 @@ namespace UnityEngine
             using (JsonDocument doc = JsonDocument.Parse(json))
                 obj = ReadObject(doc.RootElement, obj, type, 0);
             return obj;
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-            using (JsonDocument doc = JsonDocument.Parse(json))
-                ReadObject(doc.RootElement, objectToOverwrite, objectToOverwrite.GetType(), 0);
         }
 
         static bool IsList(Type t) { return t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>); }

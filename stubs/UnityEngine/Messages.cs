@@ -38,8 +38,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool HasMethod(Type type, string name) { return FindMethod(type, name, 0) != null; }
-
         internal static object Invoke(object target, MethodInfo m, object[] args)
         {
             try

@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine's MonoBehaviour: the base of the game's scripts. The engine loop
 // (Engine.cs) calls Awake, OnEnable, Start (also as a coroutine when it returns IEnumerator),
 // Update, LateUpdate, OnDisable and OnDestroy by name through reflection, as Unity does.
-// Coroutines, Invoke/InvokeRepeating/CancelInvoke/IsInvoking are run by the same loop.
-using System;
+// Coroutines, Invoke/CancelInvoke are run by the same loop.
 using System.Collections;
 using System.Reflection;
 
@@ -13,10 +12,6 @@ namespace UnityEngine
         internal bool m_Awoken;
         internal bool m_EnableCalled;
         internal bool m_Started;
-
-        public bool useGUILayout { get; set; } = true;
-
-        public static void print(object message) { Debug.Log(message); }
 
         /// <summary>Runs Awake/OnEnable/OnDisable as the object's active state and enabled flag require.</summary>
         internal void SyncState()
@@ -71,9 +66,6 @@ namespace UnityEngine
             return Engine.StartCoroutine(this, routine, methodName);
         }
 
-        [Obsolete("use StartCoroutine")]
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
         public void StopCoroutine(IEnumerator routine)
         {
             if (routine == null) return;
@@ -98,17 +90,6 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
-
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
     }
 }

@@ -35,8 +35,6 @@ namespace UnityEngine
             return t.IsDefined(typeof(PlaceholderComponentAttribute), true);
         }
 
-        internal static void Mark(GameObject go) { go.m_Placeholder = true; }
-
         /// <summary>A blank placeholder child named n under parent (inactive parents keep it inactive).</summary>
         internal static GameObject MakeChild(GameObject parent, string n)
         {

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's Random: Range (int max exclusive, float max inclusive), value,
-// insideUnitCircle and InitState, over one seeded System.Random.
+// Stand-in for the Unity engine's Random: Range (int max exclusive, float max inclusive)
+// and insideUnitCircle, over one seeded System.Random.
 using System;
 
 namespace UnityEngine
@@ -7,8 +7,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random s_Random = new System.Random();
-
-        public static void InitState(int seed) { s_Random = new System.Random(seed); }
 
         public static int Range(int min, int max)
         {
@@ -20,8 +18,6 @@ namespace UnityEngine
         {
             return min + (float)s_Random.NextDouble() * (max - min);
         }
-
-        public static float value { get { return (float)s_Random.NextDouble(); } }
 
         public static Vector2 insideUnitCircle
         {

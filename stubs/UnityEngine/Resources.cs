@@ -135,51 +135,6 @@ namespace UnityEngine
             return result;
         }
 
-        public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
-
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            ResourceRequest r = new ResourceRequest(Load(path, type));
-            r.Complete();
-            return r;
-        }
-
-        /// <summary>The text files in the folder Resources/path (other asset kinds have no files here).</summary>
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            Object[] all = LoadAll(path, typeof(T));
-            T[] result = new T[all.Length];
-            for (int i = 0; i < all.Length; i++) result[i] = (T)all[i];
-            return result;
-        }
-
-        public static Object[] LoadAll(string path, Type systemTypeInstance)
-        {
-            List<Object> list = new List<Object>();
-            if (systemTypeInstance != typeof(TextAsset) && systemTypeInstance != typeof(Object)) return list.ToArray();
-            HashSet<string> seen = new HashSet<string>();
-            foreach (string root in Roots())
-            {
-                string dir = Path.Combine(root, path ?? string.Empty);
-                if (!Directory.Exists(dir)) continue;
-                string[] files = Directory.GetFiles(dir, "*", SearchOption.AllDirectories);
-                Array.Sort(files, StringComparer.Ordinal);
-                foreach (string f in files)
-                {
-                    if (Array.IndexOf(TextExtensions, Path.GetExtension(f).ToLowerInvariant()) < 0) continue;
-                    string rel = Path.GetRelativePath(root, f).Replace('\\', '/');
-                    rel = rel.Substring(0, rel.Length - Path.GetExtension(rel).Length);
-                    if (!seen.Add(rel)) continue;
-                    list.Add(Load(rel, typeof(TextAsset)));
-                }
-            }
-            return list.ToArray();
-        }
-
         public static AsyncOperation UnloadUnusedAssets()
         {
             lock (s_Cache)
@@ -193,23 +148,5 @@ namespace UnityEngine
             op.Complete();
             return op;
         }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-            lock (s_Cache)
-            {
-                foreach (KeyValuePair<string, Object> kv in new List<KeyValuePair<string, Object>>(s_Cache))
-                    if ((object)kv.Value == assetToUnload) s_Cache.Remove(kv.Key);
-            }
-        }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        readonly Object m_Asset;
-
-        internal ResourceRequest(Object asset) { m_Asset = asset; }
-
-        public Object asset { get { return m_Asset; } }
     }
 }

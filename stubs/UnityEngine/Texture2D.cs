@@ -18,28 +18,12 @@ namespace UnityEngine
             Allocate(width, height);
         }
 
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain, bool linear) : this(width, height, format, mipChain) { }
-
         void Allocate(int w, int h)
         {
             m_Width = Math.Max(0, w);
             m_Height = Math.Max(0, h);
             m_Pixels = new Color32[m_Width * m_Height];
             for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = new Color32(205, 205, 205, 255);
-        }
-
-        public TextureFormat format { get { return m_Format; } }
-        public int mipmapCount { get { return 1; } }
-        public bool isReadable { get { return true; } }
-
-        public static Texture2D whiteTexture { get { return Filled(Color.white); } }
-        public static Texture2D blackTexture { get { return Filled(Color.black); } }
-
-        static Texture2D Filled(Color c)
-        {
-            Texture2D t = new Texture2D(4, 4);
-            for (int i = 0; i < t.m_Pixels.Length; i++) t.m_Pixels[i] = c;
-            return t;
         }
 
         public Color GetPixel(int x, int y)
@@ -69,14 +53,6 @@ namespace UnityEngine
             return result;
         }
 
-        public Color32[] GetPixels32() { return (Color32[])m_Pixels.Clone(); }
-
-        public Color32[] GetPixels32(int miplevel) { return GetPixels32(); }
-
-        public void SetPixels(Color[] colors) { SetPixels(0, 0, m_Width, m_Height, colors); }
-
-        public void SetPixels(Color[] colors, int miplevel) { SetPixels(colors); }
-
         /// <summary>Writes a block; parts outside the texture are left out.</summary>
         public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
         {
@@ -87,17 +63,6 @@ namespace UnityEngine
                     int k = j * blockWidth + i;
                     if (k < colors.Length) SetPixel(x + i, y + j, colors[k]);
                 }
-        }
-
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors, int miplevel)
-        {
-            SetPixels(x, y, blockWidth, blockHeight, colors);
-        }
-
-        public void SetPixels32(Color32[] colors)
-        {
-            if (colors == null) throw new ArgumentNullException("colors");
-            Array.Copy(colors, m_Pixels, Math.Min(colors.Length, m_Pixels.Length));
         }
 
         /// <summary>Copies a screen rectangle from RenderTexture.active (black when none) to (destX, destY).</summary>
@@ -118,23 +83,7 @@ namespace UnityEngine
                 }
         }
 
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { ReadPixels(source, destX, destY); }
-
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-        public bool Resize(int width, int height)
-        {
-            Allocate(width, height);
-            return true;
-        }
-
-        public bool Resize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            m_Format = format;
-            return Resize(width, height);
-        }
 
         public byte[] EncodeToPNG() { return Png.Encode(m_Width, m_Height, m_Pixels); }
 

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's Transform: parent and ordered children, local/world position,
-// rotation and scale, Find by name or path "a/b", GetChild, sibling order, and enumeration of the
-// children. On a placeholder object Find makes a missing child as a blank placeholder (see
-// Placeholders.cs).
+// rotation and scale, Find by name or path "a/b", GetChild, and enumeration of the children. On a
+// placeholder object Find makes a missing child as a blank placeholder (see Placeholders.cs).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,8 +16,6 @@ namespace UnityEngine
         Vector3 m_LocalScale = Vector3.one;
 
         internal Transform() { }
-
-        public bool hasChanged { get; set; }
 
         // ---- Hierarchy ----
 
@@ -85,9 +82,6 @@ namespace UnityEngine
             return m_Children[index];
         }
 
-        [Obsolete("use Transform.childCount")]
-        public int GetChildCount() { return m_Children.Count; }
-
         /// <summary>Finds a child by name, or a descendant by path "a/b/c"; a placeholder makes missing ones blank.</summary>
         public Transform Find(string n)
         {
@@ -111,40 +105,6 @@ namespace UnityEngine
             return t;
         }
 
-        [Obsolete("use Transform.Find")]
-        public Transform FindChild(string n) { return Find(n); }
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; (object)t != null; t = t.m_Parent)
-                if ((object)t == (object)p) return true;
-            return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in m_Children.ToArray()) c.SetParent(null, true);
-        }
-
-        public int GetSiblingIndex()
-        {
-            return (object)m_Parent == null ? Engine.RootIndex(m_GameObject) : m_Parent.m_Children.IndexOf(this);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            if ((object)m_Parent == null) return;
-            List<Transform> list = m_Parent.m_Children;
-            list.Remove(this);
-            if (index < 0) index = 0;
-            if (index > list.Count) index = list.Count;
-            list.Insert(index, this);
-        }
-
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
         public IEnumerator GetEnumerator()
         {
             // A snapshot, so the loop may reparent or destroy children.
@@ -156,25 +116,19 @@ namespace UnityEngine
         public Vector3 localPosition
         {
             get { return m_LocalPosition; }
-            set { m_LocalPosition = value; hasChanged = true; }
+            set { m_LocalPosition = value; }
         }
 
         public Quaternion localRotation
         {
             get { return m_LocalRotation; }
-            set { m_LocalRotation = value; hasChanged = true; }
+            set { m_LocalRotation = value; }
         }
 
         public Vector3 localScale
         {
             get { return m_LocalScale; }
-            set { m_LocalScale = value; hasChanged = true; }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return m_LocalRotation.eulerAngles; }
-            set { localRotation = Quaternion.Euler(value); }
+            set { m_LocalScale = value; }
         }
 
         public Vector3 position
@@ -189,28 +143,16 @@ namespace UnityEngine
             set { localRotation = (object)m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get { return (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
-
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
             Vector3 local = rotation * Vector3.Scale(lossyScale, p);
             return position + local;
         }
-
-        public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
 
         public Vector3 InverseTransformPoint(Vector3 p)
         {
@@ -219,29 +161,12 @@ namespace UnityEngine
             return new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
-
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-        public Vector3 TransformVector(Vector3 v) { return rotation * Vector3.Scale(lossyScale, v); }
-
-        public void Translate(Vector3 translation) { position += TransformDirection(translation); }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-        {
-            this.position = position;
-            this.rotation = rotation;
-        }
     }
 
     public class UnityException : Exception
     {
         public UnityException() { }
         public UnityException(string message) : base(message) { }
-        public UnityException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

@@ -22,15 +22,12 @@ namespace UnityEngine
         byte[] m_Bytes = new byte[0];
         string m_Error;
         Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
-        Texture2D m_Texture;
         AssetBundle m_AssetBundle;
         internal Hash128? m_CacheHash;
 
         public WWW(string url) : this(url, (byte[])null, null) { }
 
         public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data, form == null ? null : form.headers) { }
-
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
@@ -113,8 +110,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !isDone; } }
 
         public float progress { get { return isDone ? 1f : 0f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0f; } }
-        public int bytesDownloaded { get { Wait(); return m_Bytes.Length; } }
 
         public string error
         {
@@ -137,26 +132,6 @@ namespace UnityEngine
             }
         }
 
-        public Dictionary<string, string> responseHeaders { get { Wait(); return m_ResponseHeaders; } }
-
-        public Texture2D texture
-        {
-            get
-            {
-                if ((object)m_Texture == null)
-                {
-                    m_Texture = new Texture2D(2, 2);
-                    m_Texture.name = Path.GetFileNameWithoutExtension(m_Url ?? string.Empty);
-                    if (!m_Texture.LoadImage(bytes)) m_Texture = new Texture2D(8, 8);
-                }
-                return m_Texture;
-            }
-        }
-
-        public Texture2D textureNonReadable { get { return texture; } }
-
-        public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
-
         /// <summary>A placeholder bundle named after the URL's last part (bundles hold no real assets here).</summary>
         public AssetBundle assetBundle
         {
@@ -174,11 +149,6 @@ namespace UnityEngine
             }
         }
 
-        public static WWW LoadFromCacheOrDownload(string url, int version)
-        {
-            return LoadFromCacheOrDownload(url, new Hash128(0, 0, 0, (uint)version));
-        }
-
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash)
         {
             WWW w = new WWW(url);
@@ -186,15 +156,9 @@ namespace UnityEngine
             return w;
         }
 
-        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc) { return LoadFromCacheOrDownload(url, hash); }
-
         public static string EscapeURL(string s) { return s == null ? null : Uri.EscapeDataString(s).Replace("%20", "+"); }
 
-        public static string EscapeURL(string s, Encoding e) { return EscapeURL(s); }
-
         public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' ')); }
-
-        public static string UnEscapeURL(string s, Encoding e) { return UnEscapeURL(s); }
 
         public void Dispose() { }
     }
@@ -214,20 +178,6 @@ namespace UnityEngine
             m_Fields.Add(new KeyValuePair<string, byte[]>(fieldName, e.GetBytes(value ?? string.Empty)));
             m_FileNames.Add(null);
             m_Types.Add(null);
-        }
-
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-
-        public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
-
-        public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-        {
-            m_Multipart = true;
-            m_Fields.Add(new KeyValuePair<string, byte[]>(fieldName, contents ?? new byte[0]));
-            m_FileNames.Add(fileName ?? fieldName + ".dat");
-            m_Types.Add(mimeType ?? "application/octet-stream");
         }
 
         public Dictionary<string, string> headers

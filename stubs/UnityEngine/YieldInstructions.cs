@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's yield instructions: YieldInstruction, Coroutine, WaitForSeconds
-// (game time), WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, CustomYieldInstruction
-// (keepWaiting), WaitUntil, WaitWhile and AsyncOperation. The engine loop (Engine.cs) resumes a
+// (game time), WaitForSecondsRealtime, WaitForEndOfFrame, CustomYieldInstruction
+// (keepWaiting) and AsyncOperation. The engine loop (Engine.cs) resumes a
 // coroutine when what it yielded is done.
 using System;
 using System.Collections;
@@ -19,10 +19,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
     {
     }
 
@@ -53,20 +49,6 @@ namespace UnityEngine
         public override void Reset() { m_WaitUntil = Time.realtimeSinceStartup + waitTime; }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return !m_Predicate(); } }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-        public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-        public override bool keepWaiting { get { return m_Predicate(); } }
-    }
-
     /// <summary>A running coroutine: a stack of enumerators (nested ones on top) and what it waits for.</summary>
     public sealed class Coroutine : YieldInstruction
     {
@@ -92,7 +74,6 @@ namespace UnityEngine
 
         public bool isDone { get { return m_IsDone; } }
         public float progress { get { return m_IsDone ? 1f : m_Progress; } }
-        public int priority { get; set; }
 
         public bool allowSceneActivation
         {

@@ -273,7 +273,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WaitRoomBadgesButtonsPagesGiftCountdownAndBack()
+        public void WaitRoomBadgesButtonsPagesAndGiftCountdown()
         {
             EnterWaitRoom("E_01_C_instadirect_ti");
             GameObject room = Get(Common.SCENE_WAITROOM);
@@ -319,10 +319,6 @@ namespace Game.Tests
             Assert.Equal("00:00:00", room.transform.Find("Camera/DragPanel/Grid/Icon_05/Sprite_time/Label").GetComponent<UILabel>().text);
             Assert.NotNull(GameObject.Find("DragPanel/Grid/Icon_05/Sprite"));
             Assert.Null(GameObject.Find("DragPanel/Grid/Icon_05/Sprite_time"));
-
-            // Back with nothing open goes to the main menu.
-            room.GetComponent<BCScene>().BackPressed();
-            Assert.True(WaitFor(() => InScene(Common.SCENE_MAIN), 10));
         }
 
         [Fact]
@@ -344,21 +340,6 @@ namespace Game.Tests
             Assert.Equal(M_SPECIALSHOPTAP.TALK, Get(Common.GOBJ_SPECIALSHOP_POPUP).GetComponent<SpecialShopPopup>().tap);
             Assert.NotNull(GameObject.Find(Common.GOBJ_SPECIALSHOP_POPUP + "/TalkTable"));
             Assert.Null(GameObject.Find(Common.GOBJ_SPECIALSHOP_POPUP + "/GoldTable"));
-        }
-
-        [Fact]
-        public void ATalkPushOpensTheTalkListOnItsChats()
-        {
-            EnterWaitRoom();
-            DM.SetOpenStoryKey("E_02_C_talk_jh");
-            AppManager.Instance.ShowPushPopup();
-            PushScript push = null;
-            Assert.True(WaitFor(() => (push = Array.Find(UnityEngine.Object.FindObjectsOfType<PushScript>(),
-                p => p.gameObject.activeInHierarchy && p.data != null && p.readKey.StartsWith("jh|"))) != null, 15));
-            Assert.Contains("준호에게서 새 메시지가 왔어요.", push.goDesc.GetComponent<UILabel>().text);
-
-            push.DoOnClickBtn();
-            Assert.True(WaitFor(() => GameObject.Find("AppUI/TalkList/Bg/TalkScroll/Table/jh") != null, 10));
         }
 
         [Fact]

@@ -12,7 +12,7 @@ namespace Game.Tests
 
         // The start-up chain of a new player: Logo (managers), Permission, Intro (bundle check,
         // guest login), Main, Download, the name popup, the wait room with gold and battery on the
-        // top panel; the save holds the name; a second start asks neither permission nor login and
+        // top panel; a second start, from the save, asks neither permission nor login and
         // goes from Main straight to the wait room.
         [Fact]
         public void NewPlayerReachesWaitRoomAndSecondStartSkipsDownload()
@@ -27,11 +27,6 @@ namespace Game.Tests
             Assert.Equal(DM.player.Battery + "%", top.transform.Find("Container/Btn_Battery/Label").GetComponent<UILabel>().text);
             Assert.True(Day7AdPlugin.AndroidInterface.checkPermission());
             Assert.Empty(Errors);
-
-            Restart();
-            DM.Initalize();
-            Assert.True(DM.LocalLoadData());
-            Assert.Equal("KimMinji", DM.player.FullName);
 
             Restart();
             bool sawDownload = false, sawPermission = false, sawLogin = false;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -9,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The game's tables, read from Resources as DataManager and AudioManager read them.</summary>
+    /// <summary>The game's tables as DataManager and AudioManager hold them once the game has started.</summary>
     public class DataTests : GameTest
     {
         static readonly Dictionary<Type, string> Tables = new Dictionary<Type, string>
@@ -42,19 +43,31 @@ namespace Game.Tests
             { typeof(SoundTable), Common.TABLE_SOUND },
         };
 
-        [Fact]
-        public void EveryTableLoadsTheRowsAndValuesOfItsFile()
+        static IDictionary Rows(Type table)
         {
-            MethodInfo read = typeof(M_Function).GetMethod("GetDictionaryTable");
+            if (table == typeof(CharacterTable))
+                return DataManager.Instance.dicChar;
+            if (table == typeof(CharacterPostion))
+                return DataManager.Instance.dicCharPos;
+            if (table == typeof(SoundTable))
+                return MonoSingleton<AudioManager>.Instance.dicSoundTable;
+            return DataManager.Instance.GetContentsData(table.ToString());
+        }
+
+        [Fact]
+        public void EveryTableTheGameLoadsHoldsTheRowsAndValuesOfItsFile()
+        {
+            StartToMain();
             foreach (KeyValuePair<Type, string> table in Tables)
             {
-                Dictionary<string, MTable> rows = (Dictionary<string, MTable>)read.MakeGenericMethod(table.Key).Invoke(null, new object[] { table.Value });
+                IDictionary rows = Rows(table.Key);
+                Assert.True(rows != null, table.Value);
                 List<XElement> file = XDocument.Load(Path.Combine(AppContext.BaseDirectory, "Resources", table.Value + ".xml")).Root.Elements().ToList();
                 Assert.True(file.Count > 0, table.Value);
                 Assert.Equal(file.Count, rows.Count);
                 foreach (XElement row in file)
                 {
-                    MTable loaded = rows[row.Element("key").Value];
+                    object loaded = rows[row.Element("key").Value];
                     foreach (XElement cell in row.Elements())
                     {
                         FieldInfo field = table.Key.GetField(cell.Name.LocalName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);

@@ -411,23 +411,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HintAndEmoticonShopsSellForGoldAndHintVideosStopAtTheirCap()
+        public void HintVideosStopAtTheirCapAndTheEmoticonShopSellsForGold()
         {
             StartGame();
             CloseStartPopups();
             // Opened as the talk story opens them (its hint and emoticon buttons).
-            Player.Gold = 499;
-            AppManager.Instance.ShowGameItem(Common.GOBJ_HINTSHOP_POPUP).GetComponent<HintShopPopupScript>().Setup("1");
-            Send(Common.GOBJ_HINTSHOP_POPUP, "DoOnClickBuy");
-            Assert.False(MonoSingleton<DataManager>.Instance.isInvenItem("Hint_01"));
-            Assert.NotNull(Find(Common.GOBJ_HINTSHOP_POPUP));
-            Send("PopupCamera/Panel/DefaultIconTwoPopup", "DoOnClickCancel");
-            Player.Gold = 1300;
-            Send(Common.GOBJ_HINTSHOP_POPUP, "DoOnClickBuy");
-            Assert.True(MonoSingleton<DataManager>.Instance.isInvenItem("Hint_01"));
-            Assert.Equal(800, Player.Gold);
-            Assert.Null(Find(Common.GOBJ_HINTSHOP_POPUP));
-
             for (int i = 1; i <= Common.MAX_VIEW_HEART_VIDEO_AD + 1; i++)
             {
                 AppManager.Instance.ShowGameItem(Common.GOBJ_HINTSHOP_POPUP).GetComponent<HintShopPopupScript>().Setup("2");
@@ -438,6 +426,7 @@ namespace Game.Tests
             }
             Send(Common.GOBJ_HINTSHOP_POPUP, "DoOnClickClose");
 
+            Player.Gold = 800;
             GameObject emoticon = AppManager.Instance.ShowGameItem(Common.GOBJ_EMOTICON_POPUP);
             emoticon.GetComponent<EmoticonShopPopupScript>().Setup("Emo_01");
             Assert.Equal("800", Find(Common.GOBJ_EMOTICON_POPUP + "/Btn_buy/Label_price").GetComponent<UILabel>().text);

@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     /// <summary>
     /// Base of the game's tests: a fresh engine and a fresh data folder for each test, the static
-    /// events of the game and its stand-ins back to their first state, and helpers that drive the
+    /// events of the game and its stand-ins back to their first state, and methods that drive the
     /// game as a player does (Send = a button's SendMessage, Wait = the loop, StartGame = the boot
     /// chain from LogoScene to the wait room).
     /// </summary>

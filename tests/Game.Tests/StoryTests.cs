@@ -399,16 +399,25 @@ namespace Game.Tests
             Assert.Contains("specialdate_jh_1", Player.OpenStorykeys);
         }
 
-        [Fact]
-        public void HintBoughtForGoldShowsTheChoiceWithTheMostPoints()
+        /// <summary>
+        /// 준호's talk, opened as the talk timer opens it when it runs out (DataManager.CheckNextStory),
+        /// played up to its choice with a hint button; returns that choice box's path.
+        /// </summary>
+        string ToJunhosHintChoice()
         {
             StartInWaitRoom();
-            // 준호's talk, as the talk timer opens it when it runs out (DataManager.CheckNextStory).
             MonoSingleton<DataManager>.Instance.SetOpenStoryKey("E_02_C_talk_jh");
             ClearWaitPopups();
             OpenTalkRoom("jh");
             string box = Talk + "/ChatPanel/SelectHintBox";
             TapUntil(Talk, box);
+            return box;
+        }
+
+        [Fact]
+        public void HintBoughtForGoldShowsTheChoiceWithTheMostPoints()
+        {
+            string box = ToJunhosHintChoice();
             Assert.Contains("500", Labels(box + "/btn_hint"));
 
             Send(Talk, "DoOnClickHint");
@@ -551,12 +560,7 @@ namespace Game.Tests
         [Fact]
         public void ChatLinesShowAnEmoticonAndAPictureWhoseCouponIsCopiedOnATap()
         {
-            StartInWaitRoom();
-            MonoSingleton<DataManager>.Instance.SetOpenStoryKey("E_02_C_talk_jh");
-            ClearWaitPopups();
-            OpenTalkRoom("jh");
-            string box = Talk + "/ChatPanel/SelectHintBox";
-            TapUntil(Talk, box);
+            string box = ToJunhosHintChoice();
             Send(Talk, "DoOnClickSelectTalk", Find(box + "/Table/SelectTalk_02"));
             Wait(2);
             for (int i = 0; i < 3; i++)

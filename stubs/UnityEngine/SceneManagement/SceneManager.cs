@@ -21,24 +21,8 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name) { m_Name = name; }
 
         public string name { get { return m_Name; } }
-        public string path { get { return m_Name == null ? null : "Assets/Scenes/" + m_Name + ".unity"; } }
-        public int buildIndex { get { return -1; } }
-        public bool isLoaded { get { return m_Name != null && SceneManager.s_Loaded.Contains(m_Name); } }
         public int handle { get { return m_Name == null ? 0 : m_Name.GetHashCode(); } }
-        public bool IsValid() { return m_Name != null; }
 
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-
-        public GameObject[] GetRootGameObjects()
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in Engine.AllObjects())
-                if ((object)go.transform.parent == null && !go.m_IsAsset && go.m_Scene == m_Name) list.Add(go);
-            return list.ToArray();
-        }
-
-        public static bool operator ==(Scene a, Scene b) { return a.m_Name == b.m_Name; }
-        public static bool operator !=(Scene a, Scene b) { return a.m_Name != b.m_Name; }
         public override bool Equals(object other) { return other is Scene s && s.m_Name == m_Name; }
         public override int GetHashCode() { return handle; }
     }
@@ -48,24 +32,6 @@ namespace UnityEngine.SceneManagement
         internal const string DontDestroyOnLoadScene = "DontDestroyOnLoad";
         internal static string s_ActiveScene = string.Empty;
         internal static readonly List<string> s_Loaded = new List<string>();
-
-        public static int sceneCount { get { return s_Loaded.Count; } }
-
-        public static Scene GetActiveScene() { return new Scene(s_ActiveScene); }
-
-        public static Scene GetSceneByName(string name)
-        {
-            return s_Loaded.Contains(name) ? new Scene(name) : new Scene(null);
-        }
-
-        public static Scene GetSceneAt(int index) { return new Scene(s_Loaded[index]); }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            s_ActiveScene = scene.name;
-            return true;
-        }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 
@@ -100,9 +66,6 @@ namespace UnityEngine.SceneManagement
         {
             return DoUnload(sceneName);
         }
-
-        [Obsolete("use UnloadSceneAsync")]
-        public static bool UnloadScene(Scene scene) { return DoUnload(scene.name); }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
