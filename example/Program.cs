@@ -11,6 +11,9 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        // The server remembers which coupons and events it has given, beside the game's data.
+        if (string.IsNullOrEmpty(GameServer.StateFile))
+            GameServer.StateFile = System.IO.Path.Combine(Application.persistentDataPath, "server-state.json");
         GameServer.Start();
         SceneManager.LoadScene("LogoScene");
         Engine.Step();
