@@ -161,14 +161,16 @@ public class DataManager : MonoSingleton<DataManager>
     {
         string key = listLoadStorykey[0];
         // A failed download (no rows) is not kept, so the story is fetched again when next opened.
-        if (datas.Count == 0) { listLoadStorykey.RemoveAt(0); return; }
-        if (dicStory.ContainsKey(key))
+        if (datas.Count > 0)
         {
-            dicStory[key] = datas;
-        }
-        else
-        {
-            dicStory.Add(key, datas);
+            if (dicStory.ContainsKey(key))
+            {
+                dicStory[key] = datas;
+            }
+            else
+            {
+                dicStory.Add(key, datas);
+            }
         }
         listLoadStorykey.RemoveAt(0);
     }
