@@ -1,7 +1,7 @@
 // Stand-in for the game's servers (time, shop API, file server, coupons and time events): one
 // small HttpListener on 127.0.0.1. The engine's WWW sends every request for a host under
-// ".example" here, keeping path and query. Answers come from the data files in ServerData/
-// (stubs/Server/Data in the repo) and from Resources/ beside the build. Its clock is the
+// ".example" here, keeping path and query. Answers come from the data files in stubs/Server/Data
+// and from Resources/, both copied beside the build. Its clock is the
 // machine's plus an offset that a test can move forward with Advance.
 using System;
 using System.Collections.Generic;
@@ -83,9 +83,9 @@ public static class GameServer
                 return;
 
             if (string.IsNullOrEmpty(DataFolder))
-                DataFolder = FindFolder("ServerData", Path.Combine("stubs", "Server", "Data"));
+                DataFolder = FindFolder(Path.Combine("stubs", "Server", "Data"));
             if (string.IsNullOrEmpty(ResourcesFolder))
-                ResourcesFolder = FindFolder("Resources", "Resources");
+                ResourcesFolder = FindFolder("Resources");
             state = ServerState.Load(StateFile);
 
             HttpListener l = new HttpListener();
@@ -119,14 +119,12 @@ public static class GameServer
             t.Join(2000);
     }
 
-    static string FindFolder(string besideBuild, string inRepo)
+    static string FindFolder(string inRepo)
     {
-        string dir = Path.Combine(AppContext.BaseDirectory, besideBuild);
+        // Copied beside the build under its repo path.
+        string dir = Path.Combine(AppContext.BaseDirectory, inRepo);
         if (Directory.Exists(dir))
             return dir;
-        // Copied beside the build under its repo path.
-        if (Directory.Exists(Path.Combine(AppContext.BaseDirectory, inRepo)))
-            return Path.Combine(AppContext.BaseDirectory, inRepo);
         // Not copied beside the build: look for the repo folder above it.
         DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory);
         while (d != null)
