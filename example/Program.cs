@@ -57,6 +57,10 @@ public static class Program
             case "type":
                 Find(Next(ref rest)).GetComponent<UIInput>().value = rest;
                 break;
+            case "keyboard":
+                TouchScreenKeyboard.Current.text = rest;
+                TouchScreenKeyboard.Current.active = false;
+                break;
             case "wait":
                 Engine.Run(float.Parse(Next(ref rest), CultureInfo.InvariantCulture));
                 break;

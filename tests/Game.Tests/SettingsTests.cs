@@ -165,8 +165,7 @@ namespace Game.Tests
         public void EachCheatChangesThePlayerAsItSays()
         {
             StartToMain();
-            // The debug panel of the persistent scene (only looked up in a debug run).
-            Find("LogoScene/PopupCamera/Panel").transform.Find("CheatManager");
+            // The debug panel of the persistent scene.
             string cheat = "LogoScene/PopupCamera/Panel/CheatManager";
             Send(cheat, "DoOnClickOpen");
             Assert.NotNull(Find(cheat + "/Container"));
