@@ -35,20 +35,17 @@ public class BCScene : MonoBehaviour
 
 	/// <summary>
 	/// Adds the layer on top of the ones with the same or lower sortNum and starts it. A layer
-	/// already in the list keeps its place and is started again.
+	/// already in the list is left as it is.
 	/// </summary>
 	public void AddLayer(BCLayer layer)
 	{
-		if (layer == null)
+		if (layer == null || listLayer.Contains(layer))
 			return;
 
 		listWaitLayer.Remove(layer);
 
-		if (!listLayer.Contains(layer))
-		{
-			listLayer.Add(layer);
-			SortLayer();
-		}
+		listLayer.Add(layer);
+		SortLayer();
 		layer.parentScene = this;
 		layer.StartLayer();
 	}

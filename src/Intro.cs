@@ -147,6 +147,8 @@ public class Intro : BCScene
 			Loginpopup.GetComponent<LoginPopup> ().SetStep (M_LOGINSTEP.NONE);
 
 			Loginpopup.SetActive (true);
+
+			AddLayer (Loginpopup.GetComponent<LoginPopup>());
 		}
 		else {
 		yield return new WaitForSeconds(1f);
