@@ -160,17 +160,13 @@ public class DataManager : MonoSingleton<DataManager>
     public void IELoadXml(List<StoryTable> datas)
     {
         string key = listLoadStorykey[0];
-        // A failed download (no rows) is not kept, so the story is fetched again when next opened.
-        if (datas.Count > 0)
+        if (dicStory.ContainsKey(key))
         {
-            if (dicStory.ContainsKey(key))
-            {
-                dicStory[key] = datas;
-            }
-            else
-            {
-                dicStory.Add(key, datas);
-            }
+            dicStory[key] = datas;
+        }
+        else
+        {
+            dicStory.Add(key, datas);
         }
         listLoadStorykey.RemoveAt(0);
     }

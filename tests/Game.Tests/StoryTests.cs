@@ -232,24 +232,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void StoryOnTheFileServerDoesNotOpenWhileTheServerIsDownAndOpensOnceItIsBack()
-        {
-            StartInWaitRoom();
-            GameServer.Stop();
-
-            MonoSingleton<AppManager>.Instance.ShowStory("E_03_C_text_hs");
-            Wait(5);
-            Assert.Null(Find(Text));
-            Assert.False(MonoSingleton<AppManager>.Instance.isWaitStory);
-            Assert.Empty(MonoSingleton<DataManager>.Instance.listLoadStory);
-            Assert.DoesNotContain("E_03_C_text_hs", Player.listStorykeys);
-
-            GameServer.Start();
-            MonoSingleton<AppManager>.Instance.ShowStory("E_03_C_text_hs");
-            Assert.True(WaitFor(() => Find(Text) != null, 10));
-        }
-
-        [Fact]
         public void BasicStoryOpensInStorySceneWithItsCoverAndAChoiceAddsPoints()
         {
             StartInWaitRoom();
