@@ -132,7 +132,7 @@ public class Diary : BCLayer, IApplication
 
             UITable toTable;
 
-            if (data.type == M_DIARYTYPE.BASIC)
+            if (data.type == M_DIARYTYPE.NORMAL)
 			{
                 goDiaryItem = goBaseDiaryItem;
 

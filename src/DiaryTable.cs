@@ -1,12 +1,12 @@
 using M_Defines;
 
 /// <summary>
-/// A diary entry (BASIC, MEMORY or DATE). StoryTable is the story it plays, which is also the
+/// A diary entry (NORMAL, MEMORY or DATE). StoryTable is the story it plays, which is also the
 /// story that opens it; the entry stays locked until that story is finished.
 /// </summary>
 public class DiaryTable : MTable
 {
-    public M_DIARYTYPE type = M_DIARYTYPE.BASIC;
+    public M_DIARYTYPE type = M_DIARYTYPE.NORMAL;
     public string name = string.Empty;
     public string Script = string.Empty;
     public string subScript = string.Empty;

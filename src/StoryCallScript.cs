@@ -347,7 +347,7 @@ public class StoryCallScript : BaseStory
             // story screen. The continuation key and type are stored in AppManager. storyindex is
             // moved back one so the handover line is replayed by the next screen. isChangeStory
             // stops EndStory from marking the story finished.
-            if (data.type_story != M_STORY_TYPE.None && data.type_story != storyType)
+            if (data.type_story != M_STORY_TYPE.NONE && data.type_story != storyType)
             {
                 isChangeStory = true;
                 MonoSingleton<AppManager>.Instance.AddData("Continue_Story", true);

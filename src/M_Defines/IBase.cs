@@ -101,11 +101,7 @@ namespace M_Defines
 		DIRECT,
 		NONESTORY,
 
-		MAX,
-		/// <summary>
-		/// Another name for NONE (0): a line that sets no story type.
-		/// </summary>
-		None = NONE,
+		MAX
 	}
 	[System.Serializable]
 	public enum M_STORYEFFECT
@@ -258,10 +254,6 @@ namespace M_Defines
 		NORMAL = 0,
 		MEMORY,
 		DATE,
-		/// <summary>
-		/// Another name for NORMAL (0): a plain diary entry.
-		/// </summary>
-		BASIC = NORMAL,
 	}
 	[System.Serializable]
     public enum M_SHOPTAP
