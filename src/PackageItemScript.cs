@@ -62,7 +62,7 @@ public class PackageItemScript : MonoBehaviour
         data = MonoSingleton<DataManager>.Instance.GetContentsData<InappTable>(key);
         data.Setup();
         uiRewards[0].text = data.Script;
-        // On sale, othervalue holds the sale price as an integer string; int.Parse throws if
+        // On sale, othervalue holds the pre-sale price as an integer string; int.Parse throws if
         // it is not numeric.
         if (data.isSale())
         {
