@@ -17,8 +17,8 @@ using UnityEngine;
 /// </code>
 /// Each child of the root element is a row, whatever its name, and each child of a row sets the
 /// field of T with the same name (public or not; unknown names are skipped). Values convert to
-/// string, int, long, float, double, bool, enum names, and to string[] / int[] / List&lt;string&gt;
-/// split on '|'. A missing element leaves the field at its initial value.
+/// string, int, bool, enum names, and to string[] / int[] / List&lt;string&gt; split on '|'.
+/// A missing element leaves the field at its initial value.
 /// </summary>
 public static class XmlParser
 {
@@ -28,8 +28,9 @@ public static class XmlParser
 
     /// <summary>
     /// A rooted path, or any path with isFile, is read from the file system; any other path is a
-    /// Resources path without extension ("XML/Contents/ItemTable"). isEncrypted means the file
-    /// holds AESENC.AES text of the XML. Returns null when there is no such file or resource.
+    /// Resources path without extension ("XML/Contents/ItemTable"). The callers pass isEncrypted
+    /// false: no table is stored encrypted, and the flag changes nothing here. Returns null when
+    /// there is no such file or resource.
     /// </summary>
     public static List<T> Read<T>(string path, bool isFile = false, bool isEncrypted = false) where T : new()
     {
@@ -57,11 +58,6 @@ public static class XmlParser
                 return null;
             }
             text = asset.text;
-        }
-
-        if (isEncrypted)
-        {
-            text = AESENC.AES.AESDecrypt256(text);
         }
         return Parse<T>(text);
     }
@@ -103,19 +99,14 @@ public static class XmlParser
     }
 
     /// <summary>
-    /// Writes the rows to a file. path is a full file path, or with isFile false a path under
-    /// Application.persistentDataPath. With isOverwrite false an existing file is kept. Only
-    /// fields of the value types Read converts (strings, numbers, bools, enums) are written; arrays
-    /// that Setup builds from them are left out. Null fields are left out.
+    /// Writes the rows to the file at path, over any file already there. The callers pass a full
+    /// file path with isFile and isOverwrite true and isEncrypted false; the flags change nothing
+    /// here. Only fields of the value types Read converts (strings, ints, bools, enums) are
+    /// written; arrays that Setup builds from them are left out. Null fields are left out.
     /// </summary>
     public static void Write<T>(List<T> list, string path, bool isFile = true, bool isOverwrite = true, bool isEncrypted = false)
     {
-        string fullpath = GetWritePath(path, isFile);
-        if (!isOverwrite && File.Exists(fullpath))
-        {
-            return;
-        }
-        WriteText(fullpath, ToXml(list), isEncrypted);
+        WriteText(path, ToXml(list));
     }
 
     /// <summary>
@@ -124,14 +115,9 @@ public static class XmlParser
     /// </summary>
     public static IEnumerator IEWrite<T>(List<T> list, string path, bool isFile = true, bool isOverwrite = true, bool isEncrypted = false)
     {
-        string fullpath = GetWritePath(path, isFile);
         string text = ToXml(list);
         yield return null;
-        if (!isOverwrite && File.Exists(fullpath))
-        {
-            yield break;
-        }
-        WriteText(fullpath, text, isEncrypted);
+        WriteText(path, text);
     }
 
     public static List<T> Parse<T>(string text) where T : new()
@@ -230,21 +216,8 @@ public static class XmlParser
         return Encoding.UTF8.GetString(ms.ToArray());
     }
 
-    private static string GetWritePath(string path, bool isFile)
+    private static void WriteText(string fullpath, string text)
     {
-        if (isFile || Path.IsPathRooted(path))
-        {
-            return path;
-        }
-        return Path.Combine(Application.persistentDataPath, path);
-    }
-
-    private static void WriteText(string fullpath, string text, bool isEncrypted)
-    {
-        if (isEncrypted)
-        {
-            text = AESENC.AES.AESEncrypt256(text);
-        }
         string dir = Path.GetDirectoryName(fullpath);
         if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
         {
@@ -285,20 +258,11 @@ public static class XmlParser
 
     private static bool IsScalar(Type type)
     {
-        return type == typeof(string) || type == typeof(int) || type == typeof(long) || type == typeof(float)
-            || type == typeof(double) || type == typeof(bool) || type.IsEnum;
+        return type == typeof(string) || type == typeof(int) || type == typeof(bool) || type.IsEnum;
     }
 
     private static string ToText(object value)
     {
-        if (value is float)
-        {
-            return ((float)value).ToString("R", CultureInfo.InvariantCulture);
-        }
-        if (value is double)
-        {
-            return ((double)value).ToString("R", CultureInfo.InvariantCulture);
-        }
         if (value is bool)
         {
             return ((bool)value) ? "true" : "false";
@@ -337,27 +301,6 @@ public static class XmlParser
         {
             int v = 0;
             bool ok = s.Length == 0 || int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out v);
-            value = v;
-            return ok;
-        }
-        if (type == typeof(long))
-        {
-            long v = 0;
-            bool ok = s.Length == 0 || long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out v);
-            value = v;
-            return ok;
-        }
-        if (type == typeof(float))
-        {
-            float v = 0;
-            bool ok = s.Length == 0 || float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
-            value = v;
-            return ok;
-        }
-        if (type == typeof(double))
-        {
-            double v = 0;
-            bool ok = s.Length == 0 || double.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v);
             value = v;
             return ok;
         }

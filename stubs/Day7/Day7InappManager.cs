@@ -1,5 +1,5 @@
 // Stand-in for the in-app billing SDK class Day7InappManager: no store is reachable, so every
-// purchase and restore answers unpaid through PurchaseFailedEvent / RestoreFailedEvent, at once.
+// purchase and restore answers unpaid: it is logged and no success event is raised.
 // Only a test's own call to SimulatePurchaseSuccess / SimulateRestoreSuccess raises a success event.
 using System;
 using UnityEngine;
@@ -24,26 +24,18 @@ public class Day7InappManager
     }
 
     public static event Action<Product> PurchaseSucceedEvent;
-    // Raised with the product id and the reason when a purchase is not paid.
-    public static event Action<string, string> PurchaseFailedEvent;
     public static event Action<string> RestoreSucceedEvent;
-    // Raised with the reason when a restore finds nothing paid.
-    public static event Action<string> RestoreFailedEvent;
 
     public string UserId { get; set; }
 
     public void InappPurchase(string productId)
     {
         Debug.Log("Day7InappManager.InappPurchase " + productId + " : unpaid (no store)");
-        if (PurchaseFailedEvent != null)
-            PurchaseFailedEvent(productId, "unpaid");
     }
 
     public void RestorePurchasedItem()
     {
         Debug.Log("Day7InappManager.RestorePurchasedItem : nothing paid (no store)");
-        if (RestoreFailedEvent != null)
-            RestoreFailedEvent("unpaid");
     }
 
     /// <summary>For tests only: answers as if the store had charged for productId. No game path calls this.</summary>
