@@ -1,7 +1,7 @@
 // Stand-in for NGUI's EventDelegate: a call to a method on a target MonoBehaviour, named by
 // methodName and called by reflection with its parameters, or a plain C# callback. The static
-// functions run, add, set and remove delegates in the lists that buttons, toggles, inputs and
-// tweens hold.
+// functions run, add and set delegates in the lists that buttons, toggles, inputs and tweens
+// hold.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -18,7 +18,6 @@ public class EventDelegate
 	{
 		public UnityEngine.Object obj;
 		public string field;
-		public Type expectedType = typeof(void);
 
 		object mValue;
 
@@ -49,8 +48,6 @@ public class EventDelegate
 			set { mValue = value; }
 		}
 	}
-
-	public bool oneShot;
 
 	[SerializeField] MonoBehaviour mTarget;
 	[SerializeField] string mMethodName;
@@ -86,7 +83,6 @@ public class EventDelegate
 				for (int i = 0; i < infos.Length; i++)
 				{
 					mParameters[i] = new Parameter();
-					mParameters[i].expectedType = infos[i].ParameterType;
 				}
 			}
 			return mParameters;
@@ -213,8 +209,8 @@ public class EventDelegate
 	}
 
 	/// <summary>
-	/// Runs every delegate in the list; one-shot delegates are removed after running. An exception
-	/// from one delegate is logged as an error and the rest still run.
+	/// Runs every delegate in the list. An exception from one delegate is logged as an error and
+	/// the rest still run.
 	/// </summary>
 	public static void Execute(List<EventDelegate> list)
 	{
@@ -226,7 +222,6 @@ public class EventDelegate
 			if (del == null) continue;
 			try { del.Execute(); }
 			catch (Exception ex) { Debug.LogError(ex.ToString()); }
-			if (del.oneShot) list.Remove(del);
 		}
 	}
 
@@ -246,27 +241,11 @@ public class EventDelegate
 		list.Add(del);
 	}
 
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback) { return Add(list, callback, false); }
-
-	public static EventDelegate Add(List<EventDelegate> list, Callback callback, bool oneShot)
-	{
-		if (list == null) return null;
-		foreach (EventDelegate d in list)
-			if (d != null && d.Equals(callback)) return d;
-		EventDelegate del = new EventDelegate(callback);
-		del.oneShot = oneShot;
-		list.Add(del);
-		return del;
-	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev) { Add(list, ev, ev != null && ev.oneShot); }
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
+	public static void Add(List<EventDelegate> list, EventDelegate ev)
 	{
 		if (list == null || ev == null) return;
 		foreach (EventDelegate d in list)
 			if (d != null && d.Equals(ev)) return;
-		ev.oneShot = oneShot;
 		list.Add(ev);
 	}
 }

@@ -1,6 +1,6 @@
 // Stand-in for NGUI's UIButton: a clickable button. OnClick (sent when the button is clicked)
-// runs its onClick delegates while the button is enabled; the sprite names per state go to the
-// UISprite on the target when that state is shown.
+// runs its onClick delegates while the button is enabled; normalSprite goes to the UISprite on
+// the target while the button is in its normal state.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,9 +12,6 @@ public class UIButton : UIButtonColor
 	public List<EventDelegate> onClick = new List<EventDelegate>();
 
 	[SerializeField] string mNormalSprite;
-	public string hoverSprite;
-	public string pressedSprite;
-	public string disabledSprite;
 
 	/// <summary>Enabled and with its collider (if any) switched on.</summary>
 	public bool isEnabled
@@ -25,14 +22,6 @@ public class UIButton : UIButtonColor
 			Collider col = NGUITools.FindExisting<Collider>(gameObject);
 			return col == null || col.enabled;
 		}
-		set
-		{
-			if (isEnabled == value) return;
-			Collider col = NGUITools.FindExisting<Collider>(gameObject);
-			if (col != null) col.enabled = value;
-			else enabled = value;
-			SetState(value ? State.Normal : State.Disabled, false);
-		}
 	}
 
 	public string normalSprite
@@ -42,18 +31,6 @@ public class UIButton : UIButtonColor
 		{
 			mNormalSprite = value;
 			if (mState == State.Normal) SetSprite(value);
-		}
-	}
-
-	public override void SetState(State state, bool instant)
-	{
-		base.SetState(state, instant);
-		switch (state)
-		{
-			case State.Hover: SetSprite(hoverSprite); break;
-			case State.Pressed: SetSprite(pressedSprite); break;
-			case State.Disabled: SetSprite(disabledSprite); break;
-			default: SetSprite(mNormalSprite); break;
 		}
 	}
 

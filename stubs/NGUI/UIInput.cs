@@ -10,7 +10,6 @@ public class UIInput : MonoBehaviour
 	public static UIInput current;
 
 	public UILabel label;
-	public int characterLimit = 0;
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	[SerializeField] string mValue = string.Empty;
@@ -24,7 +23,6 @@ public class UIInput : MonoBehaviour
 	public void Set(string value, bool notify = true)
 	{
 		if (value == null) value = string.Empty;
-		if (characterLimit > 0 && value.Length > characterLimit) value = value.Substring(0, characterLimit);
 		if (value == mValue) return;
 		mValue = value;
 		if (label == null) label = GetComponent<UILabel>();
