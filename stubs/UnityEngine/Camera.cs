@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's Camera: keeps its settings; Render draws nothing but fills a
-// target RenderTexture with the background colour; screen/world conversions use an orthographic
-// projection of orthographicSize around the camera's position, over a Screen-sized view.
+// target RenderTexture with Unity's default background colour; screen/world conversions use an
+// orthographic projection of orthographicSize around the camera's position, over a Screen-sized
+// view.
 
 namespace UnityEngine
 {
@@ -9,7 +10,6 @@ namespace UnityEngine
         [SerializeField] float m_OrthographicSize = 5f;
 
         public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture { get; set; }
 
         public int pixelWidth { get { return (object)targetTexture != null ? targetTexture.width : Screen.width; } }
@@ -31,7 +31,7 @@ namespace UnityEngine
         public void Render()
         {
             RenderTexture rt = targetTexture;
-            if ((object)rt != null) rt.Fill(backgroundColor);
+            if ((object)rt != null) rt.Fill(new Color(0.19f, 0.3f, 0.47f, 0f));
         }
 
         float UnitsPerPixel { get { return pixelHeight == 0 ? 0f : orthographicSize * 2f / pixelHeight; } }

@@ -23,11 +23,11 @@ namespace UnityEngine
     {
         public Vector3 angularVelocity { get; set; }
         public float maxAngularVelocity { get; set; } = 7f;
-        public float mass { get; set; } = 1f;
 
+        // The game only turns with ForceMode.Acceleration: the torque times the fixed time step.
         public void AddRelativeTorque(Vector3 torque, ForceMode mode)
         {
-            SetAngular(angularVelocity + Delta(transform.TransformDirection(torque), mode));
+            SetAngular(angularVelocity + transform.TransformDirection(torque) * Time.fixedDeltaTime);
         }
 
         void SetAngular(Vector3 v)
@@ -35,24 +35,10 @@ namespace UnityEngine
             if (v.magnitude > maxAngularVelocity) v = v.normalized * maxAngularVelocity;
             angularVelocity = v;
         }
-
-        Vector3 Delta(Vector3 v, ForceMode mode)
-        {
-            float dt = Time.fixedDeltaTime;
-            switch (mode)
-            {
-                case ForceMode.Force: return v * (dt / mass);
-                case ForceMode.Acceleration: return v * dt;
-                case ForceMode.Impulse: return v / mass;
-                default: return v;
-            }
-        }
     }
 
     public enum ForceMode
     {
-        Force = 0,
-        Impulse = 1,
         Acceleration = 5,
     }
 
