@@ -1,5 +1,6 @@
 // Stand-in for the SA plugin's AndroidNotificationBuilder: the description of one
-// local notification (id, title, message, delay in seconds, icons, vibration, foreground display).
+// local notification (id, title, message, delay in seconds, icons, vibration). Nothing is posted,
+// so whether it shows over the running app is not kept.
 public class AndroidNotificationBuilder
 {
     public int Id { get; private set; }
@@ -9,7 +10,6 @@ public class AndroidNotificationBuilder
     public string IconName { get; private set; }
     public string LargeIcon { get; private set; }
     public bool Vibration { get; private set; }
-    public bool ShowIfForeground { get; private set; }
 
     public AndroidNotificationBuilder(int id, string title, string message, int time)
     {
@@ -36,7 +36,6 @@ public class AndroidNotificationBuilder
 
     public void ShowIfAppIsForeground(bool show)
     {
-        ShowIfForeground = show;
     }
 
     public override string ToString()
