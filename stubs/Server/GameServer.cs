@@ -32,7 +32,7 @@ public static class GameServer
     static TimeSpan clockOffset = TimeSpan.Zero;
     static ServerState state;
 
-    /// <summary>Folder of packages.json, bonus.json, coupons.json, timeevents.json, bundles.txt.</summary>
+    /// <summary>Folder of packages.json, coupons.json, timeevents.json, bundles.txt.</summary>
     public static string DataFolder { get; set; }
 
     /// <summary>Folder the file server serves (the game's Resources).</summary>
@@ -223,7 +223,8 @@ public static class GameServer
 
     /// <summary>
     /// {"code","desc","data":[event...]}: the events of the file whose start_dt..end_dt holds the
-    /// server's now. Each event is sent as written (end_dt, list of {"key"}); one with end_time
+    /// server's now; none when there is no such file (there are no bonus offers, so no
+    /// bonus.json). Each event is sent as written (end_dt, list of {"key"}); one with end_time
     /// instead of end_dt ends at that time of the current server day.
     /// </summary>
     static string OfferList(string file)
@@ -304,7 +305,7 @@ public static class GameServer
 
     /// <summary>
     /// {"code":"0000","events":[{"key","compList":[...]}]}: the open events this user has not had
-    /// yet; a "daily" event can be had again on each new server day. Sent events are marked given.
+    /// yet. Sent events are marked given.
     /// </summary>
     static string EventCheck(string userId)
     {
@@ -322,8 +323,6 @@ public static class GameServer
                 if (!IsOpen(ev, now))
                     continue;
                 string key = "event:" + (string)ev["key"];
-                if (ev["daily"].AsBool)
-                    key += ":" + now.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
                 if (!state.TryMark(userId, key))
                     continue;
                 JSONObject e = new JSONObject();
