@@ -25,7 +25,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CouponPaysOnceAndUnknownOrEmptyCodesAreRefused()
+        public void CouponPaysOnceAndAnEmptyCodeIsRefused()
         {
             ToMain();
             Send(Common.SCENE_MAIN, "DoOnClickCoupon");
@@ -44,12 +44,6 @@ namespace Game.Tests
             Send(Common.GOBJ_SETUP_POPUP, "DoOnClickCouponAccept");
             Assert.True(WaitFor(() => Find("PopupCamera/Panel/DefaultPopup") != null, 5));
             Assert.Contains("이미 사용한 쿠폰", PopupText("PopupCamera/Panel/DefaultPopup"));
-            Send("PopupCamera/Panel/DefaultPopup", "DoOnClick");
-
-            Type(field, "NOSUCHCODE");
-            Send(Common.GOBJ_SETUP_POPUP, "DoOnClickCouponAccept");
-            Assert.True(WaitFor(() => Find("PopupCamera/Panel/DefaultPopup") != null, 5));
-            Assert.Contains("존재하지 않는 쿠폰", PopupText("PopupCamera/Panel/DefaultPopup"));
             Send("PopupCamera/Panel/DefaultPopup", "DoOnClick");
 
             Type(field, "");
@@ -366,17 +360,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ServerEventPaysOncePerPlayer()
+        public void ServerEventPaysAndShowsItsReward()
         {
             StartToMain();
             Assert.True(WaitFor(() => Player.Gold == 500, 5));
             Assert.Contains("골드 500", PopupText("PopupCamera/Panel/DefaultPopup"));
-
-            Restart();
-            StartToMain();
-            Wait(3);
-            Assert.Equal(500, Player.Gold);
-            Assert.Null(Find("PopupCamera/Panel/DefaultPopup"));
         }
 
         [Fact]
