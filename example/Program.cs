@@ -110,10 +110,30 @@ public static class Program
 
     static GameObject Find(string path)
     {
-        GameObject go = GameObject.Find(path);
+        GameObject go = Lookup(path);
         if (go == null)
             throw new ArgumentException("no active object " + path);
         return go;
+    }
+
+    // GameObject.Find, or for a path ending in "#n" the n-th (from 0) active object of that name
+    // under its parent: rows made from one prefab share a name.
+    static GameObject Lookup(string path)
+    {
+        int hash = path.LastIndexOf('#');
+        int slash = path.LastIndexOf('/');
+        if (hash <= slash || slash < 0)
+            return GameObject.Find(path);
+        GameObject parent = GameObject.Find(path.Substring(0, slash));
+        string name = path.Substring(slash + 1, hash - slash - 1);
+        int n = int.Parse(path.Substring(hash + 1), CultureInfo.InvariantCulture);
+        for (int i = 0; parent != null && i < parent.transform.childCount; i++)
+        {
+            GameObject child = parent.transform.GetChild(i).gameObject;
+            if (child.name == name && child.activeInHierarchy && n-- == 0)
+                return child;
+        }
+        return null;
     }
 
     // An object path, a number or a word.
@@ -125,7 +145,7 @@ public static class Program
         float real;
         if (float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out real))
             return real;
-        GameObject go = arg.Contains("/") ? GameObject.Find(arg) : null;
+        GameObject go = arg.Contains("/") ? Lookup(arg) : null;
         if (go != null)
             return go;
         return arg;

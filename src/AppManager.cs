@@ -1006,6 +1006,7 @@ public class AppManager : MonoSingleton<AppManager>
                 {
                     MonoSingleton<DataManager>.Instance.StoryAddPoint = Common.ADD_STORY_MEMORY_POINT;
                     MonoSingleton<DataManager>.Instance.StoryAddPointSkip = true;
+                    MonoSingleton<DataManager>.Instance.StoryCharTarget = MonoSingleton<DataManager>.Instance.GetContentsData<TalkTable>(table.ConnectTableKey).TagetKey;
                 }
             }
             else

@@ -3,7 +3,7 @@ using M_Defines;
 
 /// <summary>
 /// One picture in the gallery app. Pictures the player has collected show their thumbnail and
-/// open the image popup; the others stay locked.
+/// open the image popup (a profile picture its boy's profile); the others stay locked.
 /// </summary>
 public class ImageItemScript : MonoBehaviour
 {
@@ -57,6 +57,13 @@ public class ImageItemScript : MonoBehaviour
     {
         if (data == null || !isOpen)
             return;
+
+        // A profile picture opens its boy's profile, as his profile and chat rows do.
+        if (data.imgType == ImageType.Profile)
+        {
+            MonoSingleton<AppManager>.Instance.ShowGameItem(Common.GOBJ_PROFILE_POPUP, M_CAMERA.POPUP).GetComponent<ProfilePopup>().Setup(uiImg.sprite2D, data.CharTarget);
+            return;
+        }
 
         GameObject popup = MonoSingleton<AppManager>.Instance.ShowGameItem(Common.GOBJ_IMAGE_POPUP, M_CAMERA.POPUP);
         popup.GetComponent<ImagePopup>().Setup(data.key);

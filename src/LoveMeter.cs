@@ -32,6 +32,18 @@ public class LoveMeter : BCLayer, IApplication
     {
         Setup();
         isWaitTime = false;
+
+        // After the first update the player picks the ending: yes reads only the route's
+        // pre-ending (a normal ending), no also the pre-ending of each boy whose meter is full.
+        DataManager dm = MonoSingleton<DataManager>.Instance;
+        if (dm.Endingtype == M_ENDINGTYPE.STEP_1_UPDATEEND && dm.player.BeforeEndingkey.Count == 0)
+            MonoSingleton<AppManager>.Instance.ShowDefalutPopup(M_POPUP.YESNO, Common.POPUP_ICON_LOVEMETTER, Common.TEXT_APP_LOVE, CommonText.GetText(8), CommonText.GetText(1008), () => OpenBeforeEnding(false), () => OpenBeforeEnding(true));
+    }
+
+    void OpenBeforeEnding(bool ishappy)
+    {
+        foreach (string key in MonoSingleton<DataManager>.Instance.GetBeforeEndingStory(ishappy))
+            MonoSingleton<DataManager>.Instance.SetOpenStoryKey(key);
     }
 
     public void Setup()

@@ -223,6 +223,12 @@ public class TalkList : BCLayer, IApplication
 
 	IEnumerator SetTalkList()
 	{
+		// While the next talk is timed, a row shows the wait; a tap on it offers to bring it now.
+		System.TimeSpan wait = MonoSingleton<DataManager>.Instance.player.NextTalkTime - MonoSingleton<TimeManager>.Instance.Now;
+		GameObject goNextTalk = M_Function.FindChildObject(goTalkScroll, "NextTalk");
+		goNextTalk.SetActive(wait.Ticks > 0);
+		M_Function.FindChildComponent<UILabel>(goNextTalk, "Label_time").text = string.Format("{0:00}:{1:00}:{2:00}", (int)wait.TotalHours, wait.Minutes, wait.Seconds);
+
 		// Running special talks come first, each with its countdown.
 		List<string> listSpecial = new List<string>(MonoSingleton<DataManager>.Instance.player.listSpecialTalk);
 		for (int i = 0; i < listSpecial.Count; i++)
@@ -337,6 +343,11 @@ public class TalkList : BCLayer, IApplication
 		{
 			Setup();
 		}
+	}
+
+	public void DoOnClickNextTalk()
+	{
+		MonoSingleton<AppManager>.Instance.ShowGameItem(Common.GOBJ_NEXTTALKL_POPUP);
 	}
 
 	public void DoOnClickBack()

@@ -77,15 +77,15 @@ namespace Game.Tests
         [Fact]
         public void ASpecialTalkCountsDownGoesToTheArchiveWhenTimeIsUpAndIsBoughtBackForGold()
         {
-            EnterWaitRoom("specialtalk_jh_1");
-            Assert.Contains("specialtalk_jh_1", P.listSpecialTalk);
+            EnterWaitRoom("jh_specialtalk_1");
+            Assert.Contains("jh_specialtalk_1", P.listSpecialTalk);
             GameObject app = OpenApp("DoOnClickTalk", "TalkList");
             Assert.Equal("준호의 비밀 톡", Text("TalkScroll/Table/st_jh_1/Sprite_title/Label_name"));
             Assert.Matches("^(59분 [0-9]+초|0분 0초)$", Text("TalkScroll/Table/st_jh_1/Label_curtime/Label_time"));
 
             P.SpecialTalkLimitTime = TimeManager.Instance.Now.AddSeconds(-1);
             Wait(1.5f);
-            Assert.Contains("specialtalk_jh_1", P.listTimeEndSpecialTalk);
+            Assert.Contains("jh_specialtalk_1", P.listTimeEndSpecialTalk);
             Assert.Null(GameObject.Find("TalkScroll/Table/st_jh_1"));
             app.SendMessage("DoOnClickTap", Get("TapContainer/Btn_history"));
             Wait(0.5f);
@@ -96,7 +96,7 @@ namespace Game.Tests
             Wait(0.5f);
             Accept("DefaultIconCostPopup");
             Assert.Equal(1000, P.Gold);
-            Assert.DoesNotContain("specialtalk_jh_1", P.listTimeEndSpecialTalk);
+            Assert.DoesNotContain("jh_specialtalk_1", P.listTimeEndSpecialTalk);
             Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType<StoryTalkScript>() != null, 20));
         }
 
@@ -270,6 +270,19 @@ namespace Game.Tests
             popup.DoOnClickHistory();
             Assert.True(AppManager.Instance.isReplay);
             Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType<StoryCallScript>() != null, 20));
+        }
+
+        [Fact]
+        public void AProfilePictureOpensItsBoysProfile()
+        {
+            EnterWaitRoom();
+            GameObject app = OpenApp("DoOnClickGallery", "Gallery");
+            app.SendMessage("DoOnClickTap", Get("TapContainer/Table/Tap_01"));
+            Wait(0.5f);
+            app.GetComponentInChildren<ImageItemScript>().DoOnClick();
+            Wait(0.5f);
+            Assert.Equal("하율", Text(Common.GOBJ_PROFILE_POPUP + "/Sprite_name/Label_desc"));
+            Assert.Null(GameObject.Find(Common.GOBJ_IMAGE_POPUP));
         }
 
         [Fact]

@@ -348,23 +348,83 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BeforeEndingStoriesOpenTheSecondEndingAndASuccessfulEndingStartsOver()
+        public void StoriesLeadOnePathThroughTheRouteBranchToAnEndingAndQueueTheirPopups()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            // Each story, ended as its last line ends it, opens the next.
+            void End(params string[] keys)
+            {
+                foreach (string key in keys)
+                {
+                    Assert.Contains(key, Player.OpenStorykeys);
+                    dm.SetEndStory(key);
+                }
+            }
+            End("E_01_C_talk_hs", "E_01_C_call_jh", "E_01_C_instadirect_ti", "E_01_C_none_hy", "E_02_C_call_hy");
+            Assert.Equal("E_02_C_talk_jh", Player.NextTalkKey);
+            Player.NextTalkTime = MonoSingleton<TimeManager>.Instance.Now;
+            dm.CheckNextStory();
+            End("E_02_C_talk_jh", "E_02_B_library_hy");
+            // Route B, as the character select popup ends the turning point.
+            Player.StorySplitType = 2;
+            End("Branch", "E_03_B_photo_ti", "E_03_B_sendtalk");
+            // The send-talk's pick opens 현수's special talk; run out of time, it still leads on.
+            dm.SetOpenStoryKey("hs_specialtalk_1");
+            Player.SpecialTalkLimitTime = MonoSingleton<TimeManager>.Instance.Now;
+            dm.CheckNextStory();
+            Assert.Contains("hs_specialtalk_1", Player.listTimeEndSpecialTalk);
+            End("E_03_C_text_hs", "E_04_C_mix_ti");
+            Assert.Equal(M_ENDINGTYPE.STEP_1_UPDATE, dm.Endingtype);
+            // Route B's normal ending: its pre-ending opens the second update and the ending, whose end succeeds.
+            foreach (string key in dm.GetBeforeEndingStory(false))
+                dm.SetOpenStoryKey(key);
+            End("B_endbefore_sera");
+            Assert.Equal(M_ENDINGTYPE.STEP_2_UPDATE, dm.Endingtype);
+            End("B_ending_normal");
+            Assert.True(Player.isEndingSuccess);
+
+            Dictionary<string, List<string>> waits = (Dictionary<string, List<string>>)typeof(AppManager)
+                .GetField("dicWaitOtherPopup", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(MonoSingleton<AppManager>.Instance);
+            foreach (string popup in new[] { Common.GOBJ_FORCECHARGE_POPUP, Common.GOBJ_UPDATESHOP_POPUP, Common.GOBJ_REVIEW_POPUP, Common.GOBJ_ONETHOUNDPACK_POPUP })
+                Assert.NotEmpty(waits[popup]);
+        }
+
+        [Fact]
+        public void TheLoveMeterAfterTheFirstUpdateOpensThePreEndingsThenTheEndingStartsOver()
         {
             StartInWaitRoom();
             DataManager dm = MonoSingleton<DataManager>.Instance;
             Player.StorySplitType = 1;
-            dm.AddChoicePoint(Player.StorySplitType, "1", 100);
-            dm.AddChoicePoint(Player.StorySplitType, "2", 60);
-
-            // Route A's pre-ending, plus the pre-ending of each boy whose meter is full (a happy ending).
+            dm.AddChoicePoint(Player.StorySplitType, "1", 50);
+            // A normal ending reads only the route's pre-ending.
             Assert.Equal(new[] { "A_endbefore_sera" }, dm.GetBeforeEndingStory(false));
-            Assert.Equal(new[] { "A_endbefore_sera", "endbefore_jh" }, dm.GetBeforeEndingStory());
+            dm.SetBeforeEndStory(new List<string>());
+
+            // The last story opens EndStory: the wait room fills the meter, then offers the love meter.
+            dm.SetOpenStoryKey("EndStory");
+            Find(Common.SCENE_WAITROOM).GetComponent<WaitRoom>().EndStep01();
+            Wait(11);
+            Assert.Equal(M_ENDINGTYPE.STEP_1_UPDATEEND, dm.Endingtype);
+            Send("PopupCamera/Panel/DefaultPopup", "DoOnClick");
+            Wait(1);
+            Assert.NotNull(Find("AppUI/LoveMeter"));
+            // Declining the normal ending opens the route's pre-ending and that of each boy whose meter is full.
+            Send("PopupCamera/Panel/DefaultTwoPopup", "DoOnClickCancel");
+            Assert.Equal(new[] { "A_endbefore_sera", "endbefore_jh" }, Player.BeforeEndingkey);
+            Assert.Contains("endbefore_jh", Player.OpenStorykeys);
+            Send("AppUI/LoveMeter", "DoOnClickBack");
+            Wait(2);
+            ClearWaitPopups();
 
             PlayText("A_endbefore_sera");
             Assert.DoesNotContain("EndStory_2", Player.OpenStorykeys);
+            ClearWaitPopups();
             PlayText("endbefore_jh");
             Assert.Contains("EndStory_2", Player.OpenStorykeys);
             Assert.Equal(M_ENDINGTYPE.STEP_2_UPDATE, dm.Endingtype);
+            Assert.Contains("ending_happy_jh", Player.OpenStorykeys);
 
             // The happy ending's next key is "Success": the wait room resets the play and goes to the main menu.
             ClearWaitPopups();
@@ -439,14 +499,23 @@ namespace Game.Tests
             Assert.DoesNotContain("E_02_C_talk_jh", Player.OpenStorykeys);
             ClearWaitPopups();
 
+            // The talk app shows the wait, and a tap on it offers to bring the talk now.
             Player.Message = 100;
-            MonoSingleton<AppManager>.Instance.ShowGameItem(Common.GOBJ_NEXTTALKL_POPUP);
+            Send(Common.SCENE_WAITROOM, "DoOnClickTalk");
+            Wait(2);
+            Assert.Matches("^(00:59:[0-9]{2}|01:00:00)$", Find("TalkScroll/NextTalk/Label_time").GetComponent<UILabel>().text);
+            Send("AppUI/TalkList", "DoOnClickNextTalk");
             string popup = "PopupCamera/Panel/" + Common.GOBJ_NEXTTALKL_POPUP;
             Assert.Equal("60", Find(popup + "/Btn_use/Label_price").GetComponent<UILabel>().text);
             Send(popup, "DoOnClickUseTalk");
             Assert.Equal(40, Player.Message);
             Assert.Null(Find(popup));
             Assert.True(WaitFor(() => Player.OpenStorykeys.Contains("E_02_C_talk_jh"), 5));
+            Send("AppUI/TalkList", "DoOnClickBack");
+            Wait(2);
+            Send(Common.SCENE_WAITROOM, "DoOnClickTalk");
+            Wait(2);
+            Assert.Null(Find("TalkScroll/NextTalk"));
         }
 
         [Fact]
@@ -501,9 +570,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SendTalkPicksABoyForFreeThenAnotherBoyCostsGold()
+        public void SendTalkPicksABoyForFreeHisTalkGivesItsBonusThenAnotherBoyCostsGold()
         {
             StartInWaitRoom();
+            Player.StorySplitType = 1;
             string pick = Ingame + Common.GOBJ_STORY_SENDTALK + "/FriendContainer/Scroll View/FriendList/Table/";
             MonoSingleton<AppManager>.Instance.ShowStory("E_03_B_sendtalk");
             Assert.True(WaitFor(() => InScene(Common.SCENE_STORY), 10));
@@ -516,7 +586,7 @@ namespace Game.Tests
             Assert.Null(Find(pick + "Profile_3/btn_talk/Sprite_cost"));
             Send(pick + "Profile_1/btn_talk", "OnClick");
             Send("PopupCamera/Panel/DefaultTwoPopup", "DoOnClick");
-            Assert.Contains("specialtalk_jh_1", Player.OpenStorykeys);
+            Assert.Contains("jh_specialtalk_1", Player.OpenStorykeys);
             Assert.Equal("1", MonoSingleton<DataManager>.Instance.StoryCharTarget);
             Assert.Equal(Common.ADD_STORY_MEMORY_POINT, MonoSingleton<DataManager>.Instance.StoryAddPoint);
             Assert.Equal("전송 버튼을 눌렀다.", Find("StoryScene/Camera/Panel/TextBox/Label_script").GetComponent<UILabel>().text);
@@ -524,7 +594,20 @@ namespace Game.Tests
             Send(Common.SCENE_STORY, "DoOnClickNext");
             Assert.True(WaitFor(() => InScene(Common.SCENE_WAITROOM), 10));
 
-            // Once one of the talks is open, another boy costs SEND_SPECIALTALK_PRICE gold.
+            // His special talk, read from the talk app with the choice that gives nothing, gives him the bonus.
+            ClearWaitPopups();
+            OpenTalkRoom("st_jh_1");
+            TapUntil(Talk, Talk + "/ChatPanel/SelectHintBox");
+            Send(Talk, "DoOnClickSelectTalk", Find(Talk + "/ChatPanel/SelectHintBox/Table/SelectTalk_02"));
+            Wait(2);
+            TapThrough(Talk);
+            Assert.Equal(new[] { Common.ADD_STORY_MEMORY_POINT, 0, 0, 0 }, Player.CharVarPoints);
+            Assert.Contains("jh_specialtalk_1", Player.listEndSpecialTalk);
+            Assert.Empty(Player.listSpecialTalk);
+            Assert.Contains("E_03_C_text_hs", Player.OpenStorykeys);
+
+            // Once one of the talks is open or read, another boy costs SEND_SPECIALTALK_PRICE gold.
+            Wait(2);
             ClearWaitPopups();
             Player.Gold = 2000;
             MonoSingleton<AppManager>.Instance.ShowStory("E_03_B_sendtalk");
@@ -536,7 +619,7 @@ namespace Game.Tests
             Send(pick + "Profile_3/btn_talk", "OnClick");
             Send("PopupCamera/Panel/DefaultCostPopup", "DoOnClick");
             Assert.Equal(500, Player.Gold);
-            Assert.Contains("specialtalk_hs_1", Player.OpenStorykeys);
+            Assert.Contains("hs_specialtalk_1", Player.OpenStorykeys);
         }
 
         [Fact]
