@@ -227,7 +227,7 @@ public class TalkList : BCLayer, IApplication
 		System.TimeSpan wait = MonoSingleton<DataManager>.Instance.player.NextTalkTime - MonoSingleton<TimeManager>.Instance.Now;
 		GameObject goNextTalk = M_Function.FindChildObject(goTalkScroll, "NextTalk");
 		goNextTalk.SetActive(wait.Ticks > 0);
-		M_Function.FindChildComponent<UILabel>(goNextTalk, "Label_time").text = string.Format("{0:00}:{1:00}:{2:00}", (int)wait.TotalHours, wait.Minutes, wait.Seconds);
+		M_Function.FindChildComponent<UILabel>(goNextTalk, "Label_time").text = M_Function.GetTimeToString(wait);
 
 		// Running special talks come first, each with its countdown.
 		List<string> listSpecial = new List<string>(MonoSingleton<DataManager>.Instance.player.listSpecialTalk);

@@ -503,7 +503,7 @@ namespace Game.Tests
             Player.Message = 100;
             Send(Common.SCENE_WAITROOM, "DoOnClickTalk");
             Wait(2);
-            Assert.Matches("^(00:59:[0-9]{2}|01:00:00)$", Find("TalkScroll/NextTalk/Label_time").GetComponent<UILabel>().text);
+            Assert.Matches("^(59:[0-9]{2}|01:00:00)$", Find("TalkScroll/NextTalk/Label_time").GetComponent<UILabel>().text);
             Send("AppUI/TalkList", "DoOnClickNextTalk");
             string popup = "PopupCamera/Panel/" + Common.GOBJ_NEXTTALKL_POPUP;
             Assert.Equal("60", Find(popup + "/Btn_use/Label_price").GetComponent<UILabel>().text);
