@@ -112,6 +112,10 @@ public class Diary : BCLayer, IApplication
 		uiRightTable = M_Function.FindChildComponent< UITable >(this.gameObject, "Bg", "Scroll View_right", "Table");
 
 		datas = MonoSingleton<DataManager>.Instance.GetOpenContents< DiaryTable >();
+
+		// A diary started again while open (after a story played from it) lists its rows anew.
+		M_Function.DestoryChildObject(uiLeftTable.gameObject);
+		M_Function.DestoryChildObject(uiRightTable.gameObject);
 		Setup();
 
         isWaitTime = false;

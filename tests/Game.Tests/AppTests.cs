@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using M_Defines;
 using UnityEngine;
 using Xunit;
@@ -200,6 +201,23 @@ namespace Game.Tests
             Assert.False(Get("Scroll View_left/Table/DiaryItem(Clone)").transform.Find("Sprite_lock").gameObject.activeSelf);
             Get("Scroll View_left/Table/DiaryItem(Clone)").SendMessage("DoOnClick");
             Assert.True(WaitFor(() => UnityEngine.Object.FindObjectOfType<StoryNoneScript>() != null, 20));
+        }
+
+        [Fact]
+        public void ATextStoryPlayedFromTheDiaryReturnsToItWithEachRowOnce()
+        {
+            EnterWaitRoom("E_03_C_text_hs");
+            OpenApp("DoOnClickDiary", "Diary");
+            Get("Scroll View_left/Table/DiaryItem(Clone)").SendMessage("DoOnClick");
+            Assert.True(WaitFor(() => Find("STORY_TEXT") != null, 20));
+            for (int i = 0; i < 30 && Find("STORY_TEXT") != null; i++)
+            {
+                Send("STORY_TEXT", "DoOnClickNext");
+                Wait(1.2f);
+            }
+            Wait(3);
+            // Its row and the row of the story its end opened.
+            Assert.Equal(new[] { "벚꽃길", "옥상" }, Get("Scroll View_left/Table").GetComponentsInChildren<UILabel>().Where(l => l.name == "Label_title").Select(l => l.text));
         }
 
         [Fact]
