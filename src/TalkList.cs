@@ -33,6 +33,8 @@ public class TalkList : BCLayer, IApplication
 	private UILabel uiHistoryCount								= null;
 
 	private GameObject goTalkScroll								= null;
+	private GameObject goNextTalk								= null;
+	private UILabel uiNextTalkTime								= null;
 	private UITable uiTalkTable									= null;
 
 	private GameObject goHistoryScroll							= null;
@@ -47,7 +49,16 @@ public class TalkList : BCLayer, IApplication
 
 	void Update()
 	{
+		// While the wait row shows, its time runs; once the next talk has come, the list is built
+		// again to show it.
+		if (isWaitTime || goNextTalk == null || !goNextTalk.activeInHierarchy)
+			return;
 
+		System.TimeSpan wait = MonoSingleton<DataManager>.Instance.player.NextTalkTime - MonoSingleton<TimeManager>.Instance.Now;
+		if (wait.Ticks > 0)
+			uiNextTalkTime.text = M_Function.GetTimeToString(wait);
+		else if (string.IsNullOrEmpty(MonoSingleton<DataManager>.Instance.player.NextTalkKey))
+			Setup();
 	}
 
 	public override void StartLayer()
@@ -140,6 +151,8 @@ public class TalkList : BCLayer, IApplication
 
 			goTalkScroll = M_Function.FindChildObject(gameObject, "Bg", "TalkScroll");
 			uiTalkTable = M_Function.FindChildComponent<UITable>(goTalkScroll, "Table");
+			goNextTalk = M_Function.FindChildObject(goTalkScroll, "NextTalk");
+			uiNextTalkTime = M_Function.FindChildComponent<UILabel>(goNextTalk, "Label_time");
 
 			goHistoryScroll = M_Function.FindChildObject(gameObject, "Bg", "HistoryScroll");
 			uiHistoryTable = M_Function.FindChildComponent<UITable>(goHistoryScroll, "Table");
@@ -225,9 +238,8 @@ public class TalkList : BCLayer, IApplication
 	{
 		// While the next talk is timed, a row shows the wait; a tap on it offers to bring it now.
 		System.TimeSpan wait = MonoSingleton<DataManager>.Instance.player.NextTalkTime - MonoSingleton<TimeManager>.Instance.Now;
-		GameObject goNextTalk = M_Function.FindChildObject(goTalkScroll, "NextTalk");
 		goNextTalk.SetActive(wait.Ticks > 0);
-		M_Function.FindChildComponent<UILabel>(goNextTalk, "Label_time").text = M_Function.GetTimeToString(wait);
+		uiNextTalkTime.text = M_Function.GetTimeToString(wait);
 
 		// Running special talks come first, each with its countdown.
 		List<string> listSpecial = new List<string>(MonoSingleton<DataManager>.Instance.player.listSpecialTalk);

@@ -510,11 +510,8 @@ namespace Game.Tests
             Send(popup, "DoOnClickUseTalk");
             Assert.Equal(40, Player.Message);
             Assert.Null(Find(popup));
-            Assert.True(WaitFor(() => Player.OpenStorykeys.Contains("E_02_C_talk_jh"), 5));
-            Send("AppUI/TalkList", "DoOnClickBack");
-            Wait(2);
-            Send(Common.SCENE_WAITROOM, "DoOnClickTalk");
-            Wait(2);
+            // The open list shows the talk that came, and no more the wait.
+            Assert.True(WaitFor(() => Find("TalkScroll/Table/jh") != null, 5));
             Assert.Null(Find("TalkScroll/NextTalk"));
         }
 
