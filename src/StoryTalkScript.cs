@@ -1630,9 +1630,10 @@ public class StoryTalkScript : BaseStory
 				
 			++addCurIndex;
 			curIndex = (9000+storyindex) + addCurIndex++;
-			// The reply speaker is written into curData so the next line from that character is
-			// grouped with it.
-			curData.CharacterType = charinfo.key;
+			// The reply speaker is written into curData, when there is one (a sent emoticon or a
+			// choice clears it), so the next line from that character is grouped with it.
+			if(curData != null)
+				curData.CharacterType = charinfo.key;
 			AddTalk(TYPE_TALK.LEFT, addemoti, charinfo.Name, charinfo.key);
 		}
 		else if(charType == charinfo.key)
@@ -1642,7 +1643,8 @@ public class StoryTalkScript : BaseStory
 				
 			++addCurIndex;
 			curIndex = (9000+storyindex) + addCurIndex++;
-			curData.CharacterType = charinfo.key;
+			if(curData != null)
+				curData.CharacterType = charinfo.key;
 			AddTalk(TYPE_TALK.LEFT, addemoti, charinfo.Name, charinfo.key);
 		}else{
 			List<MTable> tlist = EmoticonTable.GetListToType(SelectEmoticon, MonoSingleton<DataManager>.Instance.GetContentsData<EmoticonTable>());

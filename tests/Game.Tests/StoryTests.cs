@@ -673,6 +673,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APackBoughtAfterSendingAnEmoticonIsGivenAndThanked()
+        {
+            StartInWaitRoom();
+            OpenTalkRoom("hs");
+            Send(Talk, "DoOnClickEmoticon");
+            Send(Talk + "/ChatPanel/EmoticonBox/Scroll View/Table/emoticon_0", "OnClick");
+            Send(Talk, "DoOnClickSelectEmoticonTap", "Emo_03");
+            Send(Talk, "DoOnClickBuyEmoticon");
+            Player.Gold = 1000;
+            Send("PopupCamera/Panel/" + Common.GOBJ_EMOTICON_POPUP, "DoOnClickAccept");
+            Wait(1);
+            Assert.Empty(Errors);
+            Assert.Contains(CommonText.GetText(27), Labels(Talk + "/Panel/TalkView/Table"));
+        }
+
+        [Fact]
         public void StoryChangingTypeMidwayGoesOnInTheNextKindOfLayerFromTheSameLine()
         {
             StartInWaitRoom();
