@@ -856,13 +856,16 @@ public class StoryTalkScript : BaseStory
 				
 				
 				// For AnswerM, the chosen entry is a story key. That table is loaded, and the
-				// layer restarts on it from index 0.
+				// layer restarts on it from index 0. A saved chat is emptied first, as the restart
+				// lists its saved rows again.
 				string newStoryKey = data.arrScript[SelectStoryindex];
 				SelectStoryindex = 0;
 				
 				MonoSingleton<DataManager>.Instance.LoadStoryTable(newStoryKey, string.Format("XML/{0}", newStoryKey));
 				
 					
+				if(isSave)
+					ClearTalk();
 				InitData(newStoryKey, 0);
 				
 				MonoSingleton<DataManager>.Instance.SetStoryIndex(storykey, storyindex);

@@ -673,6 +673,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnAnswerThatBranchesToAnotherStoryKeepsEachSavedRowOnce()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            // 현수's talk with its answer line branching to a story per choice.
+            StoryTable answer = dm.LoadStoryTable("E_01_C_talk_hs", "XML/E_01_C_talk_hs")[4];
+            answer.CurStoryObjType = "AnswerM";
+            answer.Script = "E_01_C_talk_hs_b|E_01_C_talk_hs_b|E_01_C_talk_hs_b";
+            dm.dicStory["E_01_C_talk_hs_b"] = new List<StoryTable> { new StoryTable { StoryType = "TALK", CharacterType = "3", Name = "현수", ZoomChar = "R", Script = "그럼 내일 봐!" } };
+            OpenTalkRoom("hs");
+            TapUntil(Talk, Talk + "/ChatPanel/SelectBox");
+            Send(Talk, "DoOnClickSelectTalk", Find(Talk + "/ChatPanel/SelectBox/Table/SelectTalk_00"));
+            Wait(2);
+            Send(Talk, "DoOnClickNext");
+            Wait(3);
+            List<string> lines = Labels(Talk + "/Panel/TalkView/Table");
+            Assert.Single(lines, l => l == "야 김민지, 학교 첫날 어땠어?");
+            Assert.Single(lines, l => l == "좋아, 7시 반에 보자!");
+            Assert.Contains("그럼 내일 봐!", lines);
+        }
+
+        [Fact]
         public void APackBoughtAfterSendingAnEmoticonIsGivenAndThanked()
         {
             StartInWaitRoom();
