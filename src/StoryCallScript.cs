@@ -1088,17 +1088,16 @@ public class StoryCallScript : BaseStory
             float minX = (pos[0].x > pos[1].x) ? pos[1].x : pos[0].x;
             float maxX = (pos[0].x < pos[1].x) ? pos[1].x : pos[0].x;
 
-            // The names are swapped: minX is the larger bound and maxX the smaller, so the X
-            // position is clamped into the 0..200 range. With pos at 200 and 0, minX is 200 and
-            // maxX is 0.
-            if (tempPos.x > minX)
-            {
-                tempPos.x = minX;
-            }
-
-            else if (tempPos.x < maxX)
+            // The X position is clamped into the 0..200 range: with pos at 200 and 0, minX is 0 and
+            // maxX is 200.
+            if (tempPos.x > maxX)
             {
                 tempPos.x = maxX;
+            }
+
+            else if (tempPos.x < minX)
+            {
+                tempPos.x = minX;
             }
 
             goItem.transform.localPosition = tempPos;
@@ -1152,8 +1151,8 @@ public class StoryCallScript : BaseStory
         goWaitContainer = M_Function.FindChildObject(gameObject, "WaitContainer");
         GameObject goItem = M_Function.FindChildObject(goWaitContainer, "Btn_refuse");
 
-        // The refuse slider runs from -200 to 0. As with accept, the swapped bound names clamp X
-        // into the -200..0 range.
+        // The refuse slider runs from -200 to 0. As with accept, X is clamped into the -200..0
+        // range.
         Vector3[] pos = new Vector3[] { new Vector3(-200f, -405f, 0f), new Vector3(0f, -405f, 0f) };
 
         while (isRefuseDrag)
@@ -1163,14 +1162,14 @@ public class StoryCallScript : BaseStory
             float minX = (pos[0].x > pos[1].x) ? pos[1].x : pos[0].x;
             float maxX = (pos[0].x < pos[1].x) ? pos[1].x : pos[0].x;
 
-            if (tempPos.x > minX)
-            {
-                tempPos.x = minX;
-            }
-
-            else if (tempPos.x < maxX)
+            if (tempPos.x > maxX)
             {
                 tempPos.x = maxX;
+            }
+
+            else if (tempPos.x < minX)
+            {
+                tempPos.x = minX;
             }
 
             goItem.transform.localPosition = tempPos;

@@ -672,6 +672,32 @@ namespace Game.Tests
             Assert.Equal(57, Find(table).transform.childCount);
         }
 
+        /// <summary>Holds the ringing call's slide button at its rest x without moving the pointer, for two frames.</summary>
+        void HoldCallButton(string button, float restX, string drag)
+        {
+            StartInWaitRoom();
+            PlayFirstTalk(2);
+            Assert.True(WaitFor(() => Find(Call) != null, 20));
+            Transform btn = Find(Call + "/WaitContainer/" + button).transform;
+            btn.localPosition = new Vector3(restX, -405f, 0f);
+            Send(Call, drag);
+            Assert.Equal(restX, btn.localPosition.x);
+            Engine.Step();
+            Assert.Equal(restX, btn.localPosition.x);
+        }
+
+        [Fact]
+        public void TheAcceptButtonHeldStillStaysWhereItIs()
+        {
+            HoldCallButton("Btn_accept", 200f, "OnDragAccept");
+        }
+
+        [Fact]
+        public void TheRefuseButtonHeldStillStaysWhereItIs()
+        {
+            HoldCallButton("Btn_refuse", -200f, "OnDragRefuse");
+        }
+
         [Fact]
         public void AnAnswerThatBranchesToAnotherStoryKeepsEachSavedRowOnce()
         {
