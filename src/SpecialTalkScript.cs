@@ -34,10 +34,10 @@ public class SpecialTalkScript : MonoBehaviour
 
     private string GetLimitTime()
     {
-        // TimeSpan.Minutes drops whole hours, so a remaining time of 1h 5m 3s reads "5분 3초". A
-        // negative span gives negative parts.
+        // The whole minutes count the hours too, so a remaining time of 1h 5m 3s reads "65분 3초".
+        // A negative span gives negative parts.
         var tm = MonoSingleton<DataManager>.Instance.player.SpecialTalkLimitTime - MonoSingleton<TimeManager>.Instance.Now;
-        return string.Format("{0}분 {1}초", tm.Minutes, tm.Seconds);
+        return string.Format("{0}분 {1}초", (int)tm.TotalMinutes, tm.Seconds);
     }
 
     public void Setup(TalkTable dt)

@@ -102,6 +102,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASpecialTalkWithHoursLeftCountsThemInItsMinutes()
+        {
+            EnterWaitRoom("jh_specialtalk_1");
+            P.SpecialTalkLimitTime = TimeManager.Instance.Now.AddHours(2).AddSeconds(30);
+            OpenApp("DoOnClickTalk", "TalkList");
+            Assert.Matches("^120분 [0-9]+초$", Text("TalkScroll/Table/st_jh_1/Label_curtime/Label_time"));
+        }
+
+        [Fact]
         public void SnsShowsOpenPostsKeepsALikeAndAddsAComment()
         {
             EnterWaitRoom("E_01_C_instadirect_ti");
