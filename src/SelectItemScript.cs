@@ -65,6 +65,7 @@ public class SelectItemScript : MonoBehaviour
     {
         addValue = value;
         uiHint.text = "+"+value;
+        M_Function.FindChildObject(gameObject, "Sprite_hint").SetActive(true);
         cData = MonoSingleton<DataManager>.Instance.GetCharacterInfo(target);
 
         if (isSet)

@@ -737,6 +737,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHintOwnedForABasicStorysChoiceShowsItsPoints()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            dm.LoadStoryTable("E_02_B_library_hy", "XML/E_02_B_library_hy")[2].CurStoryObjType = "SelectionP";
+            dm.UpDataItemData("Hint_04");
+            MonoSingleton<AppManager>.Instance.ShowStory("E_02_B_library_hy");
+            Assert.True(WaitFor(() => InScene(Common.SCENE_STORY), 10));
+            Wait(1.5f);
+            Send(Ingame + Common.GOBJ_STORY_NORMAL_COVER, "DoOnClick");
+            for (int i = 0; i < 2; i++) { Send(Common.SCENE_STORY, "DoOnClickNext"); Wait(1); }
+            Assert.Equal(new[] { "+10" }, Labels("StoryScene/Camera/Panel/SelectBox/SelectItem_0/Sprite_hint"));
+        }
+
+        [Fact]
         public void StoryChangingTypeMidwayGoesOnInTheNextKindOfLayerFromTheSameLine()
         {
             StartInWaitRoom();
