@@ -310,13 +310,17 @@ public class SNS : BCLayer, IApplication
 	{
 		List<string> listTalk = new List<string> (DataManager.Instance.player.dicDirectListkey.Values);
 
-		// Chats that are already open move to the front. This comparer is not consistent, so the
-		// order among entries in the same group is not defined.
+		// Chats that are already open move to the front; two chats both open or both not open
+		// compare equal.
 		listTalk.Sort((first, end)=>{
 
 			TalkTable ft = DataManager.Instance.GetContentsData<TalkTable>(first);
+			TalkTable et = DataManager.Instance.GetContentsData<TalkTable>(end);
+			bool isOpenFirst = DataManager.Instance.GetOpenContents<TalkTable>().Contains(ft);
 
-			if( DataManager.Instance.GetOpenContents<TalkTable>().Contains(ft) )
+			if( isOpenFirst == DataManager.Instance.GetOpenContents<TalkTable>().Contains(et) )
+				return 0;
+			else if( isOpenFirst )
 				return -1;
 			else
 				return 1;
