@@ -246,7 +246,9 @@ public class SNS : BCLayer, IApplication
 
 			M_Function.DestoryChildObject( uiDirectTable.gameObject );
 			
-			StartCoroutine( SetDirect() );
+			// A list still being built from an earlier visit of the tab stops adding rows.
+			StopCoroutine( "SetDirect" );
+			StartCoroutine( "SetDirect" );
 			break;
 		}
 
