@@ -623,6 +623,7 @@ public class StoryTalkScript : BaseStory
 			
 			// 셰이크 초기화 호출시 화면 흔들림 초기화를 위함
 			isShake = false;
+			waitTalktime = 0.25f;
 			
 			// 이펙트 획득
 			GetStoryEffect();
@@ -630,11 +631,10 @@ public class StoryTalkScript : BaseStory
 			// FX Sound
 			SetFXSound();
 			
-			waitTalktime = 0.25f;
-			
 			
 			// When ActionBoxEffect handles the line, the plain text bubble is skipped and input is
-			// reopened after WaitEffect's 1-second delay instead of WaitTalk's 0.25 seconds.
+			// reopened after WaitEffect's 1-second delay instead of WaitTalk's waitTalktime (0.25
+			// seconds, 0.55 after a shake).
 			if(!ActionBoxEffect())
 			{
 				if(!string.IsNullOrEmpty(data.arrScript[0]))
@@ -700,7 +700,7 @@ public class StoryTalkScript : BaseStory
 	
 	public IEnumerator WaitTalk()
 	{
-		yield return new WaitForSeconds(0.25f);
+		yield return new WaitForSeconds(waitTalktime);
 		isNextData = true;
 		isNextEnable = true;
 		
