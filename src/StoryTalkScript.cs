@@ -142,7 +142,7 @@ public class StoryTalkScript : BaseStory
 	{
 		if(Input.GetKeyDown(KeyCode.Return))
 		{
-			NextData();
+			DoOnClickNext();
 		}
 		
 	}
