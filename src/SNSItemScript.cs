@@ -127,7 +127,7 @@ public class SNSItemScript : MonoBehaviour, IItemUI
 				go.transform.localPosition = Vector3.zero;
 				go.transform.localScale = Vector3.one;
 
-				if( MonoSingleton<DataManager>.Instance.player.OpenStorykeys.Contains( data.otherkey ) ) 
+				if( MonoSingleton<DataManager>.Instance.player.OpenStorykeys.Contains( list[i].otherkey ) ) 
 				{
 					// The delays are staggered at 0.33 s steps, so the third comment waits 0.99 s.
 					go.GetComponent<SNSRecommandScript>().Delay = 0.33f * (i + 1);
