@@ -32,8 +32,8 @@ public class StoryTextScript : BaseStory
 	private int curIndex;
 
 	/// <summary>
-	/// Story-list row index of the label being built. It keys dicStoryEffect, which NextData reads
-	/// back as storyindex + curIndex.
+	/// Key of the label being built in dicStoryEffect: storyindex plus the labels built before it,
+	/// as NextData reads it back when that label is revealed.
 	/// </summary>
 	private int saveIndex;
 
@@ -162,7 +162,7 @@ public class StoryTextScript : BaseStory
 				nextData = storyList[i];
 				break;
 			}
-			saveIndex = i;
+			saveIndex = storyindex + curIndex;
 			InitData(storyList[i]);
 			listData.Add(storyList[i]);
 			curIndex++;
