@@ -73,7 +73,7 @@ public class BasicTalkScript : MonoBehaviour {
 
     /// <summary>
     /// Returns the last line with no object type whose first script entry is non-empty; falls back
-    /// to the first element, so an empty list throws.
+    /// to the first element, set up so its script can be read, so an empty list throws.
     /// </summary>
     private StoryTable FindLastTalk(List<StoryTable> datas)
     {
@@ -86,6 +86,7 @@ public class BasicTalkScript : MonoBehaviour {
                 return story[i];
         }
 
+        story[0].Setup();
         return story[0];
     }
 
