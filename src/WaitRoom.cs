@@ -362,7 +362,7 @@ public class WaitRoom : BCScene
             // sortNum sets where this popup falls in the wait popup queue.
             popup.sortNum = 8;
         }
-        if (M_Defines.MonoSingleton<DataManager>.Instance.Endingtype == M_Defines.M_ENDINGTYPE.STEP_2_UPDATE)
+        else if (M_Defines.MonoSingleton<DataManager>.Instance.Endingtype == M_Defines.M_ENDINGTYPE.STEP_2_UPDATE)
         {
             DefaultPopupScript popup;
             popup = M_Defines.MonoSingleton<AppManager>.Instance.AddWaitDefalutPopup(1, M_Defines.Common.POPUP_ICON_LOVEMETTER, M_Defines.Common.TEXT_APP_LOVE, M_Defines.CommonText.GetText(14), string.Empty, EndStep01);

@@ -304,6 +304,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFirstEndingUpdatePopupKeepsTheIconsLocked()
+        {
+            EnterWaitRoom();
+            DM.SetOpenStoryKey("EndStory");
+            AppManager.Instance.ShowWaitRoom();
+            Wait(2);
+            Get("WaitRoomScene").SendMessage("DoOnClickTalk");
+            Wait(2);
+            Assert.Null(Find("AppUI/TalkList"));
+        }
+
+        [Fact]
         public void WaitRoomBadgesButtonsPagesAndGiftCountdown()
         {
             EnterWaitRoom("E_01_C_instadirect_ti");
