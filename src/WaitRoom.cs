@@ -329,7 +329,7 @@ public class WaitRoom : BCScene
     }
 
 
-    void OnDestory()
+    void OnDestroy()
     {
         M_Defines.MonoSingleton<AppManager>.Instance.StopTimer();
     }
