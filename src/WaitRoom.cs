@@ -46,6 +46,7 @@ public class WaitRoom : BCScene
     bool isEvent;
     string bgmname;
     Coroutine corBottomAni;
+    Coroutine corScroll;
     bool isTimePackPopup;
     Coroutine StartTimer;
     public bool isShowApp = true;
@@ -222,7 +223,8 @@ public class WaitRoom : BCScene
         // here on each enable.
         RemoveLayer(M_Defines.MonoSingleton<AppManager>.Instance.GetAppObject(M_Defines.Common.APP_TALK).GetComponent<BCLayer>());
 
-        StartCoroutine(CheckScroll());
+        if (corScroll != null) StopCoroutine(corScroll);
+        corScroll = StartCoroutine(CheckScroll());
         // 베이스 UI초기화
         ShowBaseUI();
 
@@ -427,7 +429,8 @@ public class WaitRoom : BCScene
 
     public void CheckDailyGift()
     {
-        StartCoroutine(UpdateDailyGift());
+        if (StartTimer != null) StopCoroutine(StartTimer);
+        StartTimer = StartCoroutine(UpdateDailyGift());
     }
 
     #region 애니메이션
