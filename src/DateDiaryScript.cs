@@ -43,13 +43,13 @@ public class DateDiaryScript : MonoBehaviour ,IItemUI
 		uibg.spriteName = data.subimg;
 		uiMainimg.sprite2D = MonoSingleton<ResourceManager>.Instance.GetSprite(data.imagefile);
 
-		// The lock sprite is hidden by default and shown only when the set is owned and the story
-		// key is open.
+		// The lock sprite is hidden by default and shown only when the set is not owned or the
+		// story key is not open.
 		goLock.SetActive(false);
 		if(MonoSingleton<DataManager>.Instance.isOtherData(data))
 		{
 			string equipItemSet =  MonoSingleton<DataManager>.Instance.GetOtherData("EquipSetItem");
-			if(!string.IsNullOrEmpty(equipItemSet) && isHaveItem(equipItemSet) && MonoSingleton<DataManager>.Instance.isOpenStorykey(data.StoryTable))
+			if(!string.IsNullOrEmpty(equipItemSet) && !(isHaveItem(equipItemSet) && MonoSingleton<DataManager>.Instance.isOpenStorykey(data.StoryTable)))
 			{
 				goLock.SetActive(true);
 			}

@@ -250,6 +250,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADiaryDateShowsItsLockWhileItsSetIsNotOwned()
+        {
+            EnterWaitRoom("E_01_C_none_hy");
+            OpenApp("DoOnClickDiary", "Diary");
+            Assert.True(Get("DateDiaryItem(Clone)").transform.Find("Sprite_lock").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void AGalleryBackgroundSetAsWallpaperIsSaved()
         {
             EnterWaitRoom();
