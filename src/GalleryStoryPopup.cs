@@ -47,9 +47,9 @@ public class GalleryStoryPopup : MonoBehaviour
     public void NextImg()
     {
         SpringPosition sp = goTable.GetComponent<SpringPosition>();
-        // The target is relative to the current position, so calls add up, e.g. two calls move the
-        // strip to -1440 from its start.
-        sp.target = goTable.transform.localPosition - new Vector3(720, 0, 0);
+        // While the spring still runs the target is relative to its last target, so calls add up,
+        // e.g. two calls move the strip to -1440 from its start.
+        sp.target = (sp.enabled ? sp.target : goTable.transform.localPosition) - new Vector3(720, 0, 0);
         sp.strength = 3;
         sp.enabled = true;
     }

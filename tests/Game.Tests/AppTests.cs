@@ -554,6 +554,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StoryPicturesAddedTogetherScrollOnePageEach()
+        {
+            EnterWaitRoom();
+            AppManager.Instance.ShowStory("E_03_B_photo_ti");
+            Assert.True(WaitFor(() => InScene(Common.SCENE_STORY), 10));
+            Wait(1);
+            GalleryStoryPopup gallery = Get("StoryScene/Camera/Panel/GalleryStoryPopup").GetComponent<GalleryStoryPopup>();
+            float x = gallery.goTable.transform.localPosition.x;
+            gallery.AddImg("minicut_ti_1");
+            gallery.AddImg("minicut_ti_1");
+            Wait(6);
+            Assert.Equal(x - 1440, gallery.goTable.transform.localPosition.x, 0);
+        }
+
+        [Fact]
         public void AProfileRowShowsTheBoysStatusAndOpensHisProfile()
         {
             EnterWaitRoom("E_01_C_none_hy");
