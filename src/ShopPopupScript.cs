@@ -195,10 +195,10 @@ public class ShopPopupScript : BCLayer, M_Defines.IApplication, M_Defines.IBase
                     // never found.
                     while (findTr.name != goCodiScrollView.name)
                     {
+                        localPos += findTr.localPosition;
                         if (findTr.parent == null) break;
 
                         findTr = findTr.parent;
-                        localPos += findTr.localPosition;
                     }
                 }
 

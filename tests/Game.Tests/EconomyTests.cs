@@ -175,6 +175,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnItemToFindInASectionScrollsTheShopToIt()
+        {
+            StartGame();
+            MonoSingleton<AppManager>.Instance.AddData("FindShopItem", "Set_01");
+            Send(Common.SCENE_WAITROOM, "DoOnClickShop");
+            // The girl section lies 500 below the top of the list, the set 200 down in it.
+            Find("Codi Scroll View/Table/GirlContainer").transform.localPosition = new Vector3(0, -500, 0);
+            Find("GirlContainer/Set_01").transform.localPosition = new Vector3(0, -200, 0);
+            Wait(4);
+            Assert.Equal(700, Find("Codi Scroll View").transform.localPosition.y, 0);
+        }
+
+        [Fact]
         public void PremiumPurchaseStaysUnpaid()
         {
             StartGame();
