@@ -48,7 +48,11 @@ public class ShopPopupScript : BCLayer, M_Defines.IApplication, M_Defines.IBase
 
             // The 14-unit offset matches the one added when a section tab springs to its
             // container, so tab and scroll agree at the boundary.
-            if (goCodiScrollView.transform.localPosition.y + 14f < (-goBoyContainer.transform.localPosition.y) )
+            if (goCodiScrollView.transform.localPosition.y + 14f < (-goGirlContainer.transform.localPosition.y) )
+            {
+                Setup(M_CODITAP.Premium, false);
+            }
+            else if (goCodiScrollView.transform.localPosition.y + 14f < (-goBoyContainer.transform.localPosition.y) )
             {
                 Setup(M_CODITAP.GIRL, false);
             }
