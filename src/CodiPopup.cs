@@ -55,8 +55,7 @@ public class CodiPopup : BCLayer, M_Defines.IPopupUI
 
         // (Twitter) Share Callback Add
         VelmeFen.Singleton<TwitterManager>.Instance.OnTwitterPostSuccess += ShareCallback;
-        // Both share callbacks are unsubscribed only in the branch of EndLayer that really closes,
-        // so they stay attached while more characters are queued.
+        // EndLayer unsubscribes both share callbacks before a restart round subscribes them again.
         InstagramManager.OnPostingCompleteAction += InstaShareCallback;
     }
 
@@ -69,6 +68,8 @@ public class CodiPopup : BCLayer, M_Defines.IPopupUI
         if (charkeys.Count > 0)
         {
             gameObject.SetActive(false);
+            VelmeFen.Singleton<TwitterManager>.Instance.OnTwitterPostSuccess -= ShareCallback;
+            InstagramManager.OnPostingCompleteAction         -= InstaShareCallback;
             StartLayer();
             SetCharacter(charkeys.ToArray());
         }

@@ -188,6 +188,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACodiPopupClosedAfterItsQueuedCharactersPaysNoLaterShare()
+        {
+            StartGame();
+            AppManager am = MonoSingleton<AppManager>.Instance;
+            am.AddData("CodiPopup_share", true);
+            am.AddData("CodiPopup_share_insta", true);
+            am.AddData("CodiPopup_share_value", Common.COUPLE_CODI_SHARE_REWARD_VALUE);
+            // Three characters: two show, the third in a second round.
+            am.ShowGameItem(Common.GOBJ_CODI_POPUP, M_CAMERA.POPUP).GetComponent<CodiPopup>().SetCharacter("0", "1", "2");
+            Wait(2);
+            Send(Common.GOBJ_CODI_POPUP, "DoOnClickClose");
+            Wait(2);
+            Send(Common.GOBJ_CODI_POPUP, "DoOnClickClose");
+            int gold = Player.Gold;
+            // Another screen's picture shared on Instagram.
+            VelmeFen.Singleton<InstagramManager>.Instance.Share(new Texture2D(2, 2), "illust");
+            Wait(1);
+            Assert.Equal(gold, Player.Gold);
+        }
+
+        [Fact]
         public void PremiumPurchaseStaysUnpaid()
         {
             StartGame();
