@@ -97,6 +97,8 @@ public class DailyGiftPopupScript : BCLayer, M_Defines.IPopupUI
                 isOpen = true;
                 btnCollider.enabled = true;
                 btnVideoCollider.enabled = true;
+                btnGet.SetState(UIButtonColor.State.Normal, true);
+                btnVideoGet.SetState(UIButtonColor.State.Normal, true);
             }
             else
             {
