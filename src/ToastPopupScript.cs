@@ -46,6 +46,8 @@ public class ToastPopupScript : BCLayer, IPopupUI
         this.Init();
 
         uiText.text = desc;
+        CancelInvoke("DoOnClickClose");
+        CancelInvoke("EndLayer");
         Invoke("DoOnClickClose", 2.0f);
     }
 
