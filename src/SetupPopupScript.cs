@@ -619,7 +619,7 @@ public class SetupPopupScript : BCLayer , IPopupUI
 
     private void Onfailed(string code, string des)
     {
-        string strMsg = string.Format("{0})", des);
+        string strMsg = string.Format("{0}({1})", des, code);
 
         Debug.Log(strMsg);
         MonoSingleton<AppManager>.Instance.ShowDefalutPopup(POPUP_KIND.OK, Common.POPUP_ICON_WARNING, "쿠폰", strMsg);
