@@ -47,7 +47,7 @@ public class TutorialPopup : BCLayer, IPopupUI
 
     public override void StartLayer()
     {
-        if (index < 0 && index >= listTexture.Count)
+        if (index < 0 || index >= listTexture.Count)
         {
             this.EndLayer();
             return;
