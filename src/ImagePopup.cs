@@ -108,6 +108,7 @@ public class ImagePopup : BCLayer, M_Defines.IPopupUI
             Texture2D texture = new Texture2D( Screen.width , Screen.height , TextureFormat.ARGB32 , false );
             texture.SetPixels(uiMainImg.sprite2D.texture .width,uiMainImg.sprite2D.texture.height, 0, 0, uiMainImg.sprite2D.texture.GetPixels( ));
             texture.Apply();
+            Destroy(texture);
             // The PNG saved here is encoded from the sprite's source texture, not from the
             // screen-sized texture built just above.
             M_Defines.MonoSingleton<DataManager>.Instance.SaveBackgroundFile(uiMainImg.sprite2D.texture .EncodeToPNG());

@@ -190,6 +190,7 @@ public class ShareIllustPopup : BCLayer
         Texture2D tx = new Texture2D (UnityEngine.Screen.width, UnityEngine.Screen.height, TextureFormat.ARGB32, false);
         tx.SetPixels (uiImg.sprite2D.texture.width, uiImg.sprite2D.texture.height, 0, 0, uiImg.sprite2D.texture.GetPixels (0));
         tx.Apply();
+        Destroy(tx);
         M_Defines.MonoSingleton<DataManager>.Instance.SaveBackgroundFile(uiImg.sprite2D.texture.EncodeToPNG());
         M_Defines.MonoSingleton<AppManager>.Instance.SetBaseBg(true);
         M_Defines.MonoSingleton<AppManager>.Instance.SetBg(spritename);  

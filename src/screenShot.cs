@@ -31,7 +31,9 @@ public class screenShot : MonoBehaviour
         takeHiResShot |= Input.GetKeyDown("k");
         if (takeHiResShot)
         {
-            takeScreenShotFile();
+            Sprite shot = takeScreenShotFile();
+            Destroy(shot.texture);
+            Destroy(shot);
             takeHiResShot = false;
         }
     }
