@@ -46,6 +46,7 @@ public class WaitRoom : BCScene
     bool isEvent;
     string bgmname;
     Coroutine corBottomAni;
+    Coroutine corScroll;
     bool isTimePackPopup;
     Coroutine StartTimer;
     public bool isShowApp = true;
@@ -222,7 +223,8 @@ public class WaitRoom : BCScene
         // here on each enable.
         RemoveLayer(M_Defines.MonoSingleton<AppManager>.Instance.GetAppObject(M_Defines.Common.APP_TALK).GetComponent<BCLayer>());
 
-        StartCoroutine(CheckScroll());
+        if (corScroll != null) StopCoroutine(corScroll);
+        corScroll = StartCoroutine(CheckScroll());
         // 베이스 UI초기화
         ShowBaseUI();
 
@@ -329,7 +331,7 @@ public class WaitRoom : BCScene
     }
 
 
-    void OnDestory()
+    void OnDestroy()
     {
         M_Defines.MonoSingleton<AppManager>.Instance.StopTimer();
     }
@@ -362,7 +364,7 @@ public class WaitRoom : BCScene
             // sortNum sets where this popup falls in the wait popup queue.
             popup.sortNum = 8;
         }
-        if (M_Defines.MonoSingleton<DataManager>.Instance.Endingtype == M_Defines.M_ENDINGTYPE.STEP_2_UPDATE)
+        else if (M_Defines.MonoSingleton<DataManager>.Instance.Endingtype == M_Defines.M_ENDINGTYPE.STEP_2_UPDATE)
         {
             DefaultPopupScript popup;
             popup = M_Defines.MonoSingleton<AppManager>.Instance.AddWaitDefalutPopup(1, M_Defines.Common.POPUP_ICON_LOVEMETTER, M_Defines.Common.TEXT_APP_LOVE, M_Defines.CommonText.GetText(14), string.Empty, EndStep01);
@@ -427,7 +429,8 @@ public class WaitRoom : BCScene
 
     public void CheckDailyGift()
     {
-        StartCoroutine(UpdateDailyGift());
+        if (StartTimer != null) StopCoroutine(StartTimer);
+        StartTimer = StartCoroutine(UpdateDailyGift());
     }
 
     #region 애니메이션

@@ -259,6 +259,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADiaryDateShowsItsLockWhileItsSetIsNotOwned()
+        {
+            EnterWaitRoom("E_01_C_none_hy");
+            OpenApp("DoOnClickDiary", "Diary");
+            Assert.True(Get("DateDiaryItem(Clone)").transform.Find("Sprite_lock").gameObject.activeSelf);
+        }
+
+        [Fact]
         public void AGalleryBackgroundSetAsWallpaperIsSaved()
         {
             EnterWaitRoom();
@@ -310,6 +318,18 @@ namespace Game.Tests
             Wait(0.5f);
             Assert.Equal("하율", Text(Common.GOBJ_PROFILE_POPUP + "/Sprite_name/Label_desc"));
             Assert.Null(GameObject.Find(Common.GOBJ_IMAGE_POPUP));
+        }
+
+        [Fact]
+        public void TheFirstEndingUpdatePopupKeepsTheIconsLocked()
+        {
+            EnterWaitRoom();
+            DM.SetOpenStoryKey("EndStory");
+            AppManager.Instance.ShowWaitRoom();
+            Wait(2);
+            Get("WaitRoomScene").SendMessage("DoOnClickTalk");
+            Wait(2);
+            Assert.Null(Find("AppUI/TalkList"));
         }
 
         [Fact]
@@ -540,6 +560,21 @@ namespace Game.Tests
             Wait(1);
             Assert.False(sns.gameObject.activeSelf);
             Assert.Equal(1f, sns.goMainimg.transform.localScale.x, 2);
+        }
+
+        [Fact]
+        public void StoryPicturesAddedTogetherScrollOnePageEach()
+        {
+            EnterWaitRoom();
+            AppManager.Instance.ShowStory("E_03_B_photo_ti");
+            Assert.True(WaitFor(() => InScene(Common.SCENE_STORY), 10));
+            Wait(1);
+            GalleryStoryPopup gallery = Get("StoryScene/Camera/Panel/GalleryStoryPopup").GetComponent<GalleryStoryPopup>();
+            float x = gallery.goTable.transform.localPosition.x;
+            gallery.AddImg("minicut_ti_1");
+            gallery.AddImg("minicut_ti_1");
+            Wait(6);
+            Assert.Equal(x - 1440, gallery.goTable.transform.localPosition.x, 0);
         }
 
         [Fact]

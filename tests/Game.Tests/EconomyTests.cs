@@ -175,6 +175,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnItemToFindInASectionScrollsTheShopToIt()
+        {
+            StartGame();
+            MonoSingleton<AppManager>.Instance.AddData("FindShopItem", "Set_01");
+            Send(Common.SCENE_WAITROOM, "DoOnClickShop");
+            // The girl section lies 500 below the top of the list, the set 200 down in it.
+            Find("Codi Scroll View/Table/GirlContainer").transform.localPosition = new Vector3(0, -500, 0);
+            Find("GirlContainer/Set_01").transform.localPosition = new Vector3(0, -200, 0);
+            Wait(4);
+            Assert.Equal(700, Find("Codi Scroll View").transform.localPosition.y, 0);
+        }
+
+        [Fact]
+        public void ACodiPopupClosedAfterItsQueuedCharactersPaysNoLaterShare()
+        {
+            StartGame();
+            AppManager am = MonoSingleton<AppManager>.Instance;
+            am.AddData("CodiPopup_share", true);
+            am.AddData("CodiPopup_share_insta", true);
+            am.AddData("CodiPopup_share_value", Common.COUPLE_CODI_SHARE_REWARD_VALUE);
+            // Three characters: two show, the third in a second round.
+            am.ShowGameItem(Common.GOBJ_CODI_POPUP, M_CAMERA.POPUP).GetComponent<CodiPopup>().SetCharacter("0", "1", "2");
+            Wait(2);
+            Send(Common.GOBJ_CODI_POPUP, "DoOnClickClose");
+            Wait(2);
+            Send(Common.GOBJ_CODI_POPUP, "DoOnClickClose");
+            int gold = Player.Gold;
+            // Another screen's picture shared on Instagram.
+            VelmeFen.Singleton<InstagramManager>.Instance.Share(new Texture2D(2, 2), "illust");
+            Wait(1);
+            Assert.Equal(gold, Player.Gold);
+        }
+
+        [Fact]
         public void PremiumPurchaseStaysUnpaid()
         {
             StartGame();
