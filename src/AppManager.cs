@@ -1596,11 +1596,17 @@ public class AppManager : MonoSingleton<AppManager>
                     }
                     if (kvp.Key == Common.GOBJ_DEFAULT_ICON_POPUP)
                     {
+                        WaitPopup popup = kvp.Value[0];
+                        AddWaitDefalutImgPopup(1, popup.iconname, string.Empty, popup.title, popup.desc, string.Empty, popup.rFun, popup.cFun);
+                        dicWaitPopupValues.Remove(kvp.Key);
                         ShowWaitPopup();
                         return;
                     }
                     if (kvp.Key == Common.GOBJ_DEFAULT_ICON_POPUP_2)
                     {
+                        WaitPopup popup = kvp.Value[0];
+                        AddWaitDefalutImgPopup(2, popup.iconname, string.Empty, popup.title, popup.desc, string.Empty, popup.rFun, popup.cFun);
+                        dicWaitPopupValues.Remove(kvp.Key);
                         ShowWaitPopup();
                         return;
                     }

@@ -557,5 +557,15 @@ namespace Game.Tests
             Get(Common.GOBJ_PROFILE_POPUP).SendMessage("DoOnClickClose");
             Assert.Null(GameObject.Find(Common.GOBJ_PROFILE_POPUP));
         }
+
+        [Fact]
+        public void AnIconPopupQueuedForTheWaitRoomShows()
+        {
+            EnterWaitRoom();
+            AppManager.Instance.AddWaitPopup(Common.GOBJ_DEFAULT_ICON_POPUP, Common.POPUP_ICON_GALLERY, Common.TEXT_APP_GALLERY, "새 사진");
+            AppManager.Instance.ShowWaitPopup();
+            Assert.True(WaitFor(() => GameObject.Find("PopupCamera/Panel/DefaultIconPopup") != null, 5));
+            Assert.Equal("새 사진", Text("DefaultIconPopup/Desc"));
+        }
     }
 }
