@@ -55,6 +55,7 @@ public class PackageManager : M_Defines.MonoSingleton<PackageManager>
                     return;
                 }
                 
+                wwwlist.RemoveAt(0);
                 // Recv runs before the callback, so the callback sees EventData already rebuilt.
                 Recv(www.text);
 
@@ -67,7 +68,6 @@ public class PackageManager : M_Defines.MonoSingleton<PackageManager>
                 }
 
                 www = null;                
-                wwwlist.RemoveAt(0);
             }
         }
 	}

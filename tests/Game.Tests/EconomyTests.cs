@@ -344,6 +344,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShopReplyWithNoOffersDoesNotHoldBackTheNextRequest()
+        {
+            GameServer.Start();
+            PackageManager packages = MonoSingleton<PackageManager>.Instance;
+            string reply = System.IO.Path.Combine(DataPath, "reply.json");
+            System.IO.File.WriteAllText(reply, "{\"code\":\"9999\",\"desc\":\"fail\"}");
+            List<WWW> requests = (List<WWW>)typeof(PackageManager).GetField("wwwlist", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(packages);
+            requests.Add(new WWW("file://" + reply));
+            bool answered = false;
+            packages.Send(PackageManager.SEND_TYPE.PACKAGELIST, () => answered = true);
+            Assert.True(WaitFor(() => answered, 10));
+            Assert.Single(packages.EventData);
+        }
+
+        [Fact]
         public void LeavingTheChargeShopEmptyHandedOffersAPayingVideo()
         {
             StartGame();
