@@ -1662,6 +1662,7 @@ public class AppManager : MonoSingleton<AppManager>
             }
             else
             {
+                listPopup.Remove(parent.gameObject);
                 goPopupBG.transform.SetParent(dicCamera[M_CAMERA.POPUP].transform.GetChild(0));
             }
         }

@@ -567,5 +567,19 @@ namespace Game.Tests
             Assert.True(WaitFor(() => GameObject.Find("PopupCamera/Panel/DefaultIconPopup") != null, 5));
             Assert.Equal("새 사진", Text("DefaultIconPopup/Desc"));
         }
+    
+
+        [Fact]
+        public void ThePopupBackgroundLeavesWithTheLastPopup()
+        {
+            EnterWaitRoom();
+            AppManager.Instance.ShowDefalutPopup(1, Common.POPUP_ICON_WARNING, Common.TEXT_APP_GALLERY, "새 사진", null);
+            Wait(0.5f);
+            Send("PopupCamera/Panel/DefaultPopup", "DoOnClick");
+            AppManager.Instance.ShowGameItem(Common.GOBJ_EMOTICON_POPUP).GetComponent<EmoticonShopPopupScript>().Setup("Emo_01");
+            Wait(0.5f);
+            Send(Common.GOBJ_EMOTICON_POPUP, "DoOnClickClose");
+            Assert.False(AppManager.Instance.goPopupBG.activeSelf);
+        }
     }
 }
