@@ -152,7 +152,9 @@ public class LoginPopup : BCLayer
                 M_Defines.MonoSingleton<AppManager>.Instance.CloseFxLoading();
                 if (success) {
 						// These load handlers unsubscribe themselves in whichever of success,
-						// empty or fail runs first.
+						// empty or fail runs first. An empty cloud is left to LoadEmptyCallback
+						// alone, not to the layer's own OnEmptyData as well.
+						CloudSaveManager.ActionGameLoadEmpty -= OnEmptyData;
 						CloudSaveManager.ActionGameLoadSuccess += LoadCallback;
 						CloudSaveManager.ActionGameLoadFail += OnLoadFail;
 						CloudSaveManager.ActionGameLoadEmpty += LoadEmptyCallback;

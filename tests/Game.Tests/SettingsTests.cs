@@ -109,6 +109,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGoogleLoginWithNoCloudSaveKeepsTheLocalSave()
+        {
+            StartGame("Kim", "Minji");
+            DM.LocalSaveData(true);
+            // The login popup a failed cloud load shows (AppManager.OnLoadFail); the cloud holds no save.
+            AppManager.Instance.ShowGameItem(Common.GOBJ_LOGIN_POPUP).GetComponent<LoginPopup>().SetStep(M_LOGINSTEP.NONE);
+            Send(Common.GOBJ_LOGIN_POPUP, "DoOnClickSocial");
+            Assert.True(WaitFor(() => Find(Common.GOBJ_LOGIN_POPUP) == null, 5));
+            Assert.True(PlayerPrefs.HasKey("PlayerData_00"));
+            Assert.True(WaitFor(() => InScene(Common.SCENE_MAIN), 20));
+            Wait(1);
+            Assert.Equal("KimMinji", DM.player.FullName);
+        }
+
+        [Fact]
         public void ABadSnapshotGivesAFreshPlayer()
         {
             Directory.CreateDirectory(Path.Combine(DataPath, "snapshots"));
