@@ -125,12 +125,8 @@ public class ResourceManager : M_Defines.MonoSingleton<ResourceManager> {
                     GameObject.DestroyObject(item.Value[i]);
                     item.Value[i] = null;
                 }
-                // This indexer throws if a key has pooled objects but was never handed out through
-                // CreateGameObject.
-                dicUsingGameObject[item.Key].Clear();
+                item.Value.Clear();
             }
-
-            dicUsingGameObject[item.Key] = null;
         }
         dicGameObject.Clear();
 

@@ -215,6 +215,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ClearingThePoolDestroysTheObjectsStillHandedOut()
+        {
+            ResourceManager pool = ResourceManager.Instance;
+            GameObject back = pool.CreateGameObject("Prefabs/Ingame/Item", "item");
+            GameObject given = pool.CreateGameObject("Prefabs/Ingame/Item", "item");
+            pool.DeleteGameObject(back, "item");
+            pool.ClearGameObejct();
+            Wait(0.1f);
+            Assert.True(back == null);
+            Assert.True(given == null);
+        }
+
+        [Fact]
         public void StoryWhoseScriptIsOnlyOnTheFileServerIsFetchedAndPlays()
         {
             StartInWaitRoom();
