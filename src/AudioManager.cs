@@ -26,6 +26,8 @@ public class AudioManager : MonoSingleton<AudioManager>
     float CurBgmVolume = 1;
     Coroutine coReadyBgm;
     Coroutine c;
+    // The source the running voice schedule c plays.
+    AudioSource cAS;
     private void Start()
     {
         // Saved volumes override the defaults of 1 only when a key exists, so a first run keeps
@@ -306,7 +308,7 @@ public class AudioManager : MonoSingleton<AudioManager>
             if (c != null)
             {
                 StopCoroutine(c);
-                go.GetComponent<AudioScript>().Stop(true);
+                cAS.GetComponent<AudioScript>().Stop(true);
                 ResetBGMVolume();
                 c = null;
             }
@@ -498,6 +500,7 @@ public class AudioManager : MonoSingleton<AudioManager>
     // 스케줄된 시간동안 재생하고 정지
     IEnumerator SceduleStopAudio(AudioSource AS, float Endtime)
     {
+        cAS = AS;
         // Music is ducked to 0.1 only when louder than that, and faded back afterward under the
         // same test.
         CurBgmVolume = BGMVolume;

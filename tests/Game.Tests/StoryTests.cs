@@ -215,6 +215,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ANewVoiceStopsTheEarlierOne()
+        {
+            AudioManager audio = MonoSingleton<AudioManager>.Instance;
+            audio.Initalize();
+            audio.CreateVoice("makecall", true);
+            Wait(0.1f);
+            audio.CreateVoice("paper", true);
+            Wait(0.1f);
+            Assert.False(audio.listFX["makecall"].GetComponent<AudioSource>().isPlaying);
+            Assert.True(audio.listFX["paper"].GetComponent<AudioSource>().isPlaying);
+        }
+
+        [Fact]
         public void ClearingThePoolDestroysTheObjectsStillHandedOut()
         {
             ResourceManager pool = ResourceManager.Instance;
