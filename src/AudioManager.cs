@@ -335,6 +335,10 @@ public class AudioManager : MonoSingleton<AudioManager>
 
     public void PlayVoice(string key, float startTime)
     {
+        // A voice source of another key is let go, so one is built for this key.
+        if (Voice != null && !Voice.name.Equals(key))
+            StopVoice();
+
         if (Voice == null)
         {
             GameObject go = new GameObject(key, typeof(AudioSource), typeof(AudioScript));

@@ -228,6 +228,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AVoicePlayedForAnotherStoryPlaysThatStorysClip()
+        {
+            string bundle = System.IO.Path.Combine(DataPath, "voice_ti");
+            System.IO.File.WriteAllText(bundle, string.Empty);
+            ResourceManager.Instance.AddAsetBundle(AssetBundle.LoadFromFile(bundle));
+            AudioManager audio = MonoSingleton<AudioManager>.Instance;
+            audio.PlayVoice("E_01_C_call_jh", 0f);
+            audio.PlayVoice("E_02_C_call_hy", 0f);
+            Assert.Equal("E_02_C_call_hy", audio.Voice.clip.name);
+            Assert.True(audio.Voice.isPlaying);
+        }
+
+        [Fact]
         public void ClearingThePoolDestroysTheObjectsStillHandedOut()
         {
             ResourceManager pool = ResourceManager.Instance;
