@@ -348,8 +348,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 
             AudioSource AS = go.GetComponent<AudioSource>();
             AS.clip = MonoSingleton<ResourceManager>.Instance.GetStoryAudioClip(key);
-            // This overload starts at FXVolume, while the ranged overload uses VoiceVolume.
-            AS.volume = FXVolume;
+            AS.volume = VoiceVolume;
             AS.loop = false;
 
             Voice = AS;
