@@ -48,6 +48,8 @@ public class AudioManager : MonoSingleton<AudioManager>
 
     void Update()
     {
+        // Keys to try a track in the editor only, not in the played game.
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.Space))
         {
             CreateBGM("bgm_anxiety1");
@@ -57,6 +59,7 @@ public class AudioManager : MonoSingleton<AudioManager>
         {
             StopAudio("bgm_anxiety1");
         }
+#endif
     }
 
     public override void Initalize()
