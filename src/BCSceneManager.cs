@@ -421,7 +421,8 @@ public class BCSceneManager : MonoBehaviour
                             }
                             else
                             {
-                                if (target.scene != null)
+                                // The old top is left for ChangeScene to unload.
+                                if (target != peekScene && target.scene != null)
                                 {
                                     SceneManager.UnloadScene(target.name);
                                     target.scene = null;
