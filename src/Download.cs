@@ -197,7 +197,7 @@ public class Download : BCScene
 
 		AssetBundles.AssetBundleLoadOperationFull tempRequest = request as AssetBundles.AssetBundleLoadOperationFull;
 		// Bundles whose name contains "scene" are not registered with ResourceManager.
-		if (!tempRequest.Get ().name.Contains ("scene"))
+		if (tempRequest != null && !tempRequest.Get ().name.Contains ("scene"))
 			ResourceManager.Instance.AddAsetBundle (tempRequest.Get ());
 	}
 	#endregion
