@@ -94,7 +94,7 @@ public class Intro : BCScene
 		}
 
 		AssetBundles.AssetBundleLoadOperationFull tempRequest = request as AssetBundles.AssetBundleLoadOperationFull;
-		if (!tempRequest.Get ().name.Contains ("scene"))
+		if (tempRequest != null && !tempRequest.Get ().name.Contains ("scene"))
 			ResourceManager.Instance.AddAsetBundle (tempRequest.Get ());
 	}
 	#endregion
