@@ -70,5 +70,6 @@ namespace UnityEngine
         Japanese = 22,
         Korean = 23,
         Thai = 36,
+        ChineseTraditional = 41,
     }
 }
