@@ -319,6 +319,9 @@ namespace M_Defines
                     }
                 }
             }
+            // A tag that ends the text is closed at its end.
+            if (isFind)
+                tagText += "[-]";
             return tagText;
         }
     }
