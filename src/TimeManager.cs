@@ -91,7 +91,7 @@ public class TimeManager : M_Defines.MonoSingleton<TimeManager> {
     public DateTime NextDay()
     {
         DateTime next = Now;
-        DateTime dt = new DateTime(next.Year, Now.Month, Now.Day);
+        DateTime dt = new DateTime(next.Year, next.Month, next.Day);
         next = dt.AddDays(1);
 
         return next;     
