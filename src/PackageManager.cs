@@ -49,6 +49,7 @@ public class PackageManager : M_Defines.MonoSingleton<PackageManager>
                 {
                     Debug.LogWarning(www.error);
 
+                    www.Dispose();
                     www = null;
                     wwwlist.RemoveAt(0);
                     
@@ -67,6 +68,7 @@ public class PackageManager : M_Defines.MonoSingleton<PackageManager>
                     dicRecvFun.Remove(www.url);
                 }
 
+                www.Dispose();
                 www = null;                
             }
         }
