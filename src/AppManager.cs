@@ -162,6 +162,9 @@ public class AppManager : MonoSingleton<AppManager>
     public void SetFxSceneChange(bool flag) {
         if (flag)
         {
+            // Taken off first, so a repeated call leaves one handler of each.
+            BCSceneManager.Instance.SceneChageStart -= Instance_SceneChageStart;
+            BCSceneManager.Instance.SceneChageEnd -= Instance_SceneChageEnd;
             BCSceneManager.Instance.SceneChageStart += Instance_SceneChageStart;
             BCSceneManager.Instance.SceneChageEnd += Instance_SceneChageEnd;
         }
