@@ -162,6 +162,9 @@ public class AppManager : MonoSingleton<AppManager>
     public void SetFxSceneChange(bool flag) {
         if (flag)
         {
+            // Taken off first, so a repeated call leaves one handler of each.
+            BCSceneManager.Instance.SceneChageStart -= Instance_SceneChageStart;
+            BCSceneManager.Instance.SceneChageEnd -= Instance_SceneChageEnd;
             BCSceneManager.Instance.SceneChageStart += Instance_SceneChageStart;
             BCSceneManager.Instance.SceneChageEnd += Instance_SceneChageEnd;
         }
@@ -1596,11 +1599,17 @@ public class AppManager : MonoSingleton<AppManager>
                     }
                     if (kvp.Key == Common.GOBJ_DEFAULT_ICON_POPUP)
                     {
+                        WaitPopup popup = kvp.Value[0];
+                        AddWaitDefalutImgPopup(1, popup.iconname, string.Empty, popup.title, popup.desc, string.Empty, popup.rFun, popup.cFun);
+                        dicWaitPopupValues.Remove(kvp.Key);
                         ShowWaitPopup();
                         return;
                     }
                     if (kvp.Key == Common.GOBJ_DEFAULT_ICON_POPUP_2)
                     {
+                        WaitPopup popup = kvp.Value[0];
+                        AddWaitDefalutImgPopup(2, popup.iconname, string.Empty, popup.title, popup.desc, string.Empty, popup.rFun, popup.cFun);
+                        dicWaitPopupValues.Remove(kvp.Key);
                         ShowWaitPopup();
                         return;
                     }
@@ -1656,6 +1665,7 @@ public class AppManager : MonoSingleton<AppManager>
             }
             else
             {
+                listPopup.Remove(parent.gameObject);
                 goPopupBG.transform.SetParent(dicCamera[M_CAMERA.POPUP].transform.GetChild(0));
             }
         }

@@ -26,6 +26,8 @@ public class AudioManager : MonoSingleton<AudioManager>
     float CurBgmVolume = 1;
     Coroutine coReadyBgm;
     Coroutine c;
+    // The source the running voice schedule c plays.
+    AudioSource cAS;
     private void Start()
     {
         // Saved volumes override the defaults of 1 only when a key exists, so a first run keeps
@@ -46,6 +48,8 @@ public class AudioManager : MonoSingleton<AudioManager>
 
     void Update()
     {
+        // Keys to try a track in the editor only, not in the played game.
+#if UNITY_EDITOR
         if (Input.GetKeyDown(KeyCode.Space))
         {
             CreateBGM("bgm_anxiety1");
@@ -55,6 +59,7 @@ public class AudioManager : MonoSingleton<AudioManager>
         {
             StopAudio("bgm_anxiety1");
         }
+#endif
     }
 
     public override void Initalize()
@@ -306,7 +311,7 @@ public class AudioManager : MonoSingleton<AudioManager>
             if (c != null)
             {
                 StopCoroutine(c);
-                go.GetComponent<AudioScript>().Stop(true);
+                cAS.GetComponent<AudioScript>().Stop(true);
                 ResetBGMVolume();
                 c = null;
             }
@@ -333,6 +338,10 @@ public class AudioManager : MonoSingleton<AudioManager>
 
     public void PlayVoice(string key, float startTime)
     {
+        // A voice source of another key is let go, so one is built for this key.
+        if (Voice != null && !Voice.name.Equals(key))
+            StopVoice();
+
         if (Voice == null)
         {
             GameObject go = new GameObject(key, typeof(AudioSource), typeof(AudioScript));
@@ -342,8 +351,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 
             AudioSource AS = go.GetComponent<AudioSource>();
             AS.clip = MonoSingleton<ResourceManager>.Instance.GetStoryAudioClip(key);
-            // This overload starts at FXVolume, while the ranged overload uses VoiceVolume.
-            AS.volume = FXVolume;
+            AS.volume = VoiceVolume;
             AS.loop = false;
 
             Voice = AS;
@@ -498,6 +506,7 @@ public class AudioManager : MonoSingleton<AudioManager>
     // 스케줄된 시간동안 재생하고 정지
     IEnumerator SceduleStopAudio(AudioSource AS, float Endtime)
     {
+        cAS = AS;
         // Music is ducked to 0.1 only when louder than that, and faded back afterward under the
         // same test.
         CurBgmVolume = BGMVolume;

@@ -49,12 +49,14 @@ public class PackageManager : M_Defines.MonoSingleton<PackageManager>
                 {
                     Debug.LogWarning(www.error);
 
+                    www.Dispose();
                     www = null;
                     wwwlist.RemoveAt(0);
                     
                     return;
                 }
                 
+                wwwlist.RemoveAt(0);
                 // Recv runs before the callback, so the callback sees EventData already rebuilt.
                 Recv(www.text);
 
@@ -66,8 +68,8 @@ public class PackageManager : M_Defines.MonoSingleton<PackageManager>
                     dicRecvFun.Remove(www.url);
                 }
 
+                www.Dispose();
                 www = null;                
-                wwwlist.RemoveAt(0);
             }
         }
 	}

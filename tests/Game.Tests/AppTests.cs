@@ -601,5 +601,29 @@ namespace Game.Tests
             Get(Common.GOBJ_PROFILE_POPUP).SendMessage("DoOnClickClose");
             Assert.Null(GameObject.Find(Common.GOBJ_PROFILE_POPUP));
         }
+
+        [Fact]
+        public void AnIconPopupQueuedForTheWaitRoomShows()
+        {
+            EnterWaitRoom();
+            AppManager.Instance.AddWaitPopup(Common.GOBJ_DEFAULT_ICON_POPUP, Common.POPUP_ICON_GALLERY, Common.TEXT_APP_GALLERY, "새 사진");
+            AppManager.Instance.ShowWaitPopup();
+            Assert.True(WaitFor(() => GameObject.Find("PopupCamera/Panel/DefaultIconPopup") != null, 5));
+            Assert.Equal("새 사진", Text("DefaultIconPopup/Desc"));
+        }
+    
+
+        [Fact]
+        public void ThePopupBackgroundLeavesWithTheLastPopup()
+        {
+            EnterWaitRoom();
+            AppManager.Instance.ShowDefalutPopup(1, Common.POPUP_ICON_WARNING, Common.TEXT_APP_GALLERY, "새 사진", null);
+            Wait(0.5f);
+            Send("PopupCamera/Panel/DefaultPopup", "DoOnClick");
+            AppManager.Instance.ShowGameItem(Common.GOBJ_EMOTICON_POPUP).GetComponent<EmoticonShopPopupScript>().Setup("Emo_01");
+            Wait(0.5f);
+            Send(Common.GOBJ_EMOTICON_POPUP, "DoOnClickClose");
+            Assert.False(AppManager.Instance.goPopupBG.activeSelf);
+        }
     }
 }

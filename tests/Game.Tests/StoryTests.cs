@@ -215,6 +215,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ANewVoiceStopsTheEarlierOne()
+        {
+            AudioManager audio = MonoSingleton<AudioManager>.Instance;
+            audio.Initalize();
+            audio.CreateVoice("makecall", true);
+            Wait(0.1f);
+            audio.CreateVoice("paper", true);
+            Wait(0.1f);
+            Assert.False(audio.listFX["makecall"].GetComponent<AudioSource>().isPlaying);
+            Assert.True(audio.listFX["paper"].GetComponent<AudioSource>().isPlaying);
+        }
+
+        [Fact]
+        public void AVoicePlayedForAnotherStoryPlaysThatStorysClip()
+        {
+            string bundle = System.IO.Path.Combine(DataPath, "voice_ti");
+            System.IO.File.WriteAllText(bundle, string.Empty);
+            ResourceManager.Instance.AddAsetBundle(AssetBundle.LoadFromFile(bundle));
+            AudioManager audio = MonoSingleton<AudioManager>.Instance;
+            audio.PlayVoice("E_01_C_call_jh", 0f);
+            audio.PlayVoice("E_02_C_call_hy", 0f);
+            Assert.Equal("E_02_C_call_hy", audio.Voice.clip.name);
+            Assert.True(audio.Voice.isPlaying);
+        }
+
+        [Fact]
+        public void ClearingThePoolDestroysTheObjectsStillHandedOut()
+        {
+            ResourceManager pool = ResourceManager.Instance;
+            GameObject back = pool.CreateGameObject("Prefabs/Ingame/Item", "item");
+            GameObject given = pool.CreateGameObject("Prefabs/Ingame/Item", "item");
+            pool.DeleteGameObject(back, "item");
+            pool.ClearGameObejct();
+            Wait(0.1f);
+            Assert.True(back == null);
+            Assert.True(given == null);
+        }
+
+        [Fact]
         public void StoryWhoseScriptIsOnlyOnTheFileServerIsFetchedAndPlays()
         {
             StartInWaitRoom();
