@@ -39,7 +39,7 @@ namespace M_Defines
                 {
                     case SystemLanguage.Korean: appending = "kr"; break;
                     case SystemLanguage.Japanese: appending = "jp"; break;
-                    case SystemLanguage.ChineseTraditional: appending = "tw"; break;
+                    case SystemLanguage.Thai: appending = "tw"; break;
                 }
 
                 // The value is built on each read, so a language change on the device shows up on

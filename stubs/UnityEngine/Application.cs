@@ -70,6 +70,5 @@ namespace UnityEngine
         Japanese = 22,
         Korean = 23,
         Thai = 36,
-        ChineseTraditional = 41,
     }
 }
