@@ -4285,13 +4285,17 @@ public class DataManager : MonoSingleton<DataManager>
 
         for (int j = 0; j < tmpdata.NextKeys.Length; j++)
         {
-            // The target itself is skipped, so CheckNextStory opens it normally afterwards.
-            if (tmpdata.NextKeys[j].Equals(key))
+            string[] values = tmpdata.NextKeys[j].Replace("}", string.Empty).Replace("{", string.Empty).Split(',');
+            for (int v = 0; v < values.Length; v++)
             {
-                continue;
-            }
+                // The target itself is skipped, so CheckNextStory opens it normally afterwards.
+                if (values[v].Equals(key))
+                {
+                    continue;
+                }
 
-            ForceOpenStoryStart(tmpdata.NextKeys[j], key);
+                ForceOpenStoryStart(values[v], key);
+            }
         }
     }
 }

@@ -392,6 +392,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NextTalkTimerOpensItsTalkWhenAStoryBeforeItLeadsOnToAGroupOfKeys()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            // A "{a,b}" group: the talk waits for the timer, the call opens at once.
+            dm.GetContentsData<MainStoryTable>("E_01_C_none_hy").NextKey = "{E_02_C_talk_jh,E_02_C_call_hy}";
+            dm.SetEndStory("E_01_C_talk_hs", "E_01_C_call_jh", "E_01_C_instadirect_ti", "E_01_C_none_hy");
+            Assert.Equal("E_02_C_talk_jh", Player.NextTalkKey);
+            Assert.Contains("E_02_C_call_hy", Player.OpenStorykeys);
+            Player.NextTalkTime = MonoSingleton<TimeManager>.Instance.Now;
+            Assert.True(dm.CheckNextStory());
+            Assert.Contains("E_02_C_talk_jh", Player.OpenStorykeys);
+        }
+
+        [Fact]
         public void TheLoveMeterAfterTheFirstUpdateOpensThePreEndingsThenTheEndingStartsOver()
         {
             StartInWaitRoom();
