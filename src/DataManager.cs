@@ -3128,7 +3128,7 @@ public class DataManager : MonoSingleton<DataManager>
                 dicPhoneNum.Add(tmptable.shortNum, tmptable.CharTarget);
             }
 
-            if (!dicPhoneNum.ContainsKey(tmptable.PhoneNum))
+            if (!dicPhoneNum.ContainsKey(tmptable.PhoneNum.Replace("-", string.Empty)))
             {
                 dicPhoneNum.Add(tmptable.PhoneNum.Replace("-", string.Empty), tmptable.CharTarget);
             }

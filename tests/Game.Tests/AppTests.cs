@@ -409,6 +409,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TwoContactsWithOneNumberBothDialIt()
+        {
+            StartToMain();
+            DM.GetContentsData<TelAddressTable>().Add("tel_hy_2", new TelAddressTable { key = "tel_hy_2", CharTarget = "4", PhoneNum = "010-1111-0004", shortNum = "5" });
+            DM.SetPhoneNum();
+            Assert.True(DM.isTelNumber("01011110004"));
+            Assert.True(DM.isTelNumber("5"));
+        }
+
+        [Fact]
         public void EveryAppIconOpensItsAppAndBackClosesIt()
         {
             EnterWaitRoom();
