@@ -4253,8 +4253,10 @@ public class DataManager : MonoSingleton<DataManager>
             return;
         }
         tmpdata.Setup();
+        string[] nextkeys = tmpdata.NextKeys;
 
-        // With a split chosen, Branch is followed only along that route's group.
+        // With a split chosen, Branch is followed only along that route's group; the table's own
+        // NextKeys stay whole for SetEndStory.
         if (player.StorySplitType != 0)
         {
             if (curkey.Equals("Branch"))
@@ -4263,12 +4265,12 @@ public class DataManager : MonoSingleton<DataManager>
                 if (player.StorySplitType == 1)
                 {
                     string[] senddata = values[0].Replace("{", string.Empty).Replace("}", string.Empty).Split(',');
-                    tmpdata.NextKeys = senddata;
+                    nextkeys = senddata;
                 }
                 else if (player.StorySplitType == 2)
                 {
                     string[] senddata = values[1].Replace("{", string.Empty).Replace("}", string.Empty).Split(',');
-                    tmpdata.NextKeys = senddata;
+                    nextkeys = senddata;
                 }
             }
         }
@@ -4283,9 +4285,9 @@ public class DataManager : MonoSingleton<DataManager>
             return;
         }
 
-        for (int j = 0; j < tmpdata.NextKeys.Length; j++)
+        for (int j = 0; j < nextkeys.Length; j++)
         {
-            string[] values = tmpdata.NextKeys[j].Replace("}", string.Empty).Replace("{", string.Empty).Split(',');
+            string[] values = nextkeys[j].Replace("}", string.Empty).Replace("{", string.Empty).Split(',');
             for (int v = 0; v < values.Length; v++)
             {
                 // The target itself is skipped, so CheckNextStory opens it normally afterwards.

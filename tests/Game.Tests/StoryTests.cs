@@ -407,6 +407,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheRouteBranchEndsOnRouteBAfterAForcedOpenHasPassedIt()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            dm.SetOpenStoryKey("Branch");
+            Player.StorySplitType = 2;
+            // The timer's talk lies past the branch: the stories before it open on route B.
+            dm.ForceOpenStory("E_03_C_text_hs");
+            dm.SetEndStory("Branch");
+            Assert.Contains("Branch", Player.listStorykeys);
+        }
+
+        [Fact]
         public void TheLoveMeterAfterTheFirstUpdateOpensThePreEndingsThenTheEndingStartsOver()
         {
             StartInWaitRoom();
