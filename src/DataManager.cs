@@ -3044,6 +3044,10 @@ public class DataManager : MonoSingleton<DataManager>
             if (!string.IsNullOrEmpty(removekey))
             {
                 tmpcalllist.Remove(tmpcalllist.Find(item => item.key.Equals(removekey)));
+                if (tmpcalllist.Count == 0)
+                {
+                    return null;
+                }
             }
             CallListTable tmpdata = (tmpcalllist[UnityEngine.Random.Range(0, tmpcalllist.Count)]);
             if (player.listHistoryStory.Contains(tmpdata.StoryTable))

@@ -419,6 +419,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DialingWithThisHoursOnlyCallLeftOutFindsNoCall()
+        {
+            EnterWaitRoom("E_02_C_call_hy");
+            Assert.Equal("call_hy_1", DM.GetTelTimeStory("01011110004").key);
+            Assert.Null(DM.GetTelTimeStory("01011110004", "call_hy_1"));
+        }
+
+        [Fact]
         public void EveryAppIconOpensItsAppAndBackClosesIt()
         {
             EnterWaitRoom();
