@@ -3565,6 +3565,7 @@ public class DataManager : MonoSingleton<DataManager>
         for (int i = 0; i < listChar.Count; i++)
         {
             listChar[i].ClearParts();
+            listChar[i].Reset();
         }
         LoadCharacterData();
 

@@ -220,6 +220,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheDeleteItemCheatKeepsTheBoysAffectionOnce()
+        {
+            StartToMain();
+            string cheat = "LogoScene/PopupCamera/Panel/CheatManager";
+            Send(cheat, "DoOnClickOpen");
+            Send(cheat, "DoOnClickCharAddPoint_2");
+            int affection = DM.GetCharacterInfo("2").totalPoint;
+            Send(cheat, "DoOnClickDeleteItem");
+            Assert.Equal(affection, DM.GetCharacterInfo("2").totalPoint);
+        }
+
+        [Fact]
         public void APushBannerShowsItsRowAndOpensItsApp()
         {
             StartGame();
