@@ -3805,6 +3805,7 @@ public class DataManager : MonoSingleton<DataManager>
 
         if (tmpdata.key.Contains("specialdate_"))
         {
+            isFirstLosd = false;
             return;
         }
 
@@ -3819,6 +3820,7 @@ public class DataManager : MonoSingleton<DataManager>
                     {
                         if (tmpstr[j].Equals(key))
                         {
+                            isFirstLosd = false;
                             return;
                         }
                         ResetCurStory(tmpstr[j], key);

@@ -420,6 +420,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStoryOpenedAfterAReplayUpToTheNextStoryPushesItsNotice()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            dm.ResetCurStory("Prologue", "E_01_C_talk_hs");
+            dm.SetOpenStoryKey("E_01_C_instadirect_ti");
+            Assert.Contains("insta1|PUSH_SNS", Player.listOpenPush);
+        }
+
+        [Fact]
         public void TheLoveMeterAfterTheFirstUpdateOpensThePreEndingsThenTheEndingStartsOver()
         {
             StartInWaitRoom();
