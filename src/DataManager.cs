@@ -1844,7 +1844,7 @@ public class DataManager : MonoSingleton<DataManager>
 
                             if (!string.IsNullOrEmpty(slist[index].FilePath))
                             {
-                                slist[index].CurStoryObjType += "|";
+                                slist[index].FilePath += "|";
                             }
                             slist[index].FilePath += slist[i].arrFilePath[j];
                         }
@@ -1861,7 +1861,7 @@ public class DataManager : MonoSingleton<DataManager>
 
                             if (!string.IsNullOrEmpty(slist[index].FilePath))
                             {
-                                slist[index].CurStoryObjType += "|";
+                                slist[index].FilePath += "|";
                             }
                             slist[index].FilePath += slist[i].arrFilePath[j];
                         }

@@ -430,6 +430,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AStoryResumedAfterTwoIllustrationsShowsBothWithTheirFiles()
+        {
+            StartToMain();
+            List<StoryTable> lines = new List<StoryTable>
+            {
+                new StoryTable { StoryType = "BASIC", CurStoryObjType = "IllustFadeIn", FilePath = "illust_2", Script = "a" },
+                new StoryTable { CurStoryObjType = "Illust", FilePath = "illust_1", Script = "b" },
+                new StoryTable { Script = "c" },
+            };
+            MonoSingleton<DataManager>.Instance.dicStory.Add("resume", lines);
+            MonoSingleton<DataManager>.Instance.SetStartStoryData("resume", 2);
+            Assert.Equal("Illust|IllustFadeIn", lines[2].CurStoryObjType);
+            Assert.Equal("illust_1|illust_2", lines[2].FilePath);
+        }
+
+        [Fact]
         public void TheLoveMeterAfterTheFirstUpdateOpensThePreEndingsThenTheEndingStartsOver()
         {
             StartInWaitRoom();
