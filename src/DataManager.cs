@@ -4002,10 +4002,10 @@ public class DataManager : MonoSingleton<DataManager>
             List<MTable> listdata = new List<MTable>(GetContentsData<MainStoryTable>().Values.Where((item) => (item.key.Contains("_talk") || item.key.Contains("_instadirect")) && (player.listStorykeys.Contains(item.key) || player.OpenStorykeys.Contains(item.key))));
             listdata.Sort(delegate (MTable x, MTable y)
             {
-                // Stories are ordered by the sum of the character codes at positions 2 and 3. For
-                // example, "E_01…" gives '0' + '1' = 48 + 49 = 97.
-                int X = x.key[2] + x.key[3];
-                int Y = y.key[2] + y.key[3];
+                // Stories are ordered by the two-digit episode number at positions 2 and 3. For
+                // example, "E_09…" gives 9 and "E_10…" gives 10.
+                int X = (x.key[2] - '0') * 10 + (x.key[3] - '0');
+                int Y = (y.key[2] - '0') * 10 + (y.key[3] - '0');
                 if (X < Y)
                 {
                     return -1;

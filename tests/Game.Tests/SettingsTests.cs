@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using M_Defines;
 using UnityEngine;
@@ -432,6 +433,22 @@ namespace Game.Tests
                 sb.Append('\n');
             }
             return sb.ToString();
+        }
+
+        [Fact]
+        public void ChatLogsRebuiltFromTheTalksListEpisodeNineBeforeEpisodeTen()
+        {
+            StartGame();
+            foreach (string[] talk in new[] { new[] { "E_10_C_talk_jh", "E_02_C_talk_jh" }, new[] { "E_09_C_talk_jh", "E_01_C_talk_hs" } })
+            {
+                DM.GetContentsData<MainStoryTable>().Add(talk[0], new MainStoryTable { key = talk[0], curFilename = talk[1], ConnectTableKey = "jh" });
+                DM.player.listStorykeys.Add(talk[0]);
+            }
+            DM.DeleteTalkData();
+            DM.LoadTalkData();
+            List<StoryTable> lines = DM.dicLocalTalkData["LocalTalk_jh_TALK"];
+            int nine = lines.FindIndex(l => l.Script == "생각보다 괜찮았어!");
+            Assert.True(nine >= 0 && nine < lines.FindIndex(l => l.Script == "축하해!!"));
         }
 
         [Fact]
