@@ -637,7 +637,7 @@ public class DataManager : MonoSingleton<DataManager>
     public void DeleteChoiceIndex(string key)
     {
         int tmpIndex = player.ChoiceStoryIndex.FindIndex(item => item.Contains(key));
-        if (player.ChoiceStoryIndex.Count > tmpIndex && tmpIndex > 0)
+        if (player.ChoiceStoryIndex.Count > tmpIndex && tmpIndex >= 0)
         {
             player.ChoiceStoryIndex.RemoveAt(tmpIndex);
         }
