@@ -3573,8 +3573,8 @@ public class DataManager : MonoSingleton<DataManager>
     }
 
     /// <summary>
-    /// Drops progress on the chosen branch (keys with "_A_" or "_B_") from the finished and read
-    /// lists and from opened content, including SNS likes and recommendations.
+    /// Drops progress on the chosen branch (keys with "_A_" or "_B_") from the finished, read and
+    /// open lists and from opened content, including SNS likes and recommendations.
     /// </summary>
     public void DeleteBranch()
     {
@@ -3648,6 +3648,11 @@ public class DataManager : MonoSingleton<DataManager>
                     tmplist.Add(key);
                 }
             }
+        }
+
+        for (int i = 0; i < tmplist.Count; i++)
+        {
+            player.OpenStorykeys.Remove(tmplist[i]);
         }
 
         foreach (KeyValuePair<string, List<string>> item in player.dicOpenContent)
