@@ -3531,6 +3531,7 @@ public class DataManager : MonoSingleton<DataManager>
         player.CharPoints = new int[4];
         player.CharVarPoints = new int[4];
 
+        GetCharacterInfo("0").Reset();
         GetCharacterInfo("1").Reset();
         GetCharacterInfo("2").Reset();
         GetCharacterInfo("3").Reset();
@@ -3710,6 +3711,7 @@ public class DataManager : MonoSingleton<DataManager>
     {
         player.CharVarPoints = new int[4];
 
+        GetCharacterInfo("0").Reset();
         GetCharacterInfo("1").Reset();
         GetCharacterInfo("2").Reset();
         GetCharacterInfo("3").Reset();

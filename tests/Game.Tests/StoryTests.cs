@@ -446,6 +446,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheCharmOfOwnClothesStaysAfterARouteChangeAndAnEnding()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            dm.UpDataItemData("Top_01_0");
+            int charm = dm.GetCharacterInfo("0").totalPoint;
+            dm.ResetBranchPoint();
+            Assert.Equal(charm, dm.GetCharacterInfo("0").totalPoint);
+            dm.EndingDataReset();
+            Assert.Equal(charm, dm.GetCharacterInfo("0").totalPoint);
+        }
+
+        [Fact]
         public void TheLoveMeterAfterTheFirstUpdateOpensThePreEndingsThenTheEndingStartsOver()
         {
             StartInWaitRoom();
