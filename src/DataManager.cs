@@ -620,9 +620,8 @@ public class DataManager : MonoSingleton<DataManager>
             player.ChoiceStoryIndex.Contains(string.Format("{0}_{1}/1", id, key)) ||
             player.ChoiceStoryIndex.Contains(string.Format("{0}_{1}/2", id, key)))
         {
-            // FindLast matches by substring, not exact key, so any entry containing
-            // "{index}_{storyKey}" is taken.
-            string tmp = player.ChoiceStoryIndex.FindLast(item => item.Contains(string.Format("{0}_{1}", id, key)));
+            // FindLast takes the newest entry that starts with "{index}_{storyKey}/".
+            string tmp = player.ChoiceStoryIndex.FindLast(item => item.StartsWith(string.Format("{0}_{1}/", id, key)));
             tmp = tmp.Replace(string.Format("{0}_{1}/", id, key), string.Empty);
             int point = 0;
             if (!int.TryParse(tmp, out point))

@@ -459,6 +459,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AChoiceOnLineOneKeepsItsOptionAfterAChoiceOnLineEleven()
+        {
+            StartToMain();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            dm.AddChoiceIndex("1_E_02_C_talk_jh", 0);
+            dm.AddChoiceIndex("11_E_02_C_talk_jh", 2);
+            Assert.Equal(0, dm.GetChoiceIndex("E_02_C_talk_jh", 1));
+        }
+
+        [Fact]
         public void TheLoveMeterAfterTheFirstUpdateOpensThePreEndingsThenTheEndingStartsOver()
         {
             StartInWaitRoom();
