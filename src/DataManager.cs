@@ -620,9 +620,8 @@ public class DataManager : MonoSingleton<DataManager>
             player.ChoiceStoryIndex.Contains(string.Format("{0}_{1}/1", id, key)) ||
             player.ChoiceStoryIndex.Contains(string.Format("{0}_{1}/2", id, key)))
         {
-            // FindLast matches by substring, not exact key, so any entry containing
-            // "{index}_{storyKey}" is taken.
-            string tmp = player.ChoiceStoryIndex.FindLast(item => item.Contains(string.Format("{0}_{1}", id, key)));
+            // FindLast takes the newest entry that starts with "{index}_{storyKey}/".
+            string tmp = player.ChoiceStoryIndex.FindLast(item => item.StartsWith(string.Format("{0}_{1}/", id, key)));
             tmp = tmp.Replace(string.Format("{0}_{1}/", id, key), string.Empty);
             int point = 0;
             if (!int.TryParse(tmp, out point))
@@ -637,7 +636,7 @@ public class DataManager : MonoSingleton<DataManager>
     public void DeleteChoiceIndex(string key)
     {
         int tmpIndex = player.ChoiceStoryIndex.FindIndex(item => item.Contains(key));
-        if (player.ChoiceStoryIndex.Count > tmpIndex && tmpIndex > 0)
+        if (player.ChoiceStoryIndex.Count > tmpIndex && tmpIndex >= 0)
         {
             player.ChoiceStoryIndex.RemoveAt(tmpIndex);
         }
@@ -1844,7 +1843,7 @@ public class DataManager : MonoSingleton<DataManager>
 
                             if (!string.IsNullOrEmpty(slist[index].FilePath))
                             {
-                                slist[index].CurStoryObjType += "|";
+                                slist[index].FilePath += "|";
                             }
                             slist[index].FilePath += slist[i].arrFilePath[j];
                         }
@@ -1861,7 +1860,7 @@ public class DataManager : MonoSingleton<DataManager>
 
                             if (!string.IsNullOrEmpty(slist[index].FilePath))
                             {
-                                slist[index].CurStoryObjType += "|";
+                                slist[index].FilePath += "|";
                             }
                             slist[index].FilePath += slist[i].arrFilePath[j];
                         }
@@ -3044,6 +3043,10 @@ public class DataManager : MonoSingleton<DataManager>
             if (!string.IsNullOrEmpty(removekey))
             {
                 tmpcalllist.Remove(tmpcalllist.Find(item => item.key.Equals(removekey)));
+                if (tmpcalllist.Count == 0)
+                {
+                    return null;
+                }
             }
             CallListTable tmpdata = (tmpcalllist[UnityEngine.Random.Range(0, tmpcalllist.Count)]);
             if (player.listHistoryStory.Contains(tmpdata.StoryTable))
@@ -3128,7 +3131,7 @@ public class DataManager : MonoSingleton<DataManager>
                 dicPhoneNum.Add(tmptable.shortNum, tmptable.CharTarget);
             }
 
-            if (!dicPhoneNum.ContainsKey(tmptable.PhoneNum))
+            if (!dicPhoneNum.ContainsKey(tmptable.PhoneNum.Replace("-", string.Empty)))
             {
                 dicPhoneNum.Add(tmptable.PhoneNum.Replace("-", string.Empty), tmptable.CharTarget);
             }
@@ -3527,6 +3530,7 @@ public class DataManager : MonoSingleton<DataManager>
         player.CharPoints = new int[4];
         player.CharVarPoints = new int[4];
 
+        GetCharacterInfo("0").Reset();
         GetCharacterInfo("1").Reset();
         GetCharacterInfo("2").Reset();
         GetCharacterInfo("3").Reset();
@@ -3561,6 +3565,7 @@ public class DataManager : MonoSingleton<DataManager>
         for (int i = 0; i < listChar.Count; i++)
         {
             listChar[i].ClearParts();
+            listChar[i].Reset();
         }
         LoadCharacterData();
 
@@ -3568,8 +3573,8 @@ public class DataManager : MonoSingleton<DataManager>
     }
 
     /// <summary>
-    /// Drops progress on the chosen branch (keys with "_A_" or "_B_") from the finished and read
-    /// lists and from opened content, including SNS likes and recommendations.
+    /// Drops progress on the chosen branch (keys with "_A_" or "_B_") from the finished, read and
+    /// open lists and from opened content, including SNS likes and recommendations.
     /// </summary>
     public void DeleteBranch()
     {
@@ -3645,6 +3650,11 @@ public class DataManager : MonoSingleton<DataManager>
             }
         }
 
+        for (int i = 0; i < tmplist.Count; i++)
+        {
+            player.OpenStorykeys.Remove(tmplist[i]);
+        }
+
         foreach (KeyValuePair<string, List<string>> item in player.dicOpenContent)
         {
             for (int i = item.Value.Count - 1; i >= 0; i--)
@@ -3700,6 +3710,7 @@ public class DataManager : MonoSingleton<DataManager>
     {
         player.CharVarPoints = new int[4];
 
+        GetCharacterInfo("0").Reset();
         GetCharacterInfo("1").Reset();
         GetCharacterInfo("2").Reset();
         GetCharacterInfo("3").Reset();
@@ -3800,6 +3811,7 @@ public class DataManager : MonoSingleton<DataManager>
 
         if (tmpdata.key.Contains("specialdate_"))
         {
+            isFirstLosd = false;
             return;
         }
 
@@ -3814,6 +3826,7 @@ public class DataManager : MonoSingleton<DataManager>
                     {
                         if (tmpstr[j].Equals(key))
                         {
+                            isFirstLosd = false;
                             return;
                         }
                         ResetCurStory(tmpstr[j], key);
@@ -3995,10 +4008,10 @@ public class DataManager : MonoSingleton<DataManager>
             List<MTable> listdata = new List<MTable>(GetContentsData<MainStoryTable>().Values.Where((item) => (item.key.Contains("_talk") || item.key.Contains("_instadirect")) && (player.listStorykeys.Contains(item.key) || player.OpenStorykeys.Contains(item.key))));
             listdata.Sort(delegate (MTable x, MTable y)
             {
-                // Stories are ordered by the sum of the character codes at positions 2 and 3. For
-                // example, "E_01…" gives '0' + '1' = 48 + 49 = 97.
-                int X = x.key[2] + x.key[3];
-                int Y = y.key[2] + y.key[3];
+                // Stories are ordered by the two-digit episode number at positions 2 and 3. For
+                // example, "E_09…" gives 9 and "E_10…" gives 10.
+                int X = (x.key[2] - '0') * 10 + (x.key[3] - '0');
+                int Y = (y.key[2] - '0') * 10 + (y.key[3] - '0');
                 if (X < Y)
                 {
                     return -1;
@@ -4253,8 +4266,10 @@ public class DataManager : MonoSingleton<DataManager>
             return;
         }
         tmpdata.Setup();
+        string[] nextkeys = tmpdata.NextKeys;
 
-        // With a split chosen, Branch is followed only along that route's group.
+        // With a split chosen, Branch is followed only along that route's group; the table's own
+        // NextKeys stay whole for SetEndStory.
         if (player.StorySplitType != 0)
         {
             if (curkey.Equals("Branch"))
@@ -4263,12 +4278,12 @@ public class DataManager : MonoSingleton<DataManager>
                 if (player.StorySplitType == 1)
                 {
                     string[] senddata = values[0].Replace("{", string.Empty).Replace("}", string.Empty).Split(',');
-                    tmpdata.NextKeys = senddata;
+                    nextkeys = senddata;
                 }
                 else if (player.StorySplitType == 2)
                 {
                     string[] senddata = values[1].Replace("{", string.Empty).Replace("}", string.Empty).Split(',');
-                    tmpdata.NextKeys = senddata;
+                    nextkeys = senddata;
                 }
             }
         }
@@ -4283,15 +4298,19 @@ public class DataManager : MonoSingleton<DataManager>
             return;
         }
 
-        for (int j = 0; j < tmpdata.NextKeys.Length; j++)
+        for (int j = 0; j < nextkeys.Length; j++)
         {
-            // The target itself is skipped, so CheckNextStory opens it normally afterwards.
-            if (tmpdata.NextKeys[j].Equals(key))
+            string[] values = nextkeys[j].Replace("}", string.Empty).Replace("{", string.Empty).Split(',');
+            for (int v = 0; v < values.Length; v++)
             {
-                continue;
-            }
+                // The target itself is skipped, so CheckNextStory opens it normally afterwards.
+                if (values[v].Equals(key))
+                {
+                    continue;
+                }
 
-            ForceOpenStoryStart(tmpdata.NextKeys[j], key);
+                ForceOpenStoryStart(values[v], key);
+            }
         }
     }
 }

@@ -438,6 +438,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TwoContactsWithOneNumberBothDialIt()
+        {
+            StartToMain();
+            DM.GetContentsData<TelAddressTable>().Add("tel_hy_2", new TelAddressTable { key = "tel_hy_2", CharTarget = "4", PhoneNum = "010-1111-0004", shortNum = "5" });
+            DM.SetPhoneNum();
+            Assert.True(DM.isTelNumber("01011110004"));
+            Assert.True(DM.isTelNumber("5"));
+        }
+
+        [Fact]
+        public void DialingWithThisHoursOnlyCallLeftOutFindsNoCall()
+        {
+            EnterWaitRoom("E_02_C_call_hy");
+            Assert.Equal("call_hy_1", DM.GetTelTimeStory("01011110004").key);
+            Assert.Null(DM.GetTelTimeStory("01011110004", "call_hy_1"));
+        }
+
+        [Fact]
         public void EveryAppIconOpensItsAppAndBackClosesIt()
         {
             EnterWaitRoom();

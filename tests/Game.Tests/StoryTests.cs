@@ -431,6 +431,83 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NextTalkTimerOpensItsTalkWhenAStoryBeforeItLeadsOnToAGroupOfKeys()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            // A "{a,b}" group: the talk waits for the timer, the call opens at once.
+            dm.GetContentsData<MainStoryTable>("E_01_C_none_hy").NextKey = "{E_02_C_talk_jh,E_02_C_call_hy}";
+            dm.SetEndStory("E_01_C_talk_hs", "E_01_C_call_jh", "E_01_C_instadirect_ti", "E_01_C_none_hy");
+            Assert.Equal("E_02_C_talk_jh", Player.NextTalkKey);
+            Assert.Contains("E_02_C_call_hy", Player.OpenStorykeys);
+            Player.NextTalkTime = MonoSingleton<TimeManager>.Instance.Now;
+            Assert.True(dm.CheckNextStory());
+            Assert.Contains("E_02_C_talk_jh", Player.OpenStorykeys);
+        }
+
+        [Fact]
+        public void TheRouteBranchEndsOnRouteBAfterAForcedOpenHasPassedIt()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            dm.SetOpenStoryKey("Branch");
+            Player.StorySplitType = 2;
+            // The timer's talk lies past the branch: the stories before it open on route B.
+            dm.ForceOpenStory("E_03_C_text_hs");
+            dm.SetEndStory("Branch");
+            Assert.Contains("Branch", Player.listStorykeys);
+        }
+
+        [Fact]
+        public void AStoryOpenedAfterAReplayUpToTheNextStoryPushesItsNotice()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            dm.ResetCurStory("Prologue", "E_01_C_talk_hs");
+            dm.SetOpenStoryKey("E_01_C_instadirect_ti");
+            Assert.Contains("insta1|PUSH_SNS", Player.listOpenPush);
+        }
+
+        [Fact]
+        public void AStoryResumedAfterTwoIllustrationsShowsBothWithTheirFiles()
+        {
+            StartToMain();
+            List<StoryTable> lines = new List<StoryTable>
+            {
+                new StoryTable { StoryType = "BASIC", CurStoryObjType = "IllustFadeIn", FilePath = "illust_2", Script = "a" },
+                new StoryTable { CurStoryObjType = "Illust", FilePath = "illust_1", Script = "b" },
+                new StoryTable { Script = "c" },
+            };
+            MonoSingleton<DataManager>.Instance.dicStory.Add("resume", lines);
+            MonoSingleton<DataManager>.Instance.SetStartStoryData("resume", 2);
+            Assert.Equal("Illust|IllustFadeIn", lines[2].CurStoryObjType);
+            Assert.Equal("illust_1|illust_2", lines[2].FilePath);
+        }
+
+        [Fact]
+        public void TheCharmOfOwnClothesStaysAfterARouteChangeAndAnEnding()
+        {
+            StartInWaitRoom();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            dm.UpDataItemData("Top_01_0");
+            int charm = dm.GetCharacterInfo("0").totalPoint;
+            dm.ResetBranchPoint();
+            Assert.Equal(charm, dm.GetCharacterInfo("0").totalPoint);
+            dm.EndingDataReset();
+            Assert.Equal(charm, dm.GetCharacterInfo("0").totalPoint);
+        }
+
+        [Fact]
+        public void AChoiceOnLineOneKeepsItsOptionAfterAChoiceOnLineEleven()
+        {
+            StartToMain();
+            DataManager dm = MonoSingleton<DataManager>.Instance;
+            dm.AddChoiceIndex("1_E_02_C_talk_jh", 0);
+            dm.AddChoiceIndex("11_E_02_C_talk_jh", 2);
+            Assert.Equal(0, dm.GetChoiceIndex("E_02_C_talk_jh", 1));
+        }
+
+        [Fact]
         public void TheLoveMeterAfterTheFirstUpdateOpensThePreEndingsThenTheEndingStartsOver()
         {
             StartInWaitRoom();
