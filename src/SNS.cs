@@ -314,13 +314,14 @@ public class SNS : BCLayer, IApplication
 
 		// Chats that are already open move to the front; two chats both open or both not open
 		// compare equal.
+		List<TalkTable> openTalks = DataManager.Instance.GetOpenContents<TalkTable>();
 		listTalk.Sort((first, end)=>{
 
 			TalkTable ft = DataManager.Instance.GetContentsData<TalkTable>(first);
 			TalkTable et = DataManager.Instance.GetContentsData<TalkTable>(end);
-			bool isOpenFirst = DataManager.Instance.GetOpenContents<TalkTable>().Contains(ft);
+			bool isOpenFirst = openTalks.Contains(ft);
 
-			if( isOpenFirst == DataManager.Instance.GetOpenContents<TalkTable>().Contains(et) )
+			if( isOpenFirst == openTalks.Contains(et) )
 				return 0;
 			else if( isOpenFirst )
 				return -1;
