@@ -1670,7 +1670,7 @@ public class AppManager : MonoSingleton<AppManager>
             }
         }
         goPopupBG.GetComponent<UIPanel>().depth = goPopupBG.transform.parent.GetComponent<UIPanel>().depth - 1;
-        goPopupBG.layer = 10;//ui
+        goPopupBG.layer = (int)M_LAYER.NGUI_Popup;
     }
 
     #endregion

@@ -43,8 +43,8 @@ public abstract class BCLayer : MonoBehaviour {
 			parentScene = null;
 		}
 
-		// Only objects on layer 10 are tracked in the popup list.
-		if (gameObject.layer == 10) {
+		// Only objects on the popup layer are tracked in the popup list.
+		if (gameObject.layer == (int)M_Defines.M_LAYER.NGUI_Popup) {
 			M_Defines.MonoSingleton<AppManager>.Instance.listPopup.Remove(base.gameObject);
 		}
 		// Only dynamically loaded objects are destroyed; others remain in the hierarchy.
