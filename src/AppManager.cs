@@ -781,11 +781,11 @@ public class AppManager : MonoSingleton<AppManager>
 
     public void ResultOnShareTwitter(bool isSuccess)
     {
-        if (isSuccess && !MonoSingleton<DataManager>.Instance.player.isEventCheckArray[0])
+        if (isSuccess && !MonoSingleton<DataManager>.Instance.player.isEventCheckArray[(int)M_EVENT_TYPE.TWITTER_SHARE])
         {
-            MonoSingleton<DataManager>.Instance.UpdatePlayerData(M_DATA.GOLD, Common.EVENT_REWARD_VALUE[0]);
+            MonoSingleton<DataManager>.Instance.UpdatePlayerData(M_DATA.GOLD, Common.EVENT_REWARD_VALUE[(int)M_EVENT_TYPE.TWITTER_SHARE]);
             UpdateBaseData();
-            MonoSingleton<DataManager>.Instance.player.isEventCheckArray[0] = true;
+            MonoSingleton<DataManager>.Instance.player.isEventCheckArray[(int)M_EVENT_TYPE.TWITTER_SHARE] = true;
         }
         shareType = M_EVENT_TYPE.NONE;
         if(actShare != null) actShare();
@@ -2497,7 +2497,7 @@ public class AppManager : MonoSingleton<AppManager>
     #region 애드몹 애니메이션 on/off 관련
     public void SetActiveMainAD(bool flag)
     {
-        if (!BCSceneManager.Instance.CurrentSceneName().Equals("MainScene"))
+        if (!BCSceneManager.Instance.CurrentSceneName().Equals(Common.SCENE_MAIN))
             return;
         if (Day7ADLib.Instance.isUseDay7Ad() && !Day7ADLib.Instance.GetAdFree())
         {
