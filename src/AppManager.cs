@@ -387,7 +387,7 @@ public class AppManager : MonoSingleton<AppManager>
             yield break;
         isWaitStory = true;
         yield return new WaitForSeconds(Delay);
-        BCScene scene = (BCScene)(BCSceneManager.Instance.CurrentScene().scene).GetComponent<BCScene>();
+        BCScene scene = BCSceneManager.Instance.CurrentScene().scene.GetComponent<BCScene>();
         if (scene != null)
         {
             while (scene.isWaitLayer())

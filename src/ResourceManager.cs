@@ -394,7 +394,7 @@ public class ResourceManager : M_Defines.MonoSingleton<ResourceManager> {
     {
         foreach (var item in dicAssetBundle.Values)
         {
-            UnityEngine.Object[] temp = (UnityEngine.Object[])item.LoadAllAssets();
+            UnityEngine.Object[] temp = item.LoadAllAssets();
 
             for (int i = 0; i < temp.Length; i++)
             {

@@ -6,9 +6,9 @@ public static class SystemTime {
 	{
 		get
 		{			
-			long seconds = (long) (System.DateTime.Now.Ticks);
+			long ticks = System.DateTime.Now.Ticks;
 			// One tick is 100 ns, so 10,000,000 ticks give 1.0 seconds.
-			double ret = seconds * 0.0000001;
+			double ret = ticks * 0.0000001;
 			return ret;
 		}
 	}
