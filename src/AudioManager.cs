@@ -25,9 +25,9 @@ public class AudioManager : MonoSingleton<AudioManager>
 
     float CurBgmVolume = 1;
     Coroutine coReadyBgm;
-    Coroutine c;
-    // The source the running voice schedule c plays.
-    AudioSource cAS;
+    Coroutine coVoiceSchedule;
+    // The source the running voice schedule plays.
+    AudioSource voiceScheduleSource;
     private void Start()
     {
         // Saved volumes override the defaults of 1 only when a key exists, so a first run keeps
@@ -308,17 +308,17 @@ public class AudioManager : MonoSingleton<AudioManager>
             // never added.
             GameObject go = listFX[name];
             AudioSource AS = go.GetComponent<AudioSource>();
-            if (c != null)
+            if (coVoiceSchedule != null)
             {
-                StopCoroutine(c);
-                cAS.GetComponent<AudioScript>().Stop(true);
+                StopCoroutine(coVoiceSchedule);
+                voiceScheduleSource.GetComponent<AudioScript>().Stop(true);
                 ResetBGMVolume();
-                c = null;
+                coVoiceSchedule = null;
             }
 
             AS.Stop();
             AS.time = 0;
-            c = StartCoroutine(SceduleStopAudio(AS, AS.clip.length));
+            coVoiceSchedule = StartCoroutine(SceduleStopAudio(AS, AS.clip.length));
         }
     }
 
@@ -380,12 +380,12 @@ public class AudioManager : MonoSingleton<AudioManager>
 
         // A running schedule is cancelled, Voice dropped and the call repeated so a fresh source
         // is built for the new key.
-        if (c != null)
+        if (coVoiceSchedule != null)
         {
-            StopCoroutine(c);
+            StopCoroutine(coVoiceSchedule);
             Voice.GetComponent<AudioScript>().Stop(true);
             ResetBGMVolume();
-            c = null;
+            coVoiceSchedule = null;
             Voice = null;
             PlayVoice(key, startTime, endTime);
             return;
@@ -393,7 +393,7 @@ public class AudioManager : MonoSingleton<AudioManager>
 
         Voice.Stop();
         Voice.time = startTime;
-        c = StartCoroutine(SceduleStopAudio(Voice, endTime));
+        coVoiceSchedule = StartCoroutine(SceduleStopAudio(Voice, endTime));
     }
 
     // 실행 중인 Audio 정지 시킴
@@ -413,10 +413,10 @@ public class AudioManager : MonoSingleton<AudioManager>
     {
         if (Voice != null)
         {
-            if (c != null)
+            if (coVoiceSchedule != null)
             {
-                StopCoroutine(c);
-                c = null;
+                StopCoroutine(coVoiceSchedule);
+                coVoiceSchedule = null;
             }
 
             ResetBGMVolume();
@@ -506,7 +506,7 @@ public class AudioManager : MonoSingleton<AudioManager>
     // 스케줄된 시간동안 재생하고 정지
     IEnumerator SceduleStopAudio(AudioSource AS, float Endtime)
     {
-        cAS = AS;
+        voiceScheduleSource = AS;
         // Music is ducked to 0.1 only when louder than that, and faded back afterward under the
         // same test.
         CurBgmVolume = BGMVolume;
@@ -530,8 +530,8 @@ public class AudioManager : MonoSingleton<AudioManager>
         {
             SetBGMVolume(BGMVolume, true, false);
         }
-        // Clearing c marks that no voice schedule is running.
-        c = null;
+        // Clearing coVoiceSchedule marks that no voice schedule is running.
+        coVoiceSchedule = null;
     }
 
     IEnumerator IsStopAudio(AudioSource AS)
