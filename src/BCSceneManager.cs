@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Text;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -90,14 +89,6 @@ public class BCSceneManager : MonoBehaviour
     }
     public delegate IEnumerator OnNotificationCoroutine();
 
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private Action _exit;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private Action<string> _sceneChageStart;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private Action<string> _sceneChageEnd;
-    [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
-    private Action _backFun;
     /// <summary>
     /// _nextAction is the queued request and _currentAction is the running one; NONE in
     /// _currentAction is what lets a new request be accepted.
@@ -116,121 +107,13 @@ public class BCSceneManager : MonoBehaviour
 
     public OnNotificationCoroutine onFadeOut { get; set; }
 
-    /// <summary>
-    /// Every event accessor below uses a compare-and-swap retry loop, so concurrent subscribe or
-    /// unsubscribe calls are not lost.
-    /// </summary>
-    public event Action Exit
-    {
-        add
-        {
-            Action action;
-            Action exit = this._exit;
-            do
-            {
-                action = exit;
-                Action action2 = (Action)Delegate.Combine(action, value);
-                exit = Interlocked.CompareExchange<Action>(ref this._exit, action2, action);
-            }
-            while (exit != action);
-        }
-        remove
-        {
-            Action action;
-            Action exit = this._exit;
-            do
-            {
-                action = exit;
-                Action action2 = (Action)Delegate.Remove(action, value);
-                exit = Interlocked.CompareExchange<Action>(ref this._exit, action2, action);
-            }
-            while (exit != action);
-        }
-    }
+    public event Action Exit;
 
-    public event Action backFun
-    {
-        add
-        {
-            Action action;
-            Action backFun = this._backFun;
-            do
-            {
-                action = backFun;
-                Action action2 = (Action)Delegate.Combine(action, value);
-                backFun = Interlocked.CompareExchange<Action>(ref this._backFun, action2, action);
-            }
-            while (backFun != action);
-        }
-        remove
-        {
-            Action action;
-            Action backFun = this._backFun;
-            do
-            {
-                action = backFun;
-                Action action2 = (Action)Delegate.Remove(action, value);
-                backFun = Interlocked.CompareExchange<Action>(ref this._backFun, action2, action);
-            }
-            while (backFun != action);
-        }
-    }
+    public event Action backFun;
 
-    public event Action<string> SceneChageEnd
-    {
-        add
-        {
-            Action<string> action;
-            Action<string> sceneChageEnd = this._sceneChageEnd;
-            do
-            {
-                action = sceneChageEnd;
-                Action<string> action2 = (Action<string>)Delegate.Combine(action, value);
-                sceneChageEnd = Interlocked.CompareExchange<Action<string>>(ref this._sceneChageEnd, action2, action);
-            }
-            while (sceneChageEnd != action);
-        }
-        remove
-        {
-            Action<string> action;
-            Action<string> sceneChageEnd = this._sceneChageEnd;
-            do
-            {
-                action = sceneChageEnd;
-                Action<string> action2 = (Action<string>)Delegate.Remove(action, value);
-                sceneChageEnd = Interlocked.CompareExchange<Action<string>>(ref this._sceneChageEnd, action2, action);
-            }
-            while (sceneChageEnd != action);
-        }
-    }
+    public event Action<string> SceneChageEnd;
 
-    public event Action<string> SceneChageStart
-    {
-        add
-        {
-            Action<string> action;
-            Action<string> sceneChageStart = this._sceneChageStart;
-            do
-            {
-                action = sceneChageStart;
-                Action<string> action2 = (Action<string>)Delegate.Combine(action, value);
-                sceneChageStart = Interlocked.CompareExchange<Action<string>>(ref this._sceneChageStart, action2, action);
-            }
-            while (sceneChageStart != action);
-        }
-        remove
-        {
-            Action<string> action;
-            Action<string> sceneChageStart = this._sceneChageStart;
-            do
-            {
-                action = sceneChageStart;
-                Action<string> action2 = (Action<string>)Delegate.Remove(action, value);
-                sceneChageStart = Interlocked.CompareExchange<Action<string>>(ref this._sceneChageStart, action2, action);
-            }
-            while (sceneChageStart != action);
-        }
-    }
+    public event Action<string> SceneChageStart;
     private void Update()
     {
         // The back key is taken only when the manager is idle, the stack has a scene, and
@@ -357,8 +240,8 @@ public class BCSceneManager : MonoBehaviour
                     }
                     else
                     {
-                        if (_exit != null)
-                            _exit();
+                        if (Exit != null)
+                            Exit();
                         _currentAction = ACTION.ACTION_NONE;
                     }
                 }
@@ -538,8 +421,8 @@ public class BCSceneManager : MonoBehaviour
         if (peekScene != null && newScene != null)
             Debug.Log("peekScene : " + peekScene.name + " // newScene : " + newScene.name);
 
-        if (_sceneChageStart != null)
-            _sceneChageStart(newScene.name);
+        if (SceneChageStart != null)
+            SceneChageStart(newScene.name);
 
         if (onFadeIn != null)
             yield return StartCoroutine(onFadeIn());
@@ -628,8 +511,8 @@ public class BCSceneManager : MonoBehaviour
             }
         }
 
-        if (_sceneChageEnd != null)
-            _sceneChageEnd(newScene.name);
+        if (SceneChageEnd != null)
+            SceneChageEnd(newScene.name);
 
         // reset
         _nextData = null;
@@ -668,8 +551,8 @@ public class BCSceneManager : MonoBehaviour
     [MethodImpl(MethodImplOptions.Synchronized)]
     private IEnumerator ChangeScene(SceneInfo peekScene, SceneInfo newScene, float StartDelay, Dictionary<string, object> datas = null)
     {
-        if (_sceneChageStart != null)
-            _sceneChageStart(newScene.name);
+        if (SceneChageStart != null)
+            SceneChageStart(newScene.name);
 
         if (onFadeIn != null)
             yield return StartCoroutine(onFadeIn());
@@ -719,8 +602,8 @@ public class BCSceneManager : MonoBehaviour
             newScene.scene.GetComponent<BCScene>().StartWithData(datas);
         }
 
-        if (_sceneChageEnd != null)
-            _sceneChageEnd(newScene.name);
+        if (SceneChageEnd != null)
+            SceneChageEnd(newScene.name);
 
         // reset
         _nextData = null;
