@@ -2456,10 +2456,10 @@ public class AppManager : MonoSingleton<AppManager>
                     break;
                 for (int i = 0; i < setTable.itemkeys.Length; i++)
                 {
-                    ItemTable itemTable1 = MonoSingleton<DataManager>.Instance.GetContentsData<ItemTable>(setTable.itemkeys[i]);
-                    if (itemTable1 == null)
+                    ItemTable setItemTable = MonoSingleton<DataManager>.Instance.GetContentsData<ItemTable>(setTable.itemkeys[i]);
+                    if (setItemTable == null)
                         continue;
-                    MonoSingleton<DataManager>.Instance.UpDataItemData(itemTable1.key);
+                    MonoSingleton<DataManager>.Instance.UpDataItemData(setItemTable.key);
                 }
                 break;
             case M_DATA.INAPPITEM:
