@@ -387,7 +387,7 @@ public class AppManager : MonoSingleton<AppManager>
             yield break;
         isWaitStory = true;
         yield return new WaitForSeconds(Delay);
-        BCScene scene = (BCScene)(BCSceneManager.Instance.CurrentScene().scene).GetComponent<BCScene>();
+        BCScene scene = BCSceneManager.Instance.CurrentScene().scene.GetComponent<BCScene>();
         if (scene != null)
         {
             while (scene.isWaitLayer())
@@ -781,11 +781,11 @@ public class AppManager : MonoSingleton<AppManager>
 
     public void ResultOnShareTwitter(bool isSuccess)
     {
-        if (isSuccess && !MonoSingleton<DataManager>.Instance.player.isEventCheckArray[0])
+        if (isSuccess && !MonoSingleton<DataManager>.Instance.player.isEventCheckArray[(int)M_EVENT_TYPE.TWITTER_SHARE])
         {
-            MonoSingleton<DataManager>.Instance.UpdatePlayerData(M_DATA.GOLD, Common.EVENT_REWARD_VALUE[0]);
+            MonoSingleton<DataManager>.Instance.UpdatePlayerData(M_DATA.GOLD, Common.EVENT_REWARD_VALUE[(int)M_EVENT_TYPE.TWITTER_SHARE]);
             UpdateBaseData();
-            MonoSingleton<DataManager>.Instance.player.isEventCheckArray[0] = true;
+            MonoSingleton<DataManager>.Instance.player.isEventCheckArray[(int)M_EVENT_TYPE.TWITTER_SHARE] = true;
         }
         shareType = M_EVENT_TYPE.NONE;
         if(actShare != null) actShare();
@@ -1670,7 +1670,7 @@ public class AppManager : MonoSingleton<AppManager>
             }
         }
         goPopupBG.GetComponent<UIPanel>().depth = goPopupBG.transform.parent.GetComponent<UIPanel>().depth - 1;
-        goPopupBG.layer = 10;//ui
+        goPopupBG.layer = (int)M_LAYER.NGUI_Popup;
     }
 
     #endregion
@@ -2456,10 +2456,10 @@ public class AppManager : MonoSingleton<AppManager>
                     break;
                 for (int i = 0; i < setTable.itemkeys.Length; i++)
                 {
-                    ItemTable itemTable1 = MonoSingleton<DataManager>.Instance.GetContentsData<ItemTable>(setTable.itemkeys[i]);
-                    if (itemTable1 == null)
+                    ItemTable setItemTable = MonoSingleton<DataManager>.Instance.GetContentsData<ItemTable>(setTable.itemkeys[i]);
+                    if (setItemTable == null)
                         continue;
-                    MonoSingleton<DataManager>.Instance.UpDataItemData(itemTable1.key);
+                    MonoSingleton<DataManager>.Instance.UpDataItemData(setItemTable.key);
                 }
                 break;
             case M_DATA.INAPPITEM:
@@ -2497,7 +2497,7 @@ public class AppManager : MonoSingleton<AppManager>
     #region 애드몹 애니메이션 on/off 관련
     public void SetActiveMainAD(bool flag)
     {
-        if (!BCSceneManager.Instance.CurrentSceneName().Equals("MainScene"))
+        if (!BCSceneManager.Instance.CurrentSceneName().Equals(Common.SCENE_MAIN))
             return;
         if (Day7ADLib.Instance.isUseDay7Ad() && !Day7ADLib.Instance.GetAdFree())
         {
