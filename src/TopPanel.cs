@@ -38,7 +38,7 @@ public class TopPanel : MonoBehaviour
     {
         // Restarts the recharge timer whenever the bar reappears below full battery. isTimeCheck
         // is cleared in OnDisable, so a coroutine stopped by disabling does not block a new one.
-        if (MonoSingleton<DataManager>.Instance.player.Battery < 100)
+        if (MonoSingleton<DataManager>.Instance.player.Battery < Common.MAX_BATTERY_VALUE)
         {
             if (c == null)
             {
@@ -147,7 +147,7 @@ public class TopPanel : MonoBehaviour
 
         // Every call below 100% tries to start the timer; TimeChek's own flag turns the extra
         // starts into no-ops.
-        if (value < 100)
+        if (value < Common.MAX_BATTERY_VALUE)
         {
             M_Function.FindChildObject(goBattery, "Sprite_time").SetActive(true);
             M_Function.FindChildComponent<UILabel>(goBattery, "Sprite_time", "Label").text = MonoSingleton<DataManager>.Instance.player.GetBatteryChageTimeToString();
