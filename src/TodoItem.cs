@@ -120,7 +120,7 @@ public class TodoItem : MonoBehaviour, IItemUI
 			GameObject goText = M_Function.FindChildObject(gameObject,"Label_max","Sprite_talk");
 
 			for(int i=0;i<data.rType.Length;i++){
-				if((int)data.rType[i] == (int)M_DATA.GOLD)
+				if(data.rType[i] == M_DATA.GOLD)
 				{
 					goGold.SetActive(true);
 					M_Function.FindChildComponent<UILabel>(goGold,"Label").text = data.rValue[i].ToString ("n0");
