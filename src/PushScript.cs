@@ -92,15 +92,15 @@ public class PushScript : BCLayer
 				goBtn.SetActive(value: true);
 				GoContents = M_Function.GetEnumParse<M_APPLIST>(data.ConnectApp);
 			}
-			UILabel component = goTitle.GetComponent<UILabel>();
-			UILabel component2 = goDesc.GetComponent<UILabel>();
+			UILabel uiTitle = goTitle.GetComponent<UILabel>();
+			UILabel uiDesc = goDesc.GetComponent<UILabel>();
 			string text = data.Script;
-			UISprite component3 = goIcon.GetComponent<UISprite>();
+			UISprite uiIcon = goIcon.GetComponent<UISprite>();
 			switch (data.pushType)
 			{
 			case M_PUSHTYPE.TALK:
 			{
-				component3.spriteName = "toast_icon_talk";
+				uiIcon.spriteName = "toast_icon_talk";
 				// Talk and direct-message notices read the character key from the third '|' field,
 				// so keys with fewer than three fields throw here.
 				string charkey = datakey[2];
@@ -110,34 +110,34 @@ public class PushScript : BCLayer
 			}
 			case M_PUSHTYPE.TALKSPECIAL:
 			case M_PUSHTYPE.TALKSPINOFF:
-				component3.spriteName = "toast_icon_talk";
+				uiIcon.spriteName = "toast_icon_talk";
 				break;
 			case M_PUSHTYPE.INSTA_DIRECT:
 			{
-				component3.spriteName = "toast_icon_sns";
-				string charkey2 = datakey[2];
-				CharacterTable characterInfo2 = MonoSingleton<DataManager>.Instance.GetCharacterInfo(charkey2);
-				text = string.Format(data.Script, characterInfo2.Name);
+				uiIcon.spriteName = "toast_icon_sns";
+				string charkey = datakey[2];
+				CharacterTable characterInfo = MonoSingleton<DataManager>.Instance.GetCharacterInfo(charkey);
+				text = string.Format(data.Script, characterInfo.Name);
 				break;
 			}
 			case M_PUSHTYPE.INSTA:
 			case M_PUSHTYPE.INSTA_RE:
-				component3.spriteName = "toast_icon_sns";
+				uiIcon.spriteName = "toast_icon_sns";
 				break;
 			case M_PUSHTYPE.ALRAM:
-				component3.spriteName = "toast_icon_schedule";
+				uiIcon.spriteName = "toast_icon_schedule";
 				break;
 			case M_PUSHTYPE.LOVEMETER:
 				// This type shows no icon and formats the script with subDesc.
-				component3.spriteName = string.Empty;
+				uiIcon.spriteName = string.Empty;
 				text = string.Format(data.Script, data.subDesc);
 				break;
 			case M_PUSHTYPE.TODOLIST:
-				component3.spriteName = "toast_icon_todolist";
+				uiIcon.spriteName = "toast_icon_todolist";
 				break;
 			}
-			component.text = data.Name;
-			component2.text = CommonText.SetTextColor(text, "353535ff");
+			uiTitle.text = data.Name;
+			uiDesc.text = CommonText.SetTextColor(text, "353535ff");
 			// goTween records whichever layout was shown so ShowEffect and HideTimer move the
 			// visible one.
 			goTween = goParent;
@@ -146,14 +146,14 @@ public class PushScript : BCLayer
 		{
 			goParent.SetActive(value: false);
 			goDetailParent.SetActive(value: true);
-			UISprite component4 = M_Function.FindChildComponent<UISprite>(goDetailParent, "Icon");
-			UI2DSprite component5 = M_Function.FindChildComponent<UI2DSprite>(component4.gameObject, "2D Sprite");
-			UILabel component6 = M_Function.FindChildComponent<UILabel>(goDetailParent, "Desc");
-			string charkey3 = datakey[2];
-			CharacterTable characterInfo3 = MonoSingleton<DataManager>.Instance.GetCharacterInfo(charkey3);
-			component6.text = CommonText.SetTextColor(string.Format(data.Script, characterInfo3.Name), "353535ff");
-			component5.sprite2D = MonoSingleton<ResourceManager>.Instance.LoadAssetbundle<Sprite>(Common.ASSETBUNDLE_PROFILEIMG, MonoSingleton<DataManager>.Instance.GetCharacterProfileimg(charkey3));
-			component4.spriteName = characterInfo3.SmallProfileimg + "_bg";
+			UISprite uiDetailIcon = M_Function.FindChildComponent<UISprite>(goDetailParent, "Icon");
+			UI2DSprite uiDetailProfile = M_Function.FindChildComponent<UI2DSprite>(uiDetailIcon.gameObject, "2D Sprite");
+			UILabel uiDetailDesc = M_Function.FindChildComponent<UILabel>(goDetailParent, "Desc");
+			string charkey = datakey[2];
+			CharacterTable characterInfo = MonoSingleton<DataManager>.Instance.GetCharacterInfo(charkey);
+			uiDetailDesc.text = CommonText.SetTextColor(string.Format(data.Script, characterInfo.Name), "353535ff");
+			uiDetailProfile.sprite2D = MonoSingleton<ResourceManager>.Instance.LoadAssetbundle<Sprite>(Common.ASSETBUNDLE_PROFILEIMG, MonoSingleton<DataManager>.Instance.GetCharacterProfileimg(charkey));
+			uiDetailIcon.spriteName = characterInfo.SmallProfileimg + "_bg";
 			goTween = goDetailParent;
 		}
 	}
@@ -185,7 +185,6 @@ public class PushScript : BCLayer
 		// case.
 		if (null != goTween)
 		{
-			TweenPosition component = goTween.GetComponent<TweenPosition>();
 			// Slides down from 140 units above over 1 s, then HideEffect starts the hide timer.
 			M_Function.DefaultTweenPosition(goTween, new Vector3(0f, 140f, 0f), Vector3.zero, 1f, 0f);
 			HideEffect();
@@ -204,7 +203,6 @@ public class PushScript : BCLayer
 	private IEnumerator HideTimer()
 	{
 		yield return new WaitForSeconds(3f);
-		TweenPosition component = goTween.GetComponent<TweenPosition>();
 		M_Function.DefaultTweenPosition(goTween, Vector3.zero, new Vector3(0f, 140f, 0f), 1f, 0f);
 		yield return new WaitForSeconds(1.5f);
 		EndLayer();
