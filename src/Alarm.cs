@@ -64,13 +64,13 @@ public class Alarm : BCLayer, IApplication, IBase
 			MonoSingleton<AppManager>.Instance.ShowGameItem(Common.GOBJ_TOAST_TEXT_POPUP, M_CAMERA.POPUP).GetComponent<ToastPopupScript>().Setup("아직은 받은 알림이 없습니다.");
 		}
 		// Items are built from last to first.
-		for (int num = listOpenAlram.Count - 1; num >= 0; num--)
+		for (int i = listOpenAlram.Count - 1; i >= 0; i--)
 		{
-			GameObject gameObject = Object.Instantiate(goItem) as GameObject;
-			gameObject.transform.parent = uiTable.transform;
-			gameObject.transform.localPosition = Vector3.zero;
-			gameObject.transform.localScale = Vector3.one;
-			gameObject.GetComponent<AlramItemScript>().Setup(listOpenAlram[num].key);
+			GameObject go = Object.Instantiate(goItem) as GameObject;
+			go.transform.parent = uiTable.transform;
+			go.transform.localPosition = Vector3.zero;
+			go.transform.localScale = Vector3.one;
+			go.GetComponent<AlramItemScript>().Setup(listOpenAlram[i].key);
 		}
 		uiTable.Reposition();
 		M_Function.FindChildComponent<UIScrollView>(base.gameObject, "Bg", "Scroll View").SetDragAmount(0f, 0f, false);
