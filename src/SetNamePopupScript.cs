@@ -30,15 +30,15 @@ public class SetNamePopupScript : BCLayer
 
     public void DoOnClickAccept()
     {
-        string value = uiLastname.value;
-        string txt = uiName.value;
+        string lastName = uiLastname.value;
+        string firstName = uiName.value;
         // An empty surname or given name shows a toast and keeps the popup open.
-        if (string.IsNullOrEmpty(value) || string.IsNullOrEmpty(txt))
+        if (string.IsNullOrEmpty(lastName) || string.IsNullOrEmpty(firstName))
         {
             MonoSingleton<AppManager>.Instance.ShowGameItem(Common.GOBJ_TOAST_TEXT_POPUP, M_CAMERA.POPUP).GetComponent<ToastPopupScript>().Setup("성, 이름을 모두 입력해주세요!");
             return;
         }
-        MonoSingleton<DataManager>.Instance.player.SetName(value, txt);
+        MonoSingleton<DataManager>.Instance.player.SetName(lastName, firstName);
         // Saves locally before the main flow starts so the name survives a restart.
         MonoSingleton<DataManager>.Instance.LocalSaveData();
         EndLayer();
