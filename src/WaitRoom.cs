@@ -48,7 +48,7 @@ public class WaitRoom : BCScene
     Coroutine corBottomAni;
     Coroutine corScroll;
     bool isTimePackPopup;
-    Coroutine StartTimer;
+    Coroutine corDailyGift;
     public bool isShowApp = true;
 
     private void Awake()
@@ -429,8 +429,8 @@ public class WaitRoom : BCScene
 
     public void CheckDailyGift()
     {
-        if (StartTimer != null) StopCoroutine(StartTimer);
-        StartTimer = StartCoroutine(UpdateDailyGift());
+        if (corDailyGift != null) StopCoroutine(corDailyGift);
+        corDailyGift = StartCoroutine(UpdateDailyGift());
     }
 
     #region 애니메이션
