@@ -12,41 +12,9 @@ using System;
 public class SetupPopupScript : BCLayer , IPopupUI
 {
     /// <summary>
-    /// The on close.
-    /// </summary>
-    private EventHandler<EventArgs> _OnClose;
-    /// <summary>
     /// Occurs when on close.
     /// </summary>
-    public event EventHandler<EventArgs> OnClose
-    {
-        // Retries the swap until no other thread replaced the delegate between the read and the
-        // exchange, so concurrent subscribers are never lost.
-        add
-        {
-            EventHandler<EventArgs> onClose = this._OnClose;
-            EventHandler<EventArgs> eventHandler;
-            do
-            {
-                eventHandler = onClose;
-                onClose = System.Threading.Interlocked.CompareExchange(ref this._OnClose, (EventHandler<EventArgs>)System.Delegate.Combine(eventHandler, value), onClose);
-            }
-            while (onClose != eventHandler);
-        }
-        // Same compare-and-swap loop as add, so a concurrent removal cannot undo another thread's
-        // change.
-        remove
-        {
-            EventHandler<EventArgs> onClose = this._OnClose;
-            EventHandler<EventArgs> eventHandler;
-            do
-            {
-                eventHandler = onClose;
-                onClose = System.Threading.Interlocked.CompareExchange(ref this._OnClose, (EventHandler<EventArgs>)System.Delegate.Remove(eventHandler, value), onClose);
-            }
-            while (onClose != eventHandler);
-        }
-    }
+    public event EventHandler<EventArgs> OnClose;
 
     /// <summary>
     /// 내정보 컨테이너.

@@ -43,109 +43,19 @@ public class ShareGroupPopup : BCLayer, IPopupUI
 	public int rewardValue = 10;
 
 	/// <summary>
-	/// The on close.
-	/// </summary>
-	private EventHandler<EventArgs> _OnClose;
-
-	/// <summary>
 	/// Occurs when on close.
 	/// </summary>
-	public event EventHandler<EventArgs> OnClose
-	{
-		add
-		{
-			// Compare-and-swap loop so concurrent subscribers are not lost.
-			EventHandler<EventArgs> onClose = _OnClose;
-			EventHandler<EventArgs> eventHandler;
-			do
-			{
-				eventHandler = onClose;
-				onClose = System.Threading.Interlocked.CompareExchange(ref _OnClose,
-					(EventHandler<EventArgs>) Delegate.Combine(eventHandler, value), onClose);
-			} while (onClose != eventHandler);
-		}
-		remove
-		{
-			EventHandler<EventArgs> onClose = this._OnClose;
-			EventHandler<EventArgs> eventHandler;
-			do
-			{
-				eventHandler = onClose;
-				onClose = System.Threading.Interlocked.CompareExchange(ref this._OnClose,
-					(EventHandler<EventArgs>) Delegate.Remove(eventHandler, value), onClose);
-			} while (onClose != eventHandler);
-		}
-	}
-
-	/// <summary>
-	/// The actupdate.
-	/// </summary>
-	private Action actupdate;
+	public event EventHandler<EventArgs> OnClose;
 
 	/// <summary>
 	/// Occurs when actupdate.
 	/// </summary>
-	public event Action actUpdate
-	{
-		add
-		{
-			// Same lock-free combine as OnClose, applied to actUpdate.
-			Action action = this.actupdate;
-			Action action2;
-			do
-			{
-				action2 = action;
-				action = System.Threading.Interlocked.CompareExchange(ref this.actupdate,
-					(Action) Delegate.Combine(action2, value), action);
-			} while (action != action2);
-		}
-		remove
-		{
-			Action action = this.actupdate;
-			Action action2;
-			do
-			{
-				action2 = action;
-				action = System.Threading.Interlocked.CompareExchange(ref this.actupdate,
-					(Action) Delegate.Remove(action2, value), action);
-			} while (action != action2);
-		}
-	}
-
-	/// <summary>
-	/// The actreward.
-	/// </summary>
-	private Action<int> actreward;
+	public event Action actUpdate;
 
 	/// <summary>
 	/// Occurs when actreward.
 	/// </summary>
-	public event Action<int> actReward
-	{
-		add
-		{
-			// Same lock-free combine, applied to the reward callback.
-			Action<int> action = this.actreward;
-			Action<int> action2;
-			do
-			{
-				action2 = action;
-				action = System.Threading.Interlocked.CompareExchange(ref this.actreward,
-					(Action<int>) Delegate.Combine(action2, value), action);
-			} while (action != action2);
-		}
-		remove
-		{
-			Action<int> action = this.actreward;
-			Action<int> action2;
-			do
-			{
-				action2 = action;
-				action = System.Threading.Interlocked.CompareExchange(ref this.actreward,
-					(Action<int>) Delegate.Remove(action2, value), action);
-			} while (action != action2);
-		}
-	}
+	public event Action<int> actReward;
 
 	/// <summary>
 	/// Starts the layer.
@@ -260,8 +170,8 @@ public class ShareGroupPopup : BCLayer, IPopupUI
 					if (!MonoSingleton<DataManager>.Instance.player.arrShare[(int) select])
 					{
 						MonoSingleton<DataManager>.Instance.player.arrShare[(int) select] = true;
-						if (actreward != null)
-							actreward(rewardValue);
+						if (actReward != null)
+							actReward(rewardValue);
 					}
 					break;
 			}
