@@ -134,7 +134,7 @@ public class GalleryScript : BCLayer, IApplication
 	{
 		listItemgroup.Clear();
 
-		for (int i = 0; i < 4 ; i ++)
+		for (int i = 0; i < (int)TAPTYPE.MAX ; i ++)
 		{
 			listItemgroup.Add(new List<GalleryTable>());
 		}
