@@ -22,7 +22,7 @@ public class CharacterManager : MonoSingleton<CharacterManager>
         List<CharacterTable> list = MonoSingleton<DataManager>.Instance.GetCharacterlist();
         for (int i = 0; i < list.Count; ++i)
         {
-            GameObject go = (GameObject)Resources.Load<GameObject>(PrefabsPath + list[i].prefabfile);
+            GameObject go = Resources.Load<GameObject>(PrefabsPath + list[i].prefabfile);
             if (go == null)
                 continue;
 
