@@ -204,7 +204,7 @@ public class CodiPopup : BCLayer, M_Defines.IPopupUI
             go.GetComponent<BaseCharacter>().isForceActive = true;
             // Each character is drawn above the popup panel, in a higher depth per slot.
             go.GetComponent<UIPanel>().depth = gameObject.GetComponent<UIPanel>().depth + index + 1;
-            NGUITools.SetLayer(go, 10);
+            NGUITools.SetLayer(go, (int)M_Defines.M_LAYER.NGUI_Popup);
 
             M_Function.FindChildObject(go, "Container").transform.localScale = new Vector3(0.9f, 0.9f, 0f);
             go.GetComponent<BaseCharacter>().Setup(keys[length]);
