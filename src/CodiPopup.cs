@@ -298,7 +298,7 @@ public class CodiPopup : BCLayer, M_Defines.IPopupUI
             }
 
             AppManager.Instance.ShowDefalutPopup(
-                1,
+                M_Defines.M_POPUP.OK,
                 Common.POPUP_ICON_WARNING,
                 "공유",
                 result,

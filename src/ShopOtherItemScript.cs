@@ -105,7 +105,7 @@ public class ShopOtherItemScript : MonoBehaviour, IItemUI {
 	}
 	public void DoOnClickBuy()
 	{
-		MonoSingleton<AppManager>.Instance.ShowDefalutPopup(2, Common.POPUP_ICON_SHOP,  Common.TEXT_APP_SHOP, CommonText.GetText(101, idata.Script), CommonText.GetText(1008), BuyCallback, null);
+		MonoSingleton<AppManager>.Instance.ShowDefalutPopup(M_POPUP.YESNO, Common.POPUP_ICON_SHOP,  Common.TEXT_APP_SHOP, CommonText.GetText(101, idata.Script), CommonText.GetText(1008), BuyCallback, null);
 	}
 	
 	void BuyCallback()

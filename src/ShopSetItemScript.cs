@@ -209,12 +209,12 @@ public class ShopSetItemScript : ShopSingleItemScript {
 		// already held.
 		if(isHaveItem())
 		{
-			MonoSingleton<AppManager>.Instance.ShowDefalutPopup(1, Common.POPUP_ICON_SHOPWARNING,  Common.TEXT_APP_SHOP, CommonText.GetText(5), null, null, null);
+			MonoSingleton<AppManager>.Instance.ShowDefalutPopup(M_POPUP.OK, Common.POPUP_ICON_SHOPWARNING,  Common.TEXT_APP_SHOP, CommonText.GetText(5), null, null, null);
 			
 			return;
 		}
 		
-		MonoSingleton<AppManager>.Instance.ShowDefalutPopup(2, Common.POPUP_ICON_SHOP,  Common.TEXT_APP_SHOP, CommonText.GetText(101, data.Name), CommonText.GetText(1008), BuyCallback, null);
+		MonoSingleton<AppManager>.Instance.ShowDefalutPopup(M_POPUP.YESNO, Common.POPUP_ICON_SHOP,  Common.TEXT_APP_SHOP, CommonText.GetText(101, data.Name), CommonText.GetText(1008), BuyCallback, null);
 	}
 	
 	void BuyCallback()

@@ -224,7 +224,7 @@ public class ShopSingleItemScript : MonoBehaviour, IItemUI
 
     public virtual void DoOnClickBuy()
     {
-        MonoSingleton<AppManager>.Instance.ShowDefalutPopup(2, Common.POPUP_ICON_SHOP, Common.TEXT_APP_SHOP, CommonText.GetText(101, data.Script), CommonText.GetText( 1008 ), BuyStep, null);
+        MonoSingleton<AppManager>.Instance.ShowDefalutPopup(M_POPUP.YESNO, Common.POPUP_ICON_SHOP, Common.TEXT_APP_SHOP, CommonText.GetText(101, data.Script), CommonText.GetText( 1008 ), BuyStep, null);
     }
 
 	/// <summary>
@@ -235,7 +235,7 @@ public class ShopSingleItemScript : MonoBehaviour, IItemUI
 	{
 		if( parentItem != null && !parentItem.isHaveItem() )
 		{
-			MonoSingleton<AppManager>.Instance.ShowDefalutPopup( 2, Common.POPUP_ICON_SHOP, Common.TEXT_APP_SHOP, CommonText.GetText( 6 ), "확인", BuyCallback, null );
+			MonoSingleton<AppManager>.Instance.ShowDefalutPopup( M_POPUP.YESNO, Common.POPUP_ICON_SHOP, Common.TEXT_APP_SHOP, CommonText.GetText( 6 ), "확인", BuyCallback, null );
 		}
 		else
 			BuyCallback();
