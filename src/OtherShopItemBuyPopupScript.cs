@@ -33,15 +33,15 @@ public class OtherShopItemBuyPopupScript : BCLayer, IPopupUI, IBase
         {
             if (!Day7ADLib.Instance.isUseDay7Ad())
             {
-                M_Function.FindChildObject(gameObject, "TopContainer", "ChargeTable").SetActive(value: false);
+                M_Function.FindChildObject(gameObject, "TopContainer", "ChargeTable").SetActive(false);
             }
             else
             {
-                M_Function.FindChildObject(gameObject, "TopContainer", "ChargeTable").SetActive(value: true);
+                M_Function.FindChildObject(gameObject, "TopContainer", "ChargeTable").SetActive(true);
             }
         }
-        MonoSingleton<AppManager>.Instance.DefaultPopupAni(base.gameObject);
-        MonoSingleton<AppManager>.Instance.SetPopupBG(flag: true, base.transform);
+        MonoSingleton<AppManager>.Instance.DefaultPopupAni(gameObject);
+        MonoSingleton<AppManager>.Instance.SetPopupBG(true, transform);
     }
 
     public override void EndLayer()
@@ -49,8 +49,8 @@ public class OtherShopItemBuyPopupScript : BCLayer, IPopupUI, IBase
         // Clears accept listeners so a reused popup does not fire callbacks registered by an
         // earlier opener.
         OnAccept = null;
-        gameObject.SetActive(value: false);
-        MonoSingleton<AppManager>.Instance.SetPopupBG(flag: false, base.transform);
+        gameObject.SetActive(false);
+        MonoSingleton<AppManager>.Instance.SetPopupBG(false, transform);
         MonoSingleton<AppManager>.Instance.UpdateData -= SetGold;
         base.EndLayer();
     }
@@ -62,8 +62,8 @@ public class OtherShopItemBuyPopupScript : BCLayer, IPopupUI, IBase
 
     public void Init()
     {
-        goDesc = M_Function.FindChildObject(base.gameObject, "Desc");
-        goGold = M_Function.FindChildComponent<UILabel>(base.gameObject, "TopContainer", "Sprite_gold", "Label");
+        goDesc = M_Function.FindChildObject(gameObject, "Desc");
+        goGold = M_Function.FindChildComponent<UILabel>(gameObject, "TopContainer", "Sprite_gold", "Label");
     }
 
     public void Setup()
@@ -74,8 +74,8 @@ public class OtherShopItemBuyPopupScript : BCLayer, IPopupUI, IBase
         {
             return;
         }
-        UILabel uILabel = M_Function.FindChildComponent<UILabel>(base.gameObject, "Btn_buy", "Label_price");
-        uILabel.text = iData.Price.ToString("n0");
+        UILabel priceLabel = M_Function.FindChildComponent<UILabel>(gameObject, "Btn_buy", "Label_price");
+        priceLabel.text = iData.Price.ToString("n0");
     }
 
     /// <summary>
@@ -84,7 +84,7 @@ public class OtherShopItemBuyPopupScript : BCLayer, IPopupUI, IBase
     /// </summary>
     public void Setup(string key)
     {
-        data = M_Function.FindChildComponent<ShopOtherItemScript>(base.gameObject, "Desc", "Item");
+        data = M_Function.FindChildComponent<ShopOtherItemScript>(gameObject, "Desc", "Item");
         if (data == null)
         {
             Debug.LogError("아이템이 존재 하지 않습니다. : " + key);
@@ -124,14 +124,14 @@ public class OtherShopItemBuyPopupScript : BCLayer, IPopupUI, IBase
     {
         // The shop index is the last two characters of the button name, e.g. "Btn_free03" gives 3;
         // names shorter than two characters throw.
-        int num = int.Parse(go.name.Substring(go.name.Length - 2, 2));
-        MonoSingleton<AppManager>.Instance.ShowFreeChargeShop(num);
+        int freeChargeNum = int.Parse(go.name.Substring(go.name.Length - 2, 2));
+        MonoSingleton<AppManager>.Instance.ShowFreeChargeShop(freeChargeNum);
     }
 
     public void DoOnClickChargeGold()
     {
-        SpecialShopPopup component = MonoSingleton<AppManager>.Instance.ShowGameItem(Common.GOBJ_SPECIALSHOP_POPUP, M_CAMERA.POPUP).GetComponent<SpecialShopPopup>();
-        component.SetupToGold();
+        SpecialShopPopup popupInfo = MonoSingleton<AppManager>.Instance.ShowGameItem(Common.GOBJ_SPECIALSHOP_POPUP, M_CAMERA.POPUP).GetComponent<SpecialShopPopup>();
+        popupInfo.SetupToGold();
     }
 
     public void DoOnClickStoryAccept()
