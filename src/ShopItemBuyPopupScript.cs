@@ -120,7 +120,7 @@ public class ShopItemBuyPopupScript : BCLayer, M_Defines.IPopupUI, M_Defines.IBa
             List<string> targetCharList = new List<string>();
             // Character "1" is the default named in the couple message; it is replaced by the last
             // item whose target is not "0".
-            CharacterTable girlInfo = M_Defines.MonoSingleton<DataManager>.Instance.GetCharacterInfo("1");
+            CharacterTable boyInfo = M_Defines.MonoSingleton<DataManager>.Instance.GetCharacterInfo("1");
             bool isCouple = false;
             int charmValue = 0;
             for (int i = 0; i < data.itemkeys.Length; i++)
@@ -136,7 +136,7 @@ public class ShopItemBuyPopupScript : BCLayer, M_Defines.IPopupUI, M_Defines.IBa
                 // changes the share reward and message.
                 if (!itemInfo.CharTarget.Equals("0"))
                 {
-                    girlInfo = M_Defines.MonoSingleton<DataManager>.Instance.GetCharacterInfo(itemInfo.CharTarget);
+                    boyInfo = M_Defines.MonoSingleton<DataManager>.Instance.GetCharacterInfo(itemInfo.CharTarget);
                     isCouple = true;
                 }
 
@@ -160,7 +160,7 @@ public class ShopItemBuyPopupScript : BCLayer, M_Defines.IPopupUI, M_Defines.IBa
             M_Defines.MonoSingleton<AppManager>.Instance.AddData("CodiPopup_share_value", isCouple ? M_Defines.Common.COUPLE_CODI_SHARE_REWARD_VALUE : M_Defines.Common.GIRL_CODI_SET_SHARE_REWARD_VALUE);
             if (isCouple)
             {
-                string _str = Myevan.Korean.ReplaceJosa(M_Defines.CommonText.GetText(122, girlInfo.Name)) + M_Defines.CommonText.GetText(119, data.Name);
+                string _str = Myevan.Korean.ReplaceJosa(M_Defines.CommonText.GetText(122, boyInfo.Name)) + M_Defines.CommonText.GetText(119, data.Name);
                 M_Defines.MonoSingleton<AppManager>.Instance.AddData("CodiPopup_share_message", _str);
             }
             else
