@@ -124,15 +124,15 @@ public class BoyCharacter : BaseCharacter {
 			break;
 		}
 		if(target != null) {
-			Sprite smart = target.sprite2D;
+			Sprite sprite = target.sprite2D;
 			// An empty filename clears the slot, which is how SetStoryRemoveAcc removes the
 			// accessory for characters "3" and "4".
 			if(!string.IsNullOrEmpty(filename) && !isSet)
-				smart = M_Defines.MonoSingleton<ResourceManager>.Instance.LoadAssetbundle<Sprite>(M_Defines.Common.ASSETBUNDLE_CODI, filename);
+				sprite = M_Defines.MonoSingleton<ResourceManager>.Instance.LoadAssetbundle<Sprite>(M_Defines.Common.ASSETBUNDLE_CODI, filename);
 			else if(string.IsNullOrEmpty(filename) && !isSet)
-				smart = null;
+				sprite = null;
 
-			target.sprite2D = smart;
+			target.sprite2D = sprite;
 			target.MakePixelPerfect();
 		}
 	}
