@@ -54,10 +54,10 @@ public class UpdateShopPopup : BCLayer, IPopupUI
         for (int i = 0; i < list.Count; i++)
         {
             ItemSetTable data = (ItemSetTable)list[i];
-            bool flag = false;
+            bool isExcluded = false;
 
             if (data.key.Equals("P_SET_1"))
-                flag = true;
+                isExcluded = true;
             else
             {
                 for (int j = 0; j < data.itemkeys.Length; j++)
@@ -65,13 +65,13 @@ public class UpdateShopPopup : BCLayer, IPopupUI
                     string _key = data.itemkeys[j];
                     if (MonoSingleton<DataManager>.Instance.isInvenItem(_key))
                     {
-                        flag = true;
+                        isExcluded = true;
                         break;
                     }
                 }
             }
 
-            if (!flag)
+            if (!isExcluded)
                 _list.Add(data.key);
         }
 
