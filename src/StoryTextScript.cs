@@ -51,8 +51,8 @@ public class StoryTextScript : BaseStory
 	{
 		uiBG = M_Defines.M_Function.FindChildComponent<UI2DSprite>(base.gameObject, "BG");
 		uiTable = M_Defines.M_Function.FindChildComponent<UITable>(base.gameObject, "Table");
-		UnityEngine.GameObject gameObject = M_Defines.M_Function.FindChildObject(base.gameObject, "TopPanel");
-		uiName = M_Defines.M_Function.FindChildComponent<UILabel>(gameObject, "Label_title");
+		UnityEngine.GameObject goTopPanel = M_Defines.M_Function.FindChildObject(base.gameObject, "TopPanel");
+		uiName = M_Defines.M_Function.FindChildComponent<UILabel>(goTopPanel, "Label_title");
 		uiText = Resources.Load<UnityEngine.GameObject>("Prefabs/Ingame/TextItem");
 	}
 
@@ -60,10 +60,10 @@ public class StoryTextScript : BaseStory
 	{
 		isClose = false;
 		// The cover is removed once shown so it will not appear again on a later StartLayer.
-		string text = Convert.ToString(M_Defines.MonoSingleton<AppManager>.Instance.GetData("StoryCover"));
-		if (!string.IsNullOrEmpty(text))
+		string cover = Convert.ToString(M_Defines.MonoSingleton<AppManager>.Instance.GetData("StoryCover"));
+		if (!string.IsNullOrEmpty(cover))
 		{
-			M_Defines.MonoSingleton<AppManager>.Instance.ShowCover(text);
+			M_Defines.MonoSingleton<AppManager>.Instance.ShowCover(cover);
 			M_Defines.MonoSingleton<AppManager>.Instance.RemoveData("StoryCover");
 		}
 		isNextEnable = false;
@@ -127,15 +127,15 @@ public class StoryTextScript : BaseStory
 	{
 		// Setup must run before arrScript is read; arrScript[0] is this row's text.
 		d.Setup();
-		UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate(uiText) as UnityEngine.GameObject;
-		gameObject.name = d.arrScript[0].Replace("FullName", M_Defines.MonoSingleton<DataManager>.Instance.player.FullName).Replace("UserName", M_Defines.MonoSingleton<DataManager>.Instance.player.Name);
-		gameObject.transform.parent = uiTable.transform;
-		gameObject.transform.localPosition = UnityEngine.Vector3.zero;
-		gameObject.transform.localScale = UnityEngine.Vector3.one;
+		UnityEngine.GameObject goText = UnityEngine.Object.Instantiate(uiText) as UnityEngine.GameObject;
+		goText.name = d.arrScript[0].Replace("FullName", M_Defines.MonoSingleton<DataManager>.Instance.player.FullName).Replace("UserName", M_Defines.MonoSingleton<DataManager>.Instance.player.Name);
+		goText.transform.parent = uiTable.transform;
+		goText.transform.localPosition = UnityEngine.Vector3.zero;
+		goText.transform.localScale = UnityEngine.Vector3.one;
 		// The label keeps alpha 0 until NextData fades it in.
-		gameObject.GetComponent<UILabel>().text = Myevan.Korean.ReplaceJosa(gameObject.name);
-		gameObject.GetComponent<UILabel>().alpha = 0f;
-		listGobj.Add(gameObject);
+		goText.GetComponent<UILabel>().text = Myevan.Korean.ReplaceJosa(goText.name);
+		goText.GetComponent<UILabel>().alpha = 0f;
+		listGobj.Add(goText);
 		// Effects read from data apply to listGobj[curIndex]. During building, curIndex equals the
 		// number of labels built before this one, so that is the label just added.
 		data = d;
@@ -255,19 +255,19 @@ public class StoryTextScript : BaseStory
 				// A row without its own background uses FindStoryBG. The sprite is reloaded and
 				// faded only when none is shown or the name differs, so an unchanged background
 				// does not flash.
-				string bGFileName = M_Defines.MonoSingleton<DataManager>.Instance.FindStoryBG(storykey, storyindex + 1, M_Defines.M_STORY_TYPE.TEXT).BGFileName;
-				if (!string.IsNullOrEmpty(bGFileName))
+				string bgname = M_Defines.MonoSingleton<DataManager>.Instance.FindStoryBG(storykey, storyindex + 1, M_Defines.M_STORY_TYPE.TEXT).BGFileName;
+				if (!string.IsNullOrEmpty(bgname))
 				{
 					if (uiBG.sprite2D == null)
 					{
-						UnityEngine.Sprite sprite2 = M_Defines.MonoSingleton<ResourceManager>.Instance.LoadAssetbundle<UnityEngine.Sprite>(M_Defines.Common.ASSETBUNDLE_BG, bGFileName);
-						uiBG.sprite2D = sprite2;
+						UnityEngine.Sprite sprite = M_Defines.MonoSingleton<ResourceManager>.Instance.LoadAssetbundle<UnityEngine.Sprite>(M_Defines.Common.ASSETBUNDLE_BG, bgname);
+						uiBG.sprite2D = sprite;
 						M_Defines.M_Function.DefaultTweenAlpha(uiBG.gameObject, 0f, 1f, 0.5f, 0f, UITweener.Style.Once);
 					}
-					else if (uiBG.sprite2D.name != bGFileName)
+					else if (uiBG.sprite2D.name != bgname)
 					{
-						UnityEngine.Sprite sprite3 = M_Defines.MonoSingleton<ResourceManager>.Instance.LoadAssetbundle<UnityEngine.Sprite>(M_Defines.Common.ASSETBUNDLE_BG, bGFileName);
-						uiBG.sprite2D = sprite3;
+						UnityEngine.Sprite sprite = M_Defines.MonoSingleton<ResourceManager>.Instance.LoadAssetbundle<UnityEngine.Sprite>(M_Defines.Common.ASSETBUNDLE_BG, bgname);
+						uiBG.sprite2D = sprite;
 						M_Defines.M_Function.DefaultTweenAlpha(uiBG.gameObject, 0f, 1f, 0.5f, 0f, UITweener.Style.Once);
 					}
 				}
@@ -308,7 +308,7 @@ public class StoryTextScript : BaseStory
 	/// </summary>
 	protected override void GetStoryEffect(M_Defines.M_STORYEFFECT effect, string value = "")
 	{
-		UnityEngine.GameObject uiText = listGobj[curIndex];
+		UnityEngine.GameObject goText = listGobj[curIndex];
 		if (effect == M_Defines.M_STORYEFFECT.FontSize)
 		{
 			int fontSize = 28;
@@ -316,12 +316,12 @@ public class StoryTextScript : BaseStory
 			// size.
 			if (int.TryParse(value, out fontSize))
 			{
-				uiText.GetComponent<UILabel>().fontSize = fontSize;
+				goText.GetComponent<UILabel>().fontSize = fontSize;
 			}
 		}
 		if (effect == M_Defines.M_STORYEFFECT.FontColor && !string.IsNullOrEmpty(value))
 		{
-			uiText.GetComponent<UILabel>().color = M_Defines.M_Function.GetColor(value + "00");
+			goText.GetComponent<UILabel>().color = M_Defines.M_Function.GetColor(value + "00");
 		}
 		if (effect == M_Defines.M_STORYEFFECT.Memory)
 		{
@@ -331,11 +331,11 @@ public class StoryTextScript : BaseStory
 		}
 		if (effect == M_Defines.M_STORYEFFECT.TablePadding)
 		{
-			int result = 25;
-			if (int.TryParse(value, out result))
+			int padding = 25;
+			if (int.TryParse(value, out padding))
 			{
 				// Only vertical padding is set. The table is enabled so Reposition takes effect.
-				uiTable.padding = new UnityEngine.Vector2(0f, result);
+				uiTable.padding = new UnityEngine.Vector2(0f, padding);
 				uiTable.enabled = true;
 				uiTable.Reposition();
 			}
