@@ -40,19 +40,19 @@ public class TalkDataScript : MonoBehaviour
 	{
 		// Lookups depend on the prefab's child names. The profile image is found only when its
 		// background exists.
-		GameObject gameObject = M_Defines.M_Function.FindChildObject(base.gameObject, "Container");
-		Text = M_Defines.M_Function.FindChildComponent<UILabel>(gameObject, "Label");
+		GameObject goContainer = M_Defines.M_Function.FindChildObject(base.gameObject, "Container");
+		Text = M_Defines.M_Function.FindChildComponent<UILabel>(goContainer, "Label");
 		uiTalkBg = M_Defines.M_Function.FindChildComponent<UISprite>(Text.gameObject, "TalkBg");
-		Name = M_Defines.M_Function.FindChildComponent<UILabel>(gameObject, "Name");
-		Emotion = M_Defines.M_Function.FindChildComponent<UI2DSprite>(gameObject, "Emotion");
-		imgtalk = M_Defines.M_Function.FindChildComponent<UI2DSprite>(gameObject, "ImgBg", "Image");
-		uiImgBg = M_Defines.M_Function.FindChildComponent<UISprite>(gameObject, "ImgBg");
-		profileBg = M_Defines.M_Function.FindChildComponent<UISprite>(gameObject, "2DSprite_iconbg");
+		Name = M_Defines.M_Function.FindChildComponent<UILabel>(goContainer, "Name");
+		Emotion = M_Defines.M_Function.FindChildComponent<UI2DSprite>(goContainer, "Emotion");
+		imgtalk = M_Defines.M_Function.FindChildComponent<UI2DSprite>(goContainer, "ImgBg", "Image");
+		uiImgBg = M_Defines.M_Function.FindChildComponent<UISprite>(goContainer, "ImgBg");
+		profileBg = M_Defines.M_Function.FindChildComponent<UISprite>(goContainer, "2DSprite_iconbg");
 		if (profileBg != null)
 		{
 			profileimg = M_Defines.M_Function.FindChildComponent<UI2DSprite>(profileBg.gameObject, "2DSprite_icon");
 		}
-		goGift = M_Defines.M_Function.FindChildObject(gameObject, "Gift");
+		goGift = M_Defines.M_Function.FindChildObject(goContainer, "Gift");
 	}
 
 	private void Start()
@@ -296,20 +296,20 @@ public class TalkDataScript : MonoBehaviour
 
 	public void SetGift(string key)
 	{
-		if (!(goGift == null))
+		if (goGift != null)
 		{
-			UILabel uILabel = M_Defines.M_Function.FindChildComponent<UILabel>(goGift, "Label");
-			UI2DSprite uI2DSprite = M_Defines.M_Function.FindChildComponent<UI2DSprite>(goGift, "Sprite_bg", "Image");
-			UILabel uILabel2 = M_Defines.M_Function.FindChildComponent<UILabel>(goGift, "Sprite_bg", "Label");
+			UILabel uiMessage = M_Defines.M_Function.FindChildComponent<UILabel>(goGift, "Label");
+			UI2DSprite uiImage = M_Defines.M_Function.FindChildComponent<UI2DSprite>(goGift, "Sprite_bg", "Image");
+			UILabel uiPackName = M_Defines.M_Function.FindChildComponent<UILabel>(goGift, "Sprite_bg", "Label");
 			ItemTable contentsData = M_Defines.MonoSingleton<DataManager>.Instance.GetContentsData<ItemTable>(key);
 			// The character key is the last character of the gift key. At least one emoticon must
 			// match the key.
 			CharacterTable characterInfo = M_Defines.MonoSingleton<DataManager>.Instance.GetCharacterInfo(key.Substring(key.Length - 1));
 			System.Collections.Generic.List<M_Defines.MTable> listToType = EmoticonTable.GetListToType(key, M_Defines.MonoSingleton<DataManager>.Instance.GetContentsData<EmoticonTable>());
 			EmoticonTable emoticonTable = (EmoticonTable)listToType[0];
-			uI2DSprite.sprite2D = M_Defines.MonoSingleton<ResourceManager>.Instance.GetSprite(emoticonTable.Imgfile);
-			uILabel.text = string.Format("{0}{1}", M_Defines.MonoSingleton<DataManager>.Instance.player.FullName, M_Defines.CommonText.GetText(117, characterInfo.Name));
-			uILabel2.text = M_Defines.CommonText.GetText(118, characterInfo.Name);
+			uiImage.sprite2D = M_Defines.MonoSingleton<ResourceManager>.Instance.GetSprite(emoticonTable.Imgfile);
+			uiMessage.text = string.Format("{0}{1}", M_Defines.MonoSingleton<DataManager>.Instance.player.FullName, M_Defines.CommonText.GetText(117, characterInfo.Name));
+			uiPackName.text = M_Defines.CommonText.GetText(118, characterInfo.Name);
 			goGift.SetActive(true);
 			StartCoroutine(AddCollider());
 		}
@@ -317,8 +317,8 @@ public class TalkDataScript : MonoBehaviour
 
 	public void SetCoupon(string coupon)
 	{
-		UILabel uILabel = M_Defines.M_Function.FindChildComponent<UILabel>(imgtalk.gameObject, "Label");
-		uILabel.text = coupon;
+		UILabel uiCoupon = M_Defines.M_Function.FindChildComponent<UILabel>(imgtalk.gameObject, "Label");
+		uiCoupon.text = coupon;
 		couponNumber = coupon;
 	}
 
