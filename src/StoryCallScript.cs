@@ -366,8 +366,7 @@ public class StoryCallScript : BaseStory
 
             if (!string.IsNullOrEmpty(data.BGFileName))
             {
-                string bgFileName4 = data.BGFileName;
-                Sprite bg = MonoSingleton<ResourceManager>.Instance.LoadAssetbundle<Sprite>(Common.ASSETBUNDLE_BG, bgFileName4);
+                Sprite bg = MonoSingleton<ResourceManager>.Instance.LoadAssetbundle<Sprite>(Common.ASSETBUNDLE_BG, data.BGFileName);
                 uiTargetBg.sprite2D = bg;
                 M_Function.DefaultTweenAlpha(uiTargetBg.gameObject, 0.0f, 1f, 0.5f, 0.0f, UITweener.Style.Once);
             }
@@ -589,16 +588,16 @@ public class StoryCallScript : BaseStory
             {
                 M_UIANCHOR uianchor = (M_UIANCHOR)li;
                 Debug.Log(string.Format("{0} {1} {2}", boxEffect, uianchor, data.Script));
-                var go = MonoSingleton<AppManager>.Instance.GetGameItem(Common.GOBJ_STORY_BOX_TEXT).GetComponent<BoxTalkScript>();
-                go.SetUp(boxEffect, data.Script, uianchor);
-                go.nextAction += DoOnClickNext;
+                var box = MonoSingleton<AppManager>.Instance.GetGameItem(Common.GOBJ_STORY_BOX_TEXT).GetComponent<BoxTalkScript>();
+                box.SetUp(boxEffect, data.Script, uianchor);
+                box.nextAction += DoOnClickNext;
             }
             else
             {
                 Debug.Log(string.Format("{0} {1}", boxEffect, data.Script));
-                var go = MonoSingleton<AppManager>.Instance.GetGameItem(Common.GOBJ_STORY_BOX_TEXT).GetComponent<BoxTalkScript>();
-                go.SetUp(boxEffect, data.Script, M_UIANCHOR.CENTER);
-                go.nextAction += DoOnClickNext;
+                var box = MonoSingleton<AppManager>.Instance.GetGameItem(Common.GOBJ_STORY_BOX_TEXT).GetComponent<BoxTalkScript>();
+                box.SetUp(boxEffect, data.Script, M_UIANCHOR.CENTER);
+                box.nextAction += DoOnClickNext;
             }
         }
         else if (boxEffect == M_STORYEFFECT.BoxS)
@@ -608,16 +607,16 @@ public class StoryCallScript : BaseStory
             {
                 M_UIANCHOR uianchor = (M_UIANCHOR)li;
                 Debug.Log(string.Format("{0} {1} {2}", boxEffect, uianchor, data.Script));
-                var go = MonoSingleton<AppManager>.Instance.GetGameItem(Common.GOBJ_STORY_BOX_TEXT).GetComponent<BoxTalkScript>();
-                go.SetUp(boxEffect, data.Script, uianchor);
-                go.nextAction += DoOnClickNext;
+                var box = MonoSingleton<AppManager>.Instance.GetGameItem(Common.GOBJ_STORY_BOX_TEXT).GetComponent<BoxTalkScript>();
+                box.SetUp(boxEffect, data.Script, uianchor);
+                box.nextAction += DoOnClickNext;
             }
             else
             {
                 Debug.Log(string.Format("{0} {1}", boxEffect, data.Script));
-                var go = MonoSingleton<AppManager>.Instance.GetGameItem(Common.GOBJ_STORY_BOX_TEXT).GetComponent<BoxTalkScript>();
-                go.SetUp(boxEffect, data.Script, M_UIANCHOR.CENTER);
-                go.nextAction += DoOnClickNext;
+                var box = MonoSingleton<AppManager>.Instance.GetGameItem(Common.GOBJ_STORY_BOX_TEXT).GetComponent<BoxTalkScript>();
+                box.SetUp(boxEffect, data.Script, M_UIANCHOR.CENTER);
+                box.nextAction += DoOnClickNext;
             }
         }
         else
