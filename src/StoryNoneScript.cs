@@ -73,8 +73,7 @@ public class StoryNoneScript : BaseStory
     {
         // GetStory takes the index by ref and may move it; a null result means the story has
         // ended.
-        StoryTable b = DataManager.Instance.GetStory(storykey, ref storyindex);
-        InitData(b);
+        InitData(DataManager.Instance.GetStory(storykey, ref storyindex));
     }
 
     public override void InitData(StoryTable d)

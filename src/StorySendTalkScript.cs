@@ -55,8 +55,7 @@ public class StorySendTalkScript : BCLayer
     public void SetData(string[] key, StoryTable d)
     {
         keys = key;
-        StoryTable data = d;
-        values = data.arrFilePath;
+        values = d.arrFilePath;
         // Choosing is free only when none of the listed stories is owned or opened yet; once any
         // one is, only the owned ones stay free.
         isFree = true;
