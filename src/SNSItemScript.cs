@@ -150,23 +150,23 @@ public class SNSItemScript : MonoBehaviour, IItemUI
     /// </summary>
     private void AddRecommand(string text)
     {
-		SNSRecommandTable data2 = new SNSRecommandTable ();
-		data2.SNSKey = data.key;
-		data2.name = "guest_user";
-		data2.Script = text;
+		SNSRecommandTable recommand = new SNSRecommandTable ();
+		recommand.SNSKey = data.key;
+		recommand.name = "guest_user";
+		recommand.Script = text;
 
 		GameObject go = Instantiate( goRecommand );
 		go.transform.parent = uiTable.transform;
 		go.transform.localPosition = Vector3.zero;
 		go.transform.localScale = Vector3.one;
 
-		go.GetComponent<SNSRecommandScript>().Setup( data2 );
+		go.GetComponent<SNSRecommandScript>().Setup( recommand );
 
 		uiTable.Reposition ();
 		// The outer feed is also laid out again, because this post grew taller.
 		parent.RepositionNewspeed ();
 
-		MonoSingleton<DataManager>.Instance.SaveRecommand ( string.Empty, data.key, data2.name, data2.Script );
+		MonoSingleton<DataManager>.Instance.SaveRecommand ( string.Empty, data.key, recommand.name, recommand.Script );
 
 		MonoSingleton<AppManager>.Instance.SetAnalytics( RETENTION_TYPE.OTHER_CONTENTS, Common.Analytics_SNSRecommand );
     }

@@ -129,8 +129,8 @@ public class SpecialTalkScript : MonoBehaviour
 
     public void DoOnClickHelp()
     {
-        var y = uihelp.transform.parent.gameObject;
+        var help = uihelp.transform.parent.gameObject;
         // Toggles the help panel that holds the help label, not the label itself.
-        y.SetActive(!y.activeSelf);
+        help.SetActive(!help.activeSelf);
     }
 }
