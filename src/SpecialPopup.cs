@@ -173,7 +173,7 @@ public class SpecialPopup : BCLayer, IPopupUI{
 		int battery = MonoSingleton<DataManager>.Instance.player.Battery;
 		// Below 100 the countdown is shown and a TimeCheck coroutine starts. Each call starts
 		// another coroutine and never stops the running ones.
-		if(battery < 100)
+		if(battery < Common.MAX_BATTERY_VALUE)
 		{
 			uiBatteryTime.transform.parent.gameObject.SetActive(true);
 			StartCoroutine(TimeCheck());
@@ -217,8 +217,8 @@ public class SpecialPopup : BCLayer, IPopupUI{
 		uiBatteryText.text = string.Empty + MonoSingleton<DataManager>.Instance.player.Battery + "%";
 		
 		int battery = MonoSingleton<DataManager>.Instance.player.Battery;
-		if(battery > 100)
-			battery = 100;
+		if(battery > Common.MAX_BATTERY_VALUE)
+			battery = Common.MAX_BATTERY_VALUE;
 		// For example, a battery of 45 gives a bar value of 0.45, and anything above 100 gives
 		// 1.0.
 		uiBatteryProgress.value = battery/100.0f;
