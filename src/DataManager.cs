@@ -182,8 +182,7 @@ public class DataManager : MonoSingleton<DataManager>
         {
             for (var i = 0; i < datas.Count; i++)
             {
-                T temp = datas[i];
-                temp.Setup();
+                datas[i].Setup();
 
                 if (!dicChar.ContainsKey(datas[i].key))
                 {
@@ -191,7 +190,7 @@ public class DataManager : MonoSingleton<DataManager>
                 }
                 else
                 {
-                    dicChar[datas[i].key] = datas[i] as CharacterTable;
+                    dicChar[datas[i].key] = datas[i];
                 }
             }
             return;
@@ -202,8 +201,7 @@ public class DataManager : MonoSingleton<DataManager>
         {
             for (var i = 0; i < datas.Count; i++)
             {
-                T temp = datas[i];
-                temp.Setup();
+                datas[i].Setup();
 
                 if (!dicCharPos.ContainsKey(datas[i].key))
                 {
@@ -211,7 +209,7 @@ public class DataManager : MonoSingleton<DataManager>
                 }
                 else
                 {
-                    dicCharPos[datas[i].key] = datas[i] as CharacterPostion;
+                    dicCharPos[datas[i].key] = datas[i];
                 }
             }
             return;
@@ -220,15 +218,14 @@ public class DataManager : MonoSingleton<DataManager>
         Dictionary<string, MTable> tmpDataload = GetContentsData<T>();
         for (var i = 0; i < datas.Count; i++)
         {
-            T temp = datas[i];
-            temp.Setup();
+            datas[i].Setup();
             if (!tmpDataload.ContainsKey(datas[i].key))
             {
                 tmpDataload.Add(datas[i].key, datas[i]);
             }
             else
             {
-                tmpDataload[datas[i].key] = datas[i] as T;
+                tmpDataload[datas[i].key] = datas[i];
             }
         }
     }
