@@ -2141,8 +2141,8 @@ public class DataManager : MonoSingleton<DataManager>
         player.TimeToString();
         player.DataToJson();
         string datas = JsonUtility.ToJson(player);
-        Debug.Log("JSON Data Length : " + datas.ToString().Length);
-        string encodedata = AESENC.AES.AESEncrypt256(datas.ToString());
+        Debug.Log("JSON Data Length : " + datas.Length);
+        string encodedata = AESENC.AES.AESEncrypt256(datas);
         Debug.Log("Serialization Data Length : " + encodedata.Length);
         // The local copy is written before the yield, so it exists even if the cloud step is never
         // reached.
@@ -2177,9 +2177,9 @@ public class DataManager : MonoSingleton<DataManager>
         player.TimeToString();
         player.DataToJson();
         string datas = JsonUtility.ToJson(player);
-        Debug.Log("JSON Data Length : " + datas.ToString().Length);
+        Debug.Log("JSON Data Length : " + datas.Length);
 
-        string encodedata = AESENC.AES.AESEncrypt256(datas.ToString());
+        string encodedata = AESENC.AES.AESEncrypt256(datas);
         Debug.Log("Cloud Serialization Data Length : " + encodedata.Length);
         listCloudData.Add(encodedata);
     }
