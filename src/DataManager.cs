@@ -2555,7 +2555,6 @@ public class DataManager : MonoSingleton<DataManager>
                     AppManager.Instance.SetAnalytics(RETENTION_TYPE.MISSION, string.Concat(tmpdata.Script, ":", tmpdata.MaxCount));
                     UpdatePlayerData(tmpdata.rType, tmpdata.rValue);
                     player.TodolistCheck.Add(key, true);
-                    TodolistTable nowTodo = GetTodolist(tmpdata.SubType);
                     return true;
                 }
             }
@@ -2989,8 +2988,6 @@ public class DataManager : MonoSingleton<DataManager>
     {
         if (dicPhoneNum.ContainsKey(num))
         {
-            Dictionary<string, MTable> TelList = GetContentsData<TelAddressTable>();
-            int curTime = MonoSingleton<TimeManager>.Instance.Now.Hour;
             List<CallListTable> tmpcalllist = GetTargetCalllist(dicPhoneNum[num]);
             if (tmpcalllist.Count == 0)
             {
@@ -3015,7 +3012,6 @@ public class DataManager : MonoSingleton<DataManager>
     {
         if (dicPhoneNum.ContainsKey(num))
         {
-            Dictionary<string, MTable> TelList = GetContentsData<TelAddressTable>();
             System.DateTime now = MonoSingleton<TimeManager>.Instance.Now;
             int curTime = now.Hour == 0 ? 24 : now.Hour;
             List<CallListTable> tmpcalllist = GetTargetCalllist(dicPhoneNum[num]);
@@ -3990,7 +3986,6 @@ public class DataManager : MonoSingleton<DataManager>
             Debug.Log(d.Name);
         }
 
-        List<string> filelist = new List<string>();
         foreach (FileInfo file in d.GetFiles())
         {
             Debug.Log(file.Name);
