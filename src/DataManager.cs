@@ -866,7 +866,7 @@ public class DataManager : MonoSingleton<DataManager>
         }
         else if (data.key == "Branch" && !isFirstLosd && !isForceOpen)
         {
-            if (player.StorySplitType == 0)
+            if (player.StorySplitType == StorySplitType.NONE)
             {
                 AppManager.Instance.AddWaitPopup(Common.GOBJ_TURNINGPOINT_POPUP);
             }
@@ -3519,7 +3519,7 @@ public class DataManager : MonoSingleton<DataManager>
         player.listEndingChar.Add(player.EndingChar);
         AddTodolistPoint(M_TODOLISTSUBTYPE.Ending);
         player.EndingChar = string.Empty;
-        player.StorySplitType = 0;
+        player.StorySplitType = StorySplitType.NONE;
         player.CharPoints = new int[4];
         player.CharVarPoints = new int[4];
 
@@ -4262,7 +4262,7 @@ public class DataManager : MonoSingleton<DataManager>
 
         // With a split chosen, Branch is followed only along that route's group; the table's own
         // NextKeys stay whole for SetEndStory.
-        if (player.StorySplitType != 0)
+        if (player.StorySplitType != StorySplitType.NONE)
         {
             if (curkey.Equals("Branch"))
             {
