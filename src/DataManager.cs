@@ -1804,7 +1804,7 @@ public class DataManager : MonoSingleton<DataManager>
         }
 
         slist[index].Setup();
-        string lookstyletype = string.Empty;
+        string storytype = string.Empty;
         for (int i = index; i >= 0; i--)
         {
             if (!string.IsNullOrEmpty(slist[i].BGMFileName) && string.IsNullOrEmpty(slist[index].BGMFileName))
@@ -1914,12 +1914,12 @@ public class DataManager : MonoSingleton<DataManager>
             // inherits attributes from its own section.
             if (!string.IsNullOrEmpty(slist[i].StoryType) && string.IsNullOrEmpty(slist[index].StoryType))
             {
-                if (!lookstyletype.Equals(slist[i].StoryType) && !string.IsNullOrEmpty(lookstyletype))
+                if (!storytype.Equals(slist[i].StoryType) && !string.IsNullOrEmpty(storytype))
                 {
                     break;
                 }
                 slist[index].StoryType = slist[i].StoryType;
-                lookstyletype = slist[i].StoryType;
+                storytype = slist[i].StoryType;
             }
         }
     }
