@@ -938,18 +938,18 @@ public class DataManager : MonoSingleton<DataManager>
                     // has already rebuilt them from the saved strings.
                     if (!isFirstLosd)
                     {
-                        bool cheak = false;
+                        bool isDuplicate = false;
                         for (int j = 0; j < listSNSRecommandList.Count; j++)
                         {
                             // Duplicates are detected by script text: a recommendation whose text
                             // is contained in an existing one is not saved again.
                             if (listSNSRecommandList[j].Script.Contains(tmpData.Script))
                             {
-                                cheak = true;
+                                isDuplicate = true;
                             }
                         }
 
-                        if (!cheak)
+                        if (!isDuplicate)
                         {
                             listSNSRecommandList.Add(tmpData);
                             SaveRecommand(tmpData.key, tmpData.SNSKey, tmpData.name, tmpData.Script);
