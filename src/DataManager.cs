@@ -1554,8 +1554,7 @@ public class DataManager : MonoSingleton<DataManager>
             return 0;
         }
 
-        List<string> templist = player.dicOpenContent[type];
-        return templist.Count;
+        return player.dicOpenContent[type].Count;
     }
 
     public List<T> GetOpenContents<T>() where T : MTable
@@ -2997,8 +2996,7 @@ public class DataManager : MonoSingleton<DataManager>
         }
         else if (dicCallkey.ContainsKey(num))
         {
-            CallListTable tmpdata = GetContentsData<CallListTable>(dicCallkey[num]);
-            return tmpdata;
+            return GetContentsData<CallListTable>(dicCallkey[num]);
         }
         return null;
     }
@@ -3331,8 +3329,7 @@ public class DataManager : MonoSingleton<DataManager>
             return null;
         }
 
-        ItemTable tmptable = GetContentsData<ItemTable>(key);
-        return tmptable;
+        return GetContentsData<ItemTable>(key);
     }
 
     public void UpdateGallery(string key)
@@ -4227,8 +4224,7 @@ public class DataManager : MonoSingleton<DataManager>
             return string.Empty;
         }
 
-        string re = Convert.ToString(AppManager.Instance.GetData(string.Format("Table_{0}", key)));
-        return re;
+        return Convert.ToString(AppManager.Instance.GetData(string.Format("Table_{0}", key)));
     }
 
     public void RemoveOtherData(string key)
