@@ -257,65 +257,65 @@ public class DataManager : MonoSingleton<DataManager>
         }
         dicContents.Clear();
 
-        Dictionary<string, MTable> dic2 = M_Function.GetDictionaryTable<DailyGiftTable>(Common.TABLE_DAILYGIFT);
-        if (dic2.Count > 0)
+        Dictionary<string, MTable> table = M_Function.GetDictionaryTable<DailyGiftTable>(Common.TABLE_DAILYGIFT);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(DailyGiftTable).ToString(), dic2);
+            dicContents.Add(typeof(DailyGiftTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<ItemTable>(Common.TABLE_ITEM);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<ItemTable>(Common.TABLE_ITEM);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(ItemTable).ToString(), dic2);
+            dicContents.Add(typeof(ItemTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<InappTable>(Common.TABLE_INAPP);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<InappTable>(Common.TABLE_INAPP);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(InappTable).ToString(), dic2);
+            dicContents.Add(typeof(InappTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<TodolistTable>(Common.TABLE_TODOLIST);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<TodolistTable>(Common.TABLE_TODOLIST);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(TodolistTable).ToString(), dic2);
+            dicContents.Add(typeof(TodolistTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<DailycheckTable>(Common.TABLE_DAILYCHECK);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<DailycheckTable>(Common.TABLE_DAILYCHECK);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(DailycheckTable).ToString(), dic2);
+            dicContents.Add(typeof(DailycheckTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<AlramTable>(Common.TABLE_ALRAM);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<AlramTable>(Common.TABLE_ALRAM);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(AlramTable).ToString(), dic2);
+            dicContents.Add(typeof(AlramTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<PushTable>(Common.TABLE_PUSH);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<PushTable>(Common.TABLE_PUSH);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(PushTable).ToString(), dic2);
+            dicContents.Add(typeof(PushTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<ItemSetTable>(Common.TABLE_ITEMSET);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<ItemSetTable>(Common.TABLE_ITEMSET);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(ItemSetTable).ToString(), dic2);
+            dicContents.Add(typeof(ItemSetTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<OtherItemTable>(Common.TABLE_ITEMOTHER);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<OtherItemTable>(Common.TABLE_ITEMOTHER);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(OtherItemTable).ToString(), dic2);
+            dicContents.Add(typeof(OtherItemTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<LovemeterTable>(Common.TABLE_LOVEMETER);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<LovemeterTable>(Common.TABLE_LOVEMETER);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(LovemeterTable).ToString(), dic2);
+            dicContents.Add(typeof(LovemeterTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<EmoticonTable>(Common.TABLE_EMOTICON);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<EmoticonTable>(Common.TABLE_EMOTICON);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(EmoticonTable).ToString(), dic2);
+            dicContents.Add(typeof(EmoticonTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<CouponTable>(Common.TABLE_COUPON);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<CouponTable>(Common.TABLE_COUPON);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(CouponTable).ToString(), dic2);
+            dicContents.Add(typeof(CouponTable).ToString(), table);
         }
     }
 
@@ -331,60 +331,60 @@ public class DataManager : MonoSingleton<DataManager>
         }
         dicStoryContents.Clear();
 
-        Dictionary<string, MTable> dic2 = M_Function.GetDictionaryTable<MainStoryTable>(Common.TABLE_MAINSTORY);
-        if (dic2.Count > 0)
+        Dictionary<string, MTable> table = M_Function.GetDictionaryTable<MainStoryTable>(Common.TABLE_MAINSTORY);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(MainStoryTable).ToString(), dic2);
+            dicContents.Add(typeof(MainStoryTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<TalkTable>(Common.TABLE_TALK);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<TalkTable>(Common.TABLE_TALK);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(TalkTable).ToString(), dic2);
+            dicContents.Add(typeof(TalkTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<TalkMemberTable>(Common.TABLE_TALKMEMBER);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<TalkMemberTable>(Common.TABLE_TALKMEMBER);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(TalkMemberTable).ToString(), dic2);
+            dicContents.Add(typeof(TalkMemberTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<SNSTable>(Common.TABLE_SNS);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<SNSTable>(Common.TABLE_SNS);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(SNSTable).ToString(), dic2);
+            dicContents.Add(typeof(SNSTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<SNSRecommandTable>(Common.TABLE_SNSRECOMMAND);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<SNSRecommandTable>(Common.TABLE_SNSRECOMMAND);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(SNSRecommandTable).ToString(), dic2);
+            dicContents.Add(typeof(SNSRecommandTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<DiaryTable>(Common.TABLE_DIARY);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<DiaryTable>(Common.TABLE_DIARY);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(DiaryTable).ToString(), dic2);
+            dicContents.Add(typeof(DiaryTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<CoverTable>(Common.TABLE_COVER);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<CoverTable>(Common.TABLE_COVER);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(CoverTable).ToString(), dic2);
+            dicContents.Add(typeof(CoverTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<CallListTable>(Common.TABLE_CALLLIST);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<CallListTable>(Common.TABLE_CALLLIST);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(CallListTable).ToString(), dic2);
+            dicContents.Add(typeof(CallListTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<MissedCallTable>(Common.TABLE_MISSEDCALLLIST);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<MissedCallTable>(Common.TABLE_MISSEDCALLLIST);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(MissedCallTable).ToString(), dic2);
+            dicContents.Add(typeof(MissedCallTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<TelAddressTable>(Common.TABLE_TELADDRESS);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<TelAddressTable>(Common.TABLE_TELADDRESS);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(TelAddressTable).ToString(), dic2);
+            dicContents.Add(typeof(TelAddressTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<GalleryTable>(Common.TABLE_GALLERY);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<GalleryTable>(Common.TABLE_GALLERY);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(GalleryTable).ToString(), dic2);
+            dicContents.Add(typeof(GalleryTable).ToString(), table);
         }
 
         SetCallShortList();
