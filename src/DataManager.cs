@@ -182,8 +182,7 @@ public class DataManager : MonoSingleton<DataManager>
         {
             for (var i = 0; i < datas.Count; i++)
             {
-                T temp = datas[i];
-                temp.Setup();
+                datas[i].Setup();
 
                 if (!dicChar.ContainsKey(datas[i].key))
                 {
@@ -191,7 +190,7 @@ public class DataManager : MonoSingleton<DataManager>
                 }
                 else
                 {
-                    dicChar[datas[i].key] = datas[i] as CharacterTable;
+                    dicChar[datas[i].key] = datas[i];
                 }
             }
             return;
@@ -202,8 +201,7 @@ public class DataManager : MonoSingleton<DataManager>
         {
             for (var i = 0; i < datas.Count; i++)
             {
-                T temp = datas[i];
-                temp.Setup();
+                datas[i].Setup();
 
                 if (!dicCharPos.ContainsKey(datas[i].key))
                 {
@@ -211,7 +209,7 @@ public class DataManager : MonoSingleton<DataManager>
                 }
                 else
                 {
-                    dicCharPos[datas[i].key] = datas[i] as CharacterPostion;
+                    dicCharPos[datas[i].key] = datas[i];
                 }
             }
             return;
@@ -220,15 +218,14 @@ public class DataManager : MonoSingleton<DataManager>
         Dictionary<string, MTable> tmpDataload = GetContentsData<T>();
         for (var i = 0; i < datas.Count; i++)
         {
-            T temp = datas[i];
-            temp.Setup();
+            datas[i].Setup();
             if (!tmpDataload.ContainsKey(datas[i].key))
             {
                 tmpDataload.Add(datas[i].key, datas[i]);
             }
             else
             {
-                tmpDataload[datas[i].key] = datas[i] as T;
+                tmpDataload[datas[i].key] = datas[i];
             }
         }
     }
@@ -260,65 +257,65 @@ public class DataManager : MonoSingleton<DataManager>
         }
         dicContents.Clear();
 
-        Dictionary<string, MTable> dic2 = M_Function.GetDictionaryTable<DailyGiftTable>(Common.TABLE_DAILYGIFT);
-        if (dic2.Count > 0)
+        Dictionary<string, MTable> table = M_Function.GetDictionaryTable<DailyGiftTable>(Common.TABLE_DAILYGIFT);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(DailyGiftTable).ToString(), dic2);
+            dicContents.Add(typeof(DailyGiftTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<ItemTable>(Common.TABLE_ITEM);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<ItemTable>(Common.TABLE_ITEM);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(ItemTable).ToString(), dic2);
+            dicContents.Add(typeof(ItemTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<InappTable>(Common.TABLE_INAPP);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<InappTable>(Common.TABLE_INAPP);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(InappTable).ToString(), dic2);
+            dicContents.Add(typeof(InappTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<TodolistTable>(Common.TABLE_TODOLIST);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<TodolistTable>(Common.TABLE_TODOLIST);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(TodolistTable).ToString(), dic2);
+            dicContents.Add(typeof(TodolistTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<DailycheckTable>(Common.TABLE_DAILYCHECK);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<DailycheckTable>(Common.TABLE_DAILYCHECK);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(DailycheckTable).ToString(), dic2);
+            dicContents.Add(typeof(DailycheckTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<AlramTable>(Common.TABLE_ALRAM);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<AlramTable>(Common.TABLE_ALRAM);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(AlramTable).ToString(), dic2);
+            dicContents.Add(typeof(AlramTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<PushTable>(Common.TABLE_PUSH);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<PushTable>(Common.TABLE_PUSH);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(PushTable).ToString(), dic2);
+            dicContents.Add(typeof(PushTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<ItemSetTable>(Common.TABLE_ITEMSET);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<ItemSetTable>(Common.TABLE_ITEMSET);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(ItemSetTable).ToString(), dic2);
+            dicContents.Add(typeof(ItemSetTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<OtherItemTable>(Common.TABLE_ITEMOTHER);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<OtherItemTable>(Common.TABLE_ITEMOTHER);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(OtherItemTable).ToString(), dic2);
+            dicContents.Add(typeof(OtherItemTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<LovemeterTable>(Common.TABLE_LOVEMETER);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<LovemeterTable>(Common.TABLE_LOVEMETER);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(LovemeterTable).ToString(), dic2);
+            dicContents.Add(typeof(LovemeterTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<EmoticonTable>(Common.TABLE_EMOTICON);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<EmoticonTable>(Common.TABLE_EMOTICON);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(EmoticonTable).ToString(), dic2);
+            dicContents.Add(typeof(EmoticonTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<CouponTable>(Common.TABLE_COUPON);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<CouponTable>(Common.TABLE_COUPON);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(CouponTable).ToString(), dic2);
+            dicContents.Add(typeof(CouponTable).ToString(), table);
         }
     }
 
@@ -334,60 +331,60 @@ public class DataManager : MonoSingleton<DataManager>
         }
         dicStoryContents.Clear();
 
-        Dictionary<string, MTable> dic2 = M_Function.GetDictionaryTable<MainStoryTable>(Common.TABLE_MAINSTORY);
-        if (dic2.Count > 0)
+        Dictionary<string, MTable> table = M_Function.GetDictionaryTable<MainStoryTable>(Common.TABLE_MAINSTORY);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(MainStoryTable).ToString(), dic2);
+            dicContents.Add(typeof(MainStoryTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<TalkTable>(Common.TABLE_TALK);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<TalkTable>(Common.TABLE_TALK);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(TalkTable).ToString(), dic2);
+            dicContents.Add(typeof(TalkTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<TalkMemberTable>(Common.TABLE_TALKMEMBER);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<TalkMemberTable>(Common.TABLE_TALKMEMBER);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(TalkMemberTable).ToString(), dic2);
+            dicContents.Add(typeof(TalkMemberTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<SNSTable>(Common.TABLE_SNS);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<SNSTable>(Common.TABLE_SNS);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(SNSTable).ToString(), dic2);
+            dicContents.Add(typeof(SNSTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<SNSRecommandTable>(Common.TABLE_SNSRECOMMAND);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<SNSRecommandTable>(Common.TABLE_SNSRECOMMAND);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(SNSRecommandTable).ToString(), dic2);
+            dicContents.Add(typeof(SNSRecommandTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<DiaryTable>(Common.TABLE_DIARY);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<DiaryTable>(Common.TABLE_DIARY);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(DiaryTable).ToString(), dic2);
+            dicContents.Add(typeof(DiaryTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<CoverTable>(Common.TABLE_COVER);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<CoverTable>(Common.TABLE_COVER);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(CoverTable).ToString(), dic2);
+            dicContents.Add(typeof(CoverTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<CallListTable>(Common.TABLE_CALLLIST);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<CallListTable>(Common.TABLE_CALLLIST);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(CallListTable).ToString(), dic2);
+            dicContents.Add(typeof(CallListTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<MissedCallTable>(Common.TABLE_MISSEDCALLLIST);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<MissedCallTable>(Common.TABLE_MISSEDCALLLIST);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(MissedCallTable).ToString(), dic2);
+            dicContents.Add(typeof(MissedCallTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<TelAddressTable>(Common.TABLE_TELADDRESS);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<TelAddressTable>(Common.TABLE_TELADDRESS);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(TelAddressTable).ToString(), dic2);
+            dicContents.Add(typeof(TelAddressTable).ToString(), table);
         }
-        dic2 = M_Function.GetDictionaryTable<GalleryTable>(Common.TABLE_GALLERY);
-        if (dic2.Count > 0)
+        table = M_Function.GetDictionaryTable<GalleryTable>(Common.TABLE_GALLERY);
+        if (table.Count > 0)
         {
-            dicContents.Add(typeof(GalleryTable).ToString(), dic2);
+            dicContents.Add(typeof(GalleryTable).ToString(), table);
         }
 
         SetCallShortList();
@@ -869,7 +866,7 @@ public class DataManager : MonoSingleton<DataManager>
         }
         else if (data.key == "Branch" && !isFirstLosd && !isForceOpen)
         {
-            if (player.StorySplitType == 0)
+            if (player.StorySplitType == StorySplitType.NONE)
             {
                 AppManager.Instance.AddWaitPopup(Common.GOBJ_TURNINGPOINT_POPUP);
             }
@@ -941,18 +938,18 @@ public class DataManager : MonoSingleton<DataManager>
                     // has already rebuilt them from the saved strings.
                     if (!isFirstLosd)
                     {
-                        bool cheak = false;
+                        bool isDuplicate = false;
                         for (int j = 0; j < listSNSRecommandList.Count; j++)
                         {
                             // Duplicates are detected by script text: a recommendation whose text
                             // is contained in an existing one is not saved again.
                             if (listSNSRecommandList[j].Script.Contains(tmpData.Script))
                             {
-                                cheak = true;
+                                isDuplicate = true;
                             }
                         }
 
-                        if (!cheak)
+                        if (!isDuplicate)
                         {
                             listSNSRecommandList.Add(tmpData);
                             SaveRecommand(tmpData.key, tmpData.SNSKey, tmpData.name, tmpData.Script);
@@ -1557,8 +1554,7 @@ public class DataManager : MonoSingleton<DataManager>
             return 0;
         }
 
-        List<string> templist = player.dicOpenContent[type];
-        return templist.Count;
+        return player.dicOpenContent[type].Count;
     }
 
     public List<T> GetOpenContents<T>() where T : MTable
@@ -1807,7 +1803,7 @@ public class DataManager : MonoSingleton<DataManager>
         }
 
         slist[index].Setup();
-        string lookstyletype = string.Empty;
+        string storytype = string.Empty;
         for (int i = index; i >= 0; i--)
         {
             if (!string.IsNullOrEmpty(slist[i].BGMFileName) && string.IsNullOrEmpty(slist[index].BGMFileName))
@@ -1917,12 +1913,12 @@ public class DataManager : MonoSingleton<DataManager>
             // inherits attributes from its own section.
             if (!string.IsNullOrEmpty(slist[i].StoryType) && string.IsNullOrEmpty(slist[index].StoryType))
             {
-                if (!lookstyletype.Equals(slist[i].StoryType) && !string.IsNullOrEmpty(lookstyletype))
+                if (!storytype.Equals(slist[i].StoryType) && !string.IsNullOrEmpty(storytype))
                 {
                     break;
                 }
                 slist[index].StoryType = slist[i].StoryType;
-                lookstyletype = slist[i].StoryType;
+                storytype = slist[i].StoryType;
             }
         }
     }
@@ -2144,8 +2140,8 @@ public class DataManager : MonoSingleton<DataManager>
         player.TimeToString();
         player.DataToJson();
         string datas = JsonUtility.ToJson(player);
-        Debug.Log("JSON Data Length : " + datas.ToString().Length);
-        string encodedata = AESENC.AES.AESEncrypt256(datas.ToString());
+        Debug.Log("JSON Data Length : " + datas.Length);
+        string encodedata = AESENC.AES.AESEncrypt256(datas);
         Debug.Log("Serialization Data Length : " + encodedata.Length);
         // The local copy is written before the yield, so it exists even if the cloud step is never
         // reached.
@@ -2180,9 +2176,9 @@ public class DataManager : MonoSingleton<DataManager>
         player.TimeToString();
         player.DataToJson();
         string datas = JsonUtility.ToJson(player);
-        Debug.Log("JSON Data Length : " + datas.ToString().Length);
+        Debug.Log("JSON Data Length : " + datas.Length);
 
-        string encodedata = AESENC.AES.AESEncrypt256(datas.ToString());
+        string encodedata = AESENC.AES.AESEncrypt256(datas);
         Debug.Log("Cloud Serialization Data Length : " + encodedata.Length);
         listCloudData.Add(encodedata);
     }
@@ -2558,7 +2554,6 @@ public class DataManager : MonoSingleton<DataManager>
                     AppManager.Instance.SetAnalytics(RETENTION_TYPE.MISSION, string.Concat(tmpdata.Script, ":", tmpdata.MaxCount));
                     UpdatePlayerData(tmpdata.rType, tmpdata.rValue);
                     player.TodolistCheck.Add(key, true);
-                    TodolistTable nowTodo = GetTodolist(tmpdata.SubType);
                     return true;
                 }
             }
@@ -2992,8 +2987,6 @@ public class DataManager : MonoSingleton<DataManager>
     {
         if (dicPhoneNum.ContainsKey(num))
         {
-            Dictionary<string, MTable> TelList = GetContentsData<TelAddressTable>();
-            int curTime = MonoSingleton<TimeManager>.Instance.Now.Hour;
             List<CallListTable> tmpcalllist = GetTargetCalllist(dicPhoneNum[num]);
             if (tmpcalllist.Count == 0)
             {
@@ -3003,8 +2996,7 @@ public class DataManager : MonoSingleton<DataManager>
         }
         else if (dicCallkey.ContainsKey(num))
         {
-            CallListTable tmpdata = GetContentsData<CallListTable>(dicCallkey[num]);
-            return tmpdata;
+            return GetContentsData<CallListTable>(dicCallkey[num]);
         }
         return null;
     }
@@ -3018,7 +3010,6 @@ public class DataManager : MonoSingleton<DataManager>
     {
         if (dicPhoneNum.ContainsKey(num))
         {
-            Dictionary<string, MTable> TelList = GetContentsData<TelAddressTable>();
             System.DateTime now = MonoSingleton<TimeManager>.Instance.Now;
             int curTime = now.Hour == 0 ? 24 : now.Hour;
             List<CallListTable> tmpcalllist = GetTargetCalllist(dicPhoneNum[num]);
@@ -3338,8 +3329,7 @@ public class DataManager : MonoSingleton<DataManager>
             return null;
         }
 
-        ItemTable tmptable = GetContentsData<ItemTable>(key);
-        return tmptable;
+        return GetContentsData<ItemTable>(key);
     }
 
     public void UpdateGallery(string key)
@@ -3526,7 +3516,7 @@ public class DataManager : MonoSingleton<DataManager>
         player.listEndingChar.Add(player.EndingChar);
         AddTodolistPoint(M_TODOLISTSUBTYPE.Ending);
         player.EndingChar = string.Empty;
-        player.StorySplitType = 0;
+        player.StorySplitType = StorySplitType.NONE;
         player.CharPoints = new int[4];
         player.CharVarPoints = new int[4];
 
@@ -3993,7 +3983,6 @@ public class DataManager : MonoSingleton<DataManager>
             Debug.Log(d.Name);
         }
 
-        List<string> filelist = new List<string>();
         foreach (FileInfo file in d.GetFiles())
         {
             Debug.Log(file.Name);
@@ -4235,8 +4224,7 @@ public class DataManager : MonoSingleton<DataManager>
             return string.Empty;
         }
 
-        string re = Convert.ToString(AppManager.Instance.GetData(string.Format("Table_{0}", key)));
-        return re;
+        return Convert.ToString(AppManager.Instance.GetData(string.Format("Table_{0}", key)));
     }
 
     public void RemoveOtherData(string key)
@@ -4270,7 +4258,7 @@ public class DataManager : MonoSingleton<DataManager>
 
         // With a split chosen, Branch is followed only along that route's group; the table's own
         // NextKeys stay whole for SetEndStory.
-        if (player.StorySplitType != 0)
+        if (player.StorySplitType != StorySplitType.NONE)
         {
             if (curkey.Equals("Branch"))
             {
