@@ -60,14 +60,14 @@ public class ProfilePopup : BCLayer, IPopupUI, IBase
         Init();
         GetComponent<UIPanel>().alpha = 0f;
         base.transform.localScale = Vector3.one * 1.1f;
-        base.gameObject.SetActive(value: true);
+        base.gameObject.SetActive(true);
         M_Function.DefaultTweenAlpha(base.gameObject, 0f, 1f, 0.5f, 0f);
         M_Function.DefaultTweenScale(base.gameObject, Vector3.one * 1.1f, Vector3.one, 0.25f, 0f);
     }
 
     public override void EndLayer()
     {
-        base.gameObject.SetActive(value: false);
+        base.gameObject.SetActive(false);
         base.EndLayer();
     }
 

@@ -61,7 +61,7 @@ public class PushScript : BCLayer
 	public override void EndLayer()
 	{
 		StopAllCoroutines();
-		base.gameObject.SetActive(value: false);
+		base.gameObject.SetActive(false);
 		base.EndLayer();
 		// The object is destroyed, not pooled, so each notice needs a fresh instance.
 		Object.DestroyObject(base.gameObject);
@@ -74,22 +74,22 @@ public class PushScript : BCLayer
 			Debug.Log("PUSH ERROR");
 			return;
 		}
-		base.gameObject.SetActive(value: true);
+		base.gameObject.SetActive(true);
 		MonoSingleton<AudioManager>.Instance.CreateFX("app_alarm");
 		MonoSingleton<AppManager>.Instance.SetVibrate();
 		// Profile-style talk notices use the detail layout; every other type uses the plain
 		// banner.
 		if (data.pushType != M_PUSHTYPE.TALK_PROFILE)
 		{
-			goParent.SetActive(value: true);
-			goDetailParent.SetActive(value: false);
+			goParent.SetActive(true);
+			goDetailParent.SetActive(false);
 			if (string.IsNullOrEmpty(data.ConnectApp))
 			{
-				goBtn.SetActive(value: false);
+				goBtn.SetActive(false);
 			}
 			else
 			{
-				goBtn.SetActive(value: true);
+				goBtn.SetActive(true);
 				GoContents = M_Function.GetEnumParse<M_APPLIST>(data.ConnectApp);
 			}
 			UILabel uiTitle = goTitle.GetComponent<UILabel>();
@@ -144,8 +144,8 @@ public class PushScript : BCLayer
 		}
 		else
 		{
-			goParent.SetActive(value: false);
-			goDetailParent.SetActive(value: true);
+			goParent.SetActive(false);
+			goDetailParent.SetActive(true);
 			UISprite uiDetailIcon = M_Function.FindChildComponent<UISprite>(goDetailParent, "Icon");
 			UI2DSprite uiDetailProfile = M_Function.FindChildComponent<UI2DSprite>(uiDetailIcon.gameObject, "2D Sprite");
 			UILabel uiDetailDesc = M_Function.FindChildComponent<UILabel>(goDetailParent, "Desc");

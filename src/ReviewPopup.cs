@@ -12,14 +12,14 @@ public class ReviewPopup : BCLayer, IPopupUI, IBase
     public override void StartLayer()
     {
         MonoSingleton<AppManager>.Instance.DefaultPopupAni(base.gameObject);
-        MonoSingleton<AppManager>.Instance.SetPopupBG(flag: true, base.transform);
+        MonoSingleton<AppManager>.Instance.SetPopupBG(true, base.transform);
         base.StartLayer();
     }
 
     public override void EndLayer()
     {
-        base.gameObject.SetActive(value: false);
-        MonoSingleton<AppManager>.Instance.SetPopupBG(flag: false, base.transform);
+        base.gameObject.SetActive(false);
+        MonoSingleton<AppManager>.Instance.SetPopupBG(false, base.transform);
         base.EndLayer();
     }
 

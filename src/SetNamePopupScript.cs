@@ -24,7 +24,7 @@ public class SetNamePopupScript : BCLayer
 
     public override void EndLayer()
     {
-        base.gameObject.SetActive(value: false);
+        base.gameObject.SetActive(false);
         base.EndLayer();
     }
 
