@@ -29,7 +29,7 @@ public class Alarm : BCLayer, IApplication, IBase
 
 	public override void StartLayer()
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		isWaitTime = true;
 		// Built after 0.85 s; isWaitTime blocks closing until Setup finishes.
 		Invoke("Init", 0.85f);
@@ -51,7 +51,7 @@ public class Alarm : BCLayer, IApplication, IBase
 	public void Init()
 	{
 		goItem = Resources.Load<GameObject>(PrefabPath + "AlramItem");
-		uiTable = M_Function.FindChildComponent<UITable>(base.gameObject, "Bg", "Scroll View", "Table");
+		uiTable = M_Function.FindChildComponent<UITable>(gameObject, "Bg", "Scroll View", "Table");
 		Setup();
 	}
 
@@ -73,7 +73,7 @@ public class Alarm : BCLayer, IApplication, IBase
 			go.GetComponent<AlramItemScript>().Setup(listOpenAlram[i].key);
 		}
 		uiTable.Reposition();
-		M_Function.FindChildComponent<UIScrollView>(base.gameObject, "Bg", "Scroll View").SetDragAmount(0f, 0f, false);
+		M_Function.FindChildComponent<UIScrollView>(gameObject, "Bg", "Scroll View").SetDragAmount(0f, 0f, false);
 		isWaitTime = false;
 	}
 

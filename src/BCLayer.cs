@@ -45,7 +45,7 @@ public abstract class BCLayer : MonoBehaviour {
 
 		// Only objects on the popup layer are tracked in the popup list.
 		if (gameObject.layer == (int)M_Defines.M_LAYER.NGUI_Popup) {
-			M_Defines.MonoSingleton<AppManager>.Instance.listPopup.Remove(base.gameObject);
+			M_Defines.MonoSingleton<AppManager>.Instance.listPopup.Remove(gameObject);
 		}
 		// Only dynamically loaded objects are destroyed; others remain in the hierarchy.
 		if (M_Defines.MonoSingleton<AppManager>.Instance.isLoadItem(gameObject.name)) {

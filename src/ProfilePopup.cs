@@ -21,10 +21,10 @@ public class ProfilePopup : BCLayer, IPopupUI, IBase
 
     public void Init()
     {
-        ProfileImg = M_Function.FindChildComponent<UI2DSprite>(base.gameObject, "2D Sprite");
-        uiName = M_Function.FindChildComponent<UILabel>(base.gameObject, "Sprite_name", "Label_desc");
-        uiAge = M_Function.FindChildComponent<UILabel>(base.gameObject, "Sprite_age", "Label_desc");
-        uiSpecial = M_Function.FindChildComponent<UILabel>(base.gameObject, "Sprite_special", "Label_desc");
+        ProfileImg = M_Function.FindChildComponent<UI2DSprite>(gameObject, "2D Sprite");
+        uiName = M_Function.FindChildComponent<UILabel>(gameObject, "Sprite_name", "Label_desc");
+        uiAge = M_Function.FindChildComponent<UILabel>(gameObject, "Sprite_age", "Label_desc");
+        uiSpecial = M_Function.FindChildComponent<UILabel>(gameObject, "Sprite_special", "Label_desc");
     }
 
     public void Setup()
@@ -59,15 +59,15 @@ public class ProfilePopup : BCLayer, IPopupUI, IBase
     {
         Init();
         GetComponent<UIPanel>().alpha = 0f;
-        base.transform.localScale = Vector3.one * 1.1f;
-        base.gameObject.SetActive(true);
-        M_Function.DefaultTweenAlpha(base.gameObject, 0f, 1f, 0.5f, 0f);
-        M_Function.DefaultTweenScale(base.gameObject, Vector3.one * 1.1f, Vector3.one, 0.25f, 0f);
+        transform.localScale = Vector3.one * 1.1f;
+        gameObject.SetActive(true);
+        M_Function.DefaultTweenAlpha(gameObject, 0f, 1f, 0.5f, 0f);
+        M_Function.DefaultTweenScale(gameObject, Vector3.one * 1.1f, Vector3.one, 0.25f, 0f);
     }
 
     public override void EndLayer()
     {
-        base.gameObject.SetActive(false);
+        gameObject.SetActive(false);
         base.EndLayer();
     }
 

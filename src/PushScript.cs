@@ -35,8 +35,8 @@ public class PushScript : BCLayer
 
 	private void Awake()
 	{
-		goParent = M_Function.FindChildObject(base.gameObject, "Object");
-		goDetailParent = M_Function.FindChildObject(base.gameObject, "DetailObject");
+		goParent = M_Function.FindChildObject(gameObject, "Object");
+		goDetailParent = M_Function.FindChildObject(gameObject, "DetailObject");
 		goBg = M_Function.FindChildObject(goParent, "Bg");
 		goIcon = M_Function.FindChildObject(goParent, "Icon");
 		goTitle = M_Function.FindChildObject(goParent, "Title");
@@ -61,10 +61,10 @@ public class PushScript : BCLayer
 	public override void EndLayer()
 	{
 		StopAllCoroutines();
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		base.EndLayer();
 		// The object is destroyed, not pooled, so each notice needs a fresh instance.
-		Object.DestroyObject(base.gameObject);
+		Object.DestroyObject(gameObject);
 	}
 
 	private void Setup()
@@ -74,7 +74,7 @@ public class PushScript : BCLayer
 			Debug.Log("PUSH ERROR");
 			return;
 		}
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		MonoSingleton<AudioManager>.Instance.CreateFX("app_alarm");
 		MonoSingleton<AppManager>.Instance.SetVibrate();
 		// Profile-style talk notices use the detail layout; every other type uses the plain

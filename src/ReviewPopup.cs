@@ -11,15 +11,15 @@ public class ReviewPopup : BCLayer, IPopupUI, IBase
 
     public override void StartLayer()
     {
-        MonoSingleton<AppManager>.Instance.DefaultPopupAni(base.gameObject);
-        MonoSingleton<AppManager>.Instance.SetPopupBG(true, base.transform);
+        MonoSingleton<AppManager>.Instance.DefaultPopupAni(gameObject);
+        MonoSingleton<AppManager>.Instance.SetPopupBG(true, transform);
         base.StartLayer();
     }
 
     public override void EndLayer()
     {
-        base.gameObject.SetActive(false);
-        MonoSingleton<AppManager>.Instance.SetPopupBG(false, base.transform);
+        gameObject.SetActive(false);
+        MonoSingleton<AppManager>.Instance.SetPopupBG(false, transform);
         base.EndLayer();
     }
 
@@ -29,7 +29,7 @@ public class ReviewPopup : BCLayer, IPopupUI, IBase
 
     public void Setup()
     {
-        M_Function.DefaultTweenAlpha(M_Function.FindChildObject(base.gameObject, "Sprite_text"), 0f, 1f, 1f, 0f);
+        M_Function.DefaultTweenAlpha(M_Function.FindChildObject(gameObject, "Sprite_text"), 0f, 1f, 1f, 0f);
     }
 
     public override void DoOnClickClose()

@@ -12,19 +12,19 @@ public class SetNamePopupScript : BCLayer
 
     private void Init()
     {
-        uiLastname = M_Function.FindChildComponent<UIInput>(base.gameObject, "Input_last", "Label");
-        uiName = M_Function.FindChildComponent<UIInput>(base.gameObject, "Input_name", "Label");
+        uiLastname = M_Function.FindChildComponent<UIInput>(gameObject, "Input_last", "Label");
+        uiName = M_Function.FindChildComponent<UIInput>(gameObject, "Input_name", "Label");
     }
 
     public override void StartLayer()
     {
         Init();
-        MonoSingleton<AppManager>.Instance.DefaultPopupAni(base.gameObject);
+        MonoSingleton<AppManager>.Instance.DefaultPopupAni(gameObject);
     }
 
     public override void EndLayer()
     {
-        base.gameObject.SetActive(false);
+        gameObject.SetActive(false);
         base.EndLayer();
     }
 

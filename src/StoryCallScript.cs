@@ -59,7 +59,7 @@ public class StoryCallScript : BaseStory
 
     protected override void Init()
     {
-        uiTitle  = M_Function.FindChildComponent<UILabel>(base.gameObject, "TopPanel", "Label_title");
+        uiTitle  = M_Function.FindChildComponent<UILabel>(gameObject, "TopPanel", "Label_title");
         uiNumber = M_Function.FindChildComponent<UILabel>(gameObject, "TopPanel", "Label_number");
 
         goWaitContainer = M_Function.FindChildObject(gameObject, "WaitContainer");

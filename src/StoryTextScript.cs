@@ -49,9 +49,9 @@ public class StoryTextScript : BaseStory
 
 	protected override void Init()
 	{
-		uiBG = M_Defines.M_Function.FindChildComponent<UI2DSprite>(base.gameObject, "BG");
-		uiTable = M_Defines.M_Function.FindChildComponent<UITable>(base.gameObject, "Table");
-		UnityEngine.GameObject goTopPanel = M_Defines.M_Function.FindChildObject(base.gameObject, "TopPanel");
+		uiBG = M_Defines.M_Function.FindChildComponent<UI2DSprite>(gameObject, "BG");
+		uiTable = M_Defines.M_Function.FindChildComponent<UITable>(gameObject, "Table");
+		UnityEngine.GameObject goTopPanel = M_Defines.M_Function.FindChildObject(gameObject, "TopPanel");
 		uiName = M_Defines.M_Function.FindChildComponent<UILabel>(goTopPanel, "Label_title");
 		uiText = Resources.Load<UnityEngine.GameObject>("Prefabs/Ingame/TextItem");
 	}
@@ -74,8 +74,8 @@ public class StoryTextScript : BaseStory
 		string title = Convert.ToString(M_Defines.MonoSingleton<AppManager>.Instance.GetData("Story_Title"));
 		uiName.text = title;
 		M_Defines.MonoSingleton<AppManager>.Instance.isStoryState = true;
-		base.gameObject.SetActive(true);
-		M_Defines.M_Function.DefaultTweenAlpha(base.gameObject, 0f, 1f, 1f, 0f, UITweener.Style.Once);
+		gameObject.SetActive(true);
+		M_Defines.M_Function.DefaultTweenAlpha(gameObject, 0f, 1f, 1f, 0f, UITweener.Style.Once);
 	}
 
 	public override void EndLayer()
@@ -99,7 +99,7 @@ public class StoryTextScript : BaseStory
 		}
 		else
 		{
-			M_Defines.M_Function.DefaultTweenAlpha(base.gameObject, 1f, 0f, 1f, 0.5f, UITweener.Style.Once);
+			M_Defines.M_Function.DefaultTweenAlpha(gameObject, 1f, 0f, 1f, 0.5f, UITweener.Style.Once);
 			StartCoroutine(DelayEndLayer());
 		}
 		// Makes the panel apply the depth change this frame instead of on its next update.
@@ -181,16 +181,16 @@ public class StoryTextScript : BaseStory
 		{
 			if (listData.Count > 1)
 			{
-				M_Defines.M_Function.FindChildObject(base.gameObject, "btn_skip").SetActive(true);
+				M_Defines.M_Function.FindChildObject(gameObject, "btn_skip").SetActive(true);
 			}
 			else
 			{
-				M_Defines.M_Function.FindChildObject(base.gameObject, "btn_skip").SetActive(false);
+				M_Defines.M_Function.FindChildObject(gameObject, "btn_skip").SetActive(false);
 			}
 		}
 		else
 		{
-			M_Defines.M_Function.FindChildObject(base.gameObject, "btn_skip").SetActive(false);
+			M_Defines.M_Function.FindChildObject(gameObject, "btn_skip").SetActive(false);
 		}
 	}
 
@@ -387,7 +387,7 @@ public class StoryTextScript : BaseStory
 
 	private IEnumerator IESkip()
 	{
-		M_Defines.M_Function.FindChildObject(base.gameObject, "btn_skip").SetActive(false);
+		M_Defines.M_Function.FindChildObject(gameObject, "btn_skip").SetActive(false);
 		yield return null;
 		// Reveals every remaining line 0.125 s apart. Example: 5 lines with 2 shown gives 3
 		// reveals; the next tap then ends the layer.

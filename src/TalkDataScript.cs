@@ -40,7 +40,7 @@ public class TalkDataScript : MonoBehaviour
 	{
 		// Lookups depend on the prefab's child names. The profile image is found only when its
 		// background exists.
-		GameObject goContainer = M_Defines.M_Function.FindChildObject(base.gameObject, "Container");
+		GameObject goContainer = M_Defines.M_Function.FindChildObject(gameObject, "Container");
 		Text = M_Defines.M_Function.FindChildComponent<UILabel>(goContainer, "Label");
 		uiTalkBg = M_Defines.M_Function.FindChildComponent<UISprite>(Text.gameObject, "TalkBg");
 		Name = M_Defines.M_Function.FindChildComponent<UILabel>(goContainer, "Name");
@@ -241,9 +241,9 @@ public class TalkDataScript : MonoBehaviour
 	private IEnumerator AddCollider()
 	{
 		yield return new WaitForSeconds(0.25f);
-		NGUITools.AddWidgetCollider(base.gameObject);
-		Vector3 size = base.gameObject.GetComponent<BoxCollider>().size;
-		base.gameObject.GetComponent<BoxCollider>().size = size;
+		NGUITools.AddWidgetCollider(gameObject);
+		Vector3 size = gameObject.GetComponent<BoxCollider>().size;
+		gameObject.GetComponent<BoxCollider>().size = size;
 	}
 
 	public void SetUp(string T)
@@ -288,7 +288,7 @@ public class TalkDataScript : MonoBehaviour
 		imgtalk.sprite2D = sprite;
 		imgtalk.gameObject.SetActive(true);
 		Text.gameObject.SetActive(false);
-		M_Defines.M_Function.FindChildObject(base.gameObject, "Container", "ImgBg").SetActive(true);
+		M_Defines.M_Function.FindChildObject(gameObject, "Container", "ImgBg").SetActive(true);
 		StartCoroutine(AddCollider());
 		// Lets drags that start on the image scroll the list.
 		imgtalk.gameObject.AddComponent<UIDragScrollView>();
