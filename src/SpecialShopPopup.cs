@@ -229,8 +229,8 @@ public class SpecialShopPopup : BCLayer ,IPopupUI{
 		uiBatteryText.text = string.Empty + MonoSingleton<DataManager>.Instance.player.Battery + "%";
 
 		int battery = MonoSingleton<DataManager>.Instance.player.Battery;
-		if(battery > 100)
-			battery = 100;
+		if(battery > Common.MAX_BATTERY_VALUE)
+			battery = Common.MAX_BATTERY_VALUE;
 		uiBatteryProgress.value = battery/100.0f;
 		if(battery < 30)
 		{
@@ -245,7 +245,7 @@ public class SpecialShopPopup : BCLayer ,IPopupUI{
 		int battery = MonoSingleton<DataManager>.Instance.player.Battery;
 		// Every call with a battery below 100 starts another TimeCheck coroutine; those already
 		// running are not stopped.
-		if(battery < 100)
+		if(battery < Common.MAX_BATTERY_VALUE)
 		{
 			uiBatteryTime.transform.parent.gameObject.SetActive(true);
 			StartCoroutine(TimeCheck());
