@@ -51,7 +51,7 @@ public class NextTalkPopup : BCLayer, M_Defines.IPopupUI
 				// Cost is capped at minutes left plus one. Example: 5 minutes 30 seconds left with
 				// 20 messages costs Floor(5.5)+1 = 6; a time passed less than a minute ago costs 0.
 				if( diff.TotalMinutes + 1 < M_Defines.MonoSingleton<DataManager>.Instance.player.Message) {
-						talkCount = (int)Math.Floor((M_Defines.MonoSingleton<DataManager>.Instance.player.NextTalkTime - M_Defines.MonoSingleton<TimeManager>.Instance.Now).TotalMinutes) + 1;
+						talkCount = (int)Math.Floor(diff.TotalMinutes) + 1;
                 }
                 // A time already past gives a negative count, which is shown as 0.
                 if (talkCount < 0)
@@ -73,7 +73,7 @@ public class NextTalkPopup : BCLayer, M_Defines.IPopupUI
 				int talkCount = M_Defines.MonoSingleton<DataManager>.Instance.player.Message;
 				TimeSpan diff = M_Defines.MonoSingleton<DataManager>.Instance.player.NextTalkTime - M_Defines.MonoSingleton<TimeManager>.Instance.Now;
 				if(diff.TotalMinutes + 1 < M_Defines.MonoSingleton<DataManager>.Instance.player.Message) {
-						talkCount =(int)Math.Floor((M_Defines.MonoSingleton<DataManager>.Instance.player.NextTalkTime - M_Defines.MonoSingleton<TimeManager>.Instance.Now).TotalMinutes) + 1;
+						talkCount =(int)Math.Floor(diff.TotalMinutes) + 1;
                 }
                 // Nothing is due, so the popup closes without spending anything.
                 if(talkCount < 0) {
